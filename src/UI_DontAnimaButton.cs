@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class UI_DontAnimaButton : MonoBehaviour
+{
+    
+}
