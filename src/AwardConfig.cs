@@ -134,7 +134,7 @@ public class AwardConfig : ScriptableObject
                     {
                         AwardCount = int.Parse(str[5]),
                         equipIdentity = str[3],
-                        equipLevel = str[4] == "" ? QualityLevel.common : (QualityLevel)(int.Parse(str[4]) - 1),
+                        equipLevel = str[4] == "" ? QualityLevel.White : (QualityLevel)(int.Parse(str[4]) - 1),
                         GroupType = str[1] == "" ? SkillGroupData.GroupType.A : (SkillGroupData.GroupType)Enum.Parse(typeof(SkillGroupData.GroupType),str[1]),
                         StarLevel = str[2] == "" ? 1 : int.Parse(str[2]),
                     };
@@ -149,7 +149,7 @@ public class AwardConfig : ScriptableObject
                     {
                         // Older rows without a type column: a non-empty equipment id means
                         // equipment, otherwise a skill material.
-                        lotteryData.RewardType = lotteryData.equipIdentity != "" ? RewardType.equip: RewardType.skillMat;
+                        lotteryData.RewardType = lotteryData.equipIdentity != "" ? RewardType.Equip: RewardType.SkillMat;
                         lotteryData.EquipmentType = EquipmentData.EquipmentTpye.Weapon;
                     }
                     Lotteries.Add(lotteryData);

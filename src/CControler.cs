@@ -1136,7 +1136,7 @@ public class CControler : MonoBehaviour {
         {
             OtherEffect("Blocking,2,0.25,-1", false, 1, true);
         }
-        MonoSinglton<BlockEffectHelper>.Instance.Show(other.transform);
+        MonoSinglton<BlockEffectHelper>.Instance.Show(other.transform, 1);
 
         BlockHelper.UpdateBlockSucceedCount();
     }

@@ -419,7 +419,7 @@ public class CEquipment : MonoBehaviour
         // active set effect raises the buff value of the paidu buff type.
         foreach (var item in CEquipments)
         {
-            if (item.Value.GetQaingQuSan())
+            if (item.Value.GetQiangQuSan())
             {
                 return true;
             }

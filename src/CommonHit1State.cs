@@ -13,7 +13,7 @@ public class CommonHit1State : CAnimaState
 
         private void OnHit(object data)
         {
-            (data as CControler).CrossFade("Hurt1");
+            (data as CControler).CrossFade("Hurt1", 0);
         }
     }
 

@@ -13,7 +13,7 @@ public class CommonHit2State : CAnimaState
 
         private void PlayHit(object data)
         {
-            (data as CControler).CrossFade("Hurt2");
+            (data as CControler).CrossFade("Hurt2", 0);
         }
     }
 

@@ -13,7 +13,7 @@ public class CommonHit3State : CAnimaState
 
         private void PlayHit(object data)
         {
-            (data as CControler).CrossFade("Hurt3");
+            (data as CControler).CrossFade("Hurt3", 0);
         }
     }
 

@@ -13,7 +13,7 @@ public class CommonHit4State : CAnimaState
 
         private void PlayHit(object data)
         {
-            (data as CControler).CrossFade("Hurt4");
+            (data as CControler).CrossFade("Hurt4", 0);
         }
     }
 

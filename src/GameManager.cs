@@ -193,7 +193,7 @@ public partial class GameManager : MonoSinglton<GameManager>
     {
         FreeTreasureData config = Resources.Load<FreeTreasureData>("Config/Treasure/Treasure_Free");
         GetAdditionData().treasureFreeEquip.Clear();
-        for (int i = 0; i < config.TreasureInfos.Length; i++)
+        for (int i = 0; i < config.TreasureInfos.Count; i++)
         {
             PlayerEquipment playerEquip;
             if (config.TreasureInfos[i].mustInEquipment)
@@ -253,7 +253,7 @@ public partial class GameManager : MonoSinglton<GameManager>
         var groups = GetPlayerData().playerSkillGroups;
         foreach (var item in groups)
         {
-            if (item.groupType == (int)groupType)
+            if (item.groupType == groupType)
             {
                 return item;
             }
@@ -1601,7 +1601,7 @@ public partial class GameManager : MonoSinglton<GameManager>
     void PlayFlyEffect(string path, Vector2 startPos, Vector2 targetPos, Vector2 canvasSize,
         Transform target, Transform parent, Action coinAdd, int effectNum)
     {
-        Sequence sequence = DOTween.Sequence();
+        var sequence = DOTween.Sequence();
         for (int i = 0; i < effectNum; i++)
         {
             GameObject go = Instantiate(Resources.Load(path)) as GameObject;

@@ -88,11 +88,11 @@ public partial class GameManager
                 saveData.schoolData.discipleSavaData[i] = new DiscipleSavaData();
                 if (i == 0)
                 {
-                    saveData.schoolData.discipleSavaData[i].state = (int)DiscipleData.DiscipleState.CANCHOOSE;
+                    saveData.schoolData.discipleSavaData[i].state = (int)DiscipleState.CANCHOOSE;
                 }
                 else
                 {
-                    saveData.schoolData.discipleSavaData[i].state = (int)DiscipleData.DiscipleState.CANNOTUSE;
+                    saveData.schoolData.discipleSavaData[i].state = (int)DiscipleState.NULL;
                 }
                 saveData.schoolData.discipleSavaData[i].level = 1;
                 saveData.schoolData.discipleSavaData[i].exp = 0;

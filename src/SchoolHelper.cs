@@ -27,7 +27,7 @@ public class SchoolHelper
             {
                 foreach (var effect in disciples[i].skill)
                 {
-                    if(effect.effectType != EquipmentData.EffectType.Nil)
+                    if(effect.effectType != EquipmentData.EffectType.Invalid)
                     {
                         Debug.Log("School Add effect => " + effect.effectType + " = " + effect.effectParams[0]);
                         effects.Add(effect);

@@ -52,17 +52,17 @@ public class SkillC22 : CAttackState
 		void PlayAttack(object data){
 			CControler attacker = (CControler) data;
 			attacker.TriggerAnima("any2SkillC21", 1.0f);
-			attacker.SelfEffect("MagicChargeBlue,0,0.5,0", blendWithChar: false, destoryTime: 0.5f, followOwner: true);
+			attacker.SelfEffect("MagicChargeBlue,0,0.5,0", false, 0.5f, true);
 		}
 
 		void EffectClock(object data){
 			CControler attacker = (CControler) data;
-			attacker.SelfEffect("Clock,0,1.5,0", blendWithChar: false, destoryTime: 2);
+			attacker.SelfEffect("Clock,0,1.5,0", false, 2);
 		}
 
 		void Effect(object data){
 			CControler attacker = (CControler) data;
-			attacker.SelfEffect("CartoonyBodySlam,0,0,0", blendWithChar: false, destoryTime: 2);
+			attacker.SelfEffect("CartoonyBodySlam,0,0,0", false, 2);
 			attacker.DoCameraShake ();
 
 			attacker.PlaySound("BOMB1");
@@ -70,7 +70,7 @@ public class SkillC22 : CAttackState
 
 		void OtherEffect(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherEffect("RocketMuzzleBlue,0,0,0", blendWithChar: false, destoryTime: 2);
+			attacker.OtherEffect("RocketMuzzleBlue,0,0,0", false, 2);
 		}
 
 		void CharEffect(object data){
@@ -83,14 +83,14 @@ public class SkillC22 : CAttackState
 		/// </summary>
 		void OtherHit1(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherFloat("2,0", hit: true);
+			attacker.OtherFloat("2,0", true);
 			attacker.DoDamageToOther ();
 		}
 
 		void OtherHit2(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherHit ("CommonHit2State", duration: 0.5f);
-			attacker.OtherEffect ("CartoonyPunchLight,0,0.1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherHit ("CommonHit2State", 0.5f);
+			attacker.OtherEffect ("CartoonyPunchLight,0,0.1,0", true, 1,false);
 			attacker.DoDamageToOther (true);
 
 			attacker.PlaySound("PUNCH2");
@@ -113,7 +113,7 @@ public class SkillC22 : CAttackState
 			CControler attacker = (CControler) data;
 			attacker.OtherFly( "CommonFly2State" , 5f, 0.3f, true);
 
-			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", true, 1,false);
 			attacker.DoDamageToOther (true);
 
 			attacker.PlaySound("PUNCH3");

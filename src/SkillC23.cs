@@ -45,17 +45,17 @@ public class SkillC23 : CAttackState
 		void PlayAttack(object data){
 			CControler attacker = (CControler) data;
 			attacker.TriggerAnima("any2SkillC21", 1.0f);
-			attacker.SelfEffect("MagicChargeBlue,0,0.5,0", blendWithChar: false, destoryTime: 0.5f, followOwner: true);
+			attacker.SelfEffect("MagicChargeBlue,0,0.5,0", false, 0.5f, true);
 		}
 
 		void EffectClock(object data){
 			CControler attacker = (CControler) data;
-			attacker.SelfEffect("Clock,0,1.5,0", blendWithChar: false, destoryTime: 2);
+			attacker.SelfEffect("Clock,0,1.5,0", false, 2);
 		}
 
 		void Effect(object data){
 			CControler attacker = (CControler) data;
-			attacker.SelfEffect("CartoonyBodySlam,0,0,0", blendWithChar: false, destoryTime: 2);
+			attacker.SelfEffect("CartoonyBodySlam,0,0,0", false, 2);
 			attacker.DoCameraShake ();
 		}
 
@@ -64,7 +64,7 @@ public class SkillC23 : CAttackState
 		/// </summary>
 		void OtherEffect(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherEffect("RocketMuzzleBlue,0,0,0", blendWithChar: false, destoryTime: 2);
+			attacker.OtherEffect("RocketMuzzleBlue,0,0,0", false, 2);
 			attacker.PlaySound("BOMB1");
 		}
 
@@ -75,7 +75,7 @@ public class SkillC23 : CAttackState
 		void OtherHit1(object data){
 			CControler attacker = (CControler) data;
 			// The float parameter here is "2,2", while SkillC22 uses "2,0".
-			attacker.OtherFloat("2,2", hit: true);
+			attacker.OtherFloat("2,2", true);
 			attacker.DoDamageToOther ();
 		}
 
@@ -83,7 +83,7 @@ public class SkillC23 : CAttackState
 			CControler attacker = (CControler) data;
 			// The hit state lasts 2 seconds, which is longer than the 5-frame gap between hits.
 			// The target stays in the hit state through all three rounds.
-			attacker.OtherHit ("CommonHit2State", duration: 2f);
+			attacker.OtherHit ("CommonHit2State", 2f);
 			attacker.DoDamageToOther ();
 
 			attacker.PlaySound("PUNCH2");
@@ -104,7 +104,7 @@ public class SkillC23 : CAttackState
 			CControler attacker = (CControler) data;
 			attacker.OtherFly( "CommonFly2State" , 5f, 0.3f, true);
 
-			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", true, 1,false);
 			attacker.DoDamageToOther (true);
 
 			attacker.PlaySound("PUNCH3");

@@ -58,8 +58,8 @@ public class SkillC43 : CAttackState
 
 		void OtherHit1(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherHit ("CommonHit1State", duration: 0.5f);
-			attacker.OtherEffect ("CartoonyPunchLight,0,1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherHit ("CommonHit1State", 0.5f);
+			attacker.OtherEffect ("CartoonyPunchLight,0,1,0", true, 1,false);
 			attacker.DoDamageToOther ();
 
 			attacker.PlaySound("PUNCH1");
@@ -67,8 +67,8 @@ public class SkillC43 : CAttackState
 
 		void OtherHit2(object data){
 			CControler attacker = (CControler) data;
-			attacker.OtherHit ("CommonHit2State", duration: 0.5f);
-			attacker.OtherEffect ("CartoonyPunchLight,0,0.1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherHit ("CommonHit2State", 0.5f);
+			attacker.OtherEffect ("CartoonyPunchLight,0,0.1,0", true, 1,false);
 			attacker.DoDamageToOther (true);
 
 			attacker.PlaySound("PUNCH2");
@@ -89,7 +89,7 @@ public class SkillC43 : CAttackState
 			CControler attacker = (CControler) data;
 			attacker.OtherFly( "CommonFly2State" , 5f, 0.3f, true);
 
-			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+			attacker.OtherEffect("CartoonyPunchHeavy,0,0.05,0", true, 1,false);
 			attacker.DoCameraShake ();
 			attacker.DoDamageToOther (true);
 

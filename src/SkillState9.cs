@@ -82,7 +82,7 @@ public class SkillState9 : CAttackState
             attacker.OtherHit ("CommonHit1State", 1.5f);
             // Light hits pass false, and only the finisher passes true.
             attacker.DoDamageToOther (false);
-            attacker.OtherEffect ("CartoonyPunchLight,0,1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+            attacker.OtherEffect ("CartoonyPunchLight,0,1,0", true, 1,false);
 
             attacker.PlaySound("PUNCH1","PUNCH2","PUNCH3","PUNCH4","PUNCH5","PUNCH6");
         }
@@ -91,7 +91,7 @@ public class SkillState9 : CAttackState
             CControler attacker = (CControler) data;
             attacker.OtherHit ("CommonHit2State", 1.5f);
             attacker.DoDamageToOther (false);
-            attacker.OtherEffect ("CartoonyPunchLight,0,1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+            attacker.OtherEffect ("CartoonyPunchLight,0,1,0", true, 1,false);
 
             attacker.PlaySound("PUNCH1","PUNCH2","PUNCH3","PUNCH4","PUNCH5","PUNCH6");
         }
@@ -123,7 +123,7 @@ public class SkillState9 : CAttackState
             // The last value is 0.4 here, while the other launches use 0.3.
             attacker.OtherFly( "CommonFly2State" , 5f, 0.4f, true);
             attacker.PlaySound("PUNCH1","PUNCH2","PUNCH3","PUNCH4","PUNCH5","PUNCH6");
-            attacker.OtherEffect("CartoonyPunchHeavy,0,1,0", blendWithChar: true, destoryTime: 1,followOwner: false);
+            attacker.OtherEffect("CartoonyPunchHeavy,0,1,0", true, 1,false);
             attacker.DoCameraShake ();
             attacker.DoDamageToOther (true);
         }

@@ -71,7 +71,7 @@ public class SpawnManager : MonoSinglton<SpawnManager>
         {
             var enemy = MonoSinglton<GameConfigMgr>.Instance.FindEnemyDataByUid(spawn.EnemyIdentity);
 
-            if (enemy.enemyType == EnemyData.EnemyType.Snotling)
+            if (enemy.enemyType == EnemyData.EnemyType.Snotlings)
             {
                 _snotlingsCount++;
             }
@@ -181,7 +181,7 @@ public class SpawnManager : MonoSinglton<SpawnManager>
         foreach (var spawn in curSpawndata.spawnList)
         {
             var enemy = MonoSinglton<GameConfigMgr>.Instance.FindEnemyDataByUid(spawn.EnemyIdentity);
-            if (enemy.enemyType == EnemyData.EnemyType.Snotling)
+            if (enemy.enemyType == EnemyData.EnemyType.Snotlings)
             {
                 return false;
             }

@@ -479,8 +479,8 @@ public class UI_Acupoints : UIBase
     public void UpdatePowerSlider()
     {
         AcupointsData.Acupoint _data = curAcupointsData.acupoints[curPointIndex < 0 ? 0 : curPointIndex];
-        power_slider.maxValue = _data.needMat;
-        power_slider.value = MonoSinglton<GameManager>.Instance.GetAdditionData().acuPower;
+        power_slider.maxValue = (float)_data.needMat;
+        power_slider.value = (float)MonoSinglton<GameManager>.Instance.GetAdditionData().acuPower;
     }
 
     IEnumerator AvoidClickFast()

@@ -266,7 +266,7 @@ public class UI_ChallengeManager : UIBase
 
 	public void Back()
 	{
-		MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main").HideUI();
+		MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main").HideUI(false);
 		MonoSinglton<BattleManager>.Instance.EndBattleAndClearAllEnemy();
 		var ui_main = MonoSinglton<UIMgr>.Instance.OpenUI<UI_Main>("UI_Main");
 		MonoSinglton<BattleManager>.Instance.playerCtl.playerEquipGroup = ui_main.ui_Equipement.GetEquipGroup();

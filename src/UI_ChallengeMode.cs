@@ -225,7 +225,7 @@ public class UI_ChallengeMode : UIBase
 		if (health > 10000)
 		{
 			int unitIndex = 0;
-			double number = Utils.FormatNumber(health, out unitIndex);
+			double number = Utils.FormatNumber(health, ref unitIndex);
 			unitIndex -= 1;
 			string unit = unitIndex >= 0 ? MonoSinglton<GameConfigMgr>.Instance.gameConfig.moneyUnit[unitIndex] : "";
 			textHealth.text = "血量: " + Utils.RoundNumberString(number) + unit;

@@ -117,7 +117,7 @@ public class UI_ChallengeSwap : MonoBehaviour
         // Shows a cooldown tip and leaves the popup open when no ad can be shown.
         if (!GDTAD.couldShow())
         {
-            UI_Tips.ShowTips("冷却中请稍后再试", duration: 1.5f);
+            UI_Tips.ShowTips("冷却中请稍后再试", hintTime: 1.5f);
             return;
         }
 

@@ -178,20 +178,20 @@ public class UI_ChooseDisciple : MonoBehaviour
                 {
                     // Committing marks each sent disciple with state 2 and records it on the
                     // mission entry.
-                    schoolData.eachMissionInfo[missionListIndex].discipleIndexList.Add(missionDiscipleIndex[i]);
+                    data.eachMissionInfo[missionListIndex].discipleIndexList.Add(missionDiscipleIndex[i]);
                     var discipleIndex = missionDiscipleIndex[i];
-                    schoolData.discipleSavaData[discipleIndex].state = 2;
+                    data.discipleSavaData[discipleIndex].state = 2;
                 }
             }
-            schoolData.eachMissionInfo[missionListIndex].isTask = true;
-            schoolData.eachMissionInfo[missionListIndex].missionState = 1;
+            data.eachMissionInfo[missionListIndex].isTask = true;
+            data.eachMissionInfo[missionListIndex].missionState = 1;
             // Save runs before missionBeginTime is set below, so the start time is not in this
             // save.
             MonoSinglton<GameManager>.Instance.Save();
             OnCloseButtonDown();
             // Stores the start as DateTime.ToBinary text from unbiased time, so clock changes on
             // the device do not shift it.
-            schoolData.eachMissionInfo[missionListIndex].missionBeginTime = UnbiasedTime.Instance.Now().ToBinary().ToString();
+            data.eachMissionInfo[missionListIndex].missionBeginTime = UnbiasedTime.Instance.Now().ToBinary().ToString();
             MonoSinglton<SchoolManager>.Instance.RefreshMissionPanel();
 
             MonoSinglton<DailyMissionManager>.Instance.UpdateMissionCounter(DailyMissionType.SendSchoolStd);

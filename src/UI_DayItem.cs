@@ -15,7 +15,7 @@ public class UI_DayItem : MonoBehaviour
     public void SetDayItem(UI_SignIn host,SignInData signInData)
     {
         ui_SignIn = host;
-        if (signInData.signInType == SignInData.SignInType.GameCoint)
+        if (signInData.signInType == SignInData.SignInType.Coin)
         {
             CoinSet.Find("moneyText").GetComponent<Text>().text = "x"+signInData.rewardCount.ToString();
             CoinSet.gameObject.SetActive(true);

@@ -111,10 +111,10 @@ public class UI_Guide1 : UIBase
             ui_main.ui_Shortage.shortageSlots[i].tag = "Untagged";
         }
         ui_main.ui_Equipement.equipSlots[0].tag = "Untagged";
-        (ui_main.ui_Shortage.shortageSkills[0] as SkillUI).SetCanDrag(true);
-        (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(false);
-        (ui_main.ui_Shortage.shortageSkills[2] as SkillUI).SetCanDrag(false);
-        (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[0] as UI_Skill).SetCanDrag(true);
+        (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[2] as UI_Skill).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
         // Skills 2 and 3 lose their tag so that slot 0 onto slot 1 is the only merge the player
         // can make.
         ui_main.ui_Shortage.shortageSkills[2].tag = "Untagged";
@@ -144,9 +144,9 @@ public class UI_Guide1 : UIBase
                 ui_main.ui_Shortage.shortageSkills[3].tag = "SkillUI";
                 ui_main.ui_Shortage.shortageSkills[1].tag = "Untagged";
 
-                (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(false);
-                (ui_main.ui_Shortage.shortageSkills[2] as SkillUI).SetCanDrag(true);
-                (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[2] as UI_Skill).SetCanDrag(true);
+                (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
 
                 ShowHint("就是这样，再来一次");
                 return;
@@ -161,8 +161,8 @@ public class UI_Guide1 : UIBase
                 Thumb.transform.DOMove(ui_main.ui_Shortage.shortageSlots[3].position, 1.2f).SetLoops(-1, LoopType.Restart);
                 Thumb.gameObject.SetActive(true);
 
-                (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(true);
-                (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(true);
+                (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
 
                 ui_main.ui_Shortage.shortageSkills[1].tag = "SkillUI";
                 ui_main.ui_Shortage.shortageSlots[2].tag = "Untagged";

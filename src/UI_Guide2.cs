@@ -101,13 +101,13 @@ public class UI_Guide2 : UIBase
         // the new level-3 skill exists.
         ui_main.ui_Equipement.equipSkills[0].tag = "Untagged";
         ui_main.ui_Equipement.equipSlots[0].tag = "Untagged";
-        (ui_main.ui_Shortage.shortageSkills[0] as SkillUI).SetCanDrag(true);
-        (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(false);
-        (ui_main.ui_Shortage.shortageSkills[2] as SkillUI).SetCanDrag(false);
-        (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[0] as UI_Skill).SetCanDrag(true);
+        (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[2] as UI_Skill).SetCanDrag(false);
+        (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
         ui_main.ui_Shortage.shortageSkills[2].tag = "Untagged";
         ui_main.ui_Shortage.shortageSkills[3].tag = "Untagged";
-        (ui_main.ui_Equipement.equipSkills[0] as SkillUI).SetCanDrag(false);
+        (ui_main.ui_Equipement.equipSkills[0] as UI_Skill).SetCanDrag(false);
         ShowHint("上次做的很好，再合成一个3级武功吧");
 
     }
@@ -132,9 +132,9 @@ public class UI_Guide2 : UIBase
                 ui_main.ui_Shortage.shortageSkills[3].tag = "SkillUI";
                 ui_main.ui_Shortage.shortageSkills[1].tag = "Untagged";
 
-                (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(false);
-                (ui_main.ui_Shortage.shortageSkills[2] as SkillUI).SetCanDrag(true);
-                (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[2] as UI_Skill).SetCanDrag(true);
+                (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
 
                 return;
             }
@@ -148,8 +148,8 @@ public class UI_Guide2 : UIBase
                 Thumb.transform.DOMove(ui_main.ui_Shortage.shortageSlots[3].position, 1.2f).SetLoops(-1, LoopType.Restart);
                 Thumb.gameObject.SetActive(true);
 
-                (ui_main.ui_Shortage.shortageSkills[1] as SkillUI).SetCanDrag(true);
-                (ui_main.ui_Shortage.shortageSkills[3] as SkillUI).SetCanDrag(false);
+                (ui_main.ui_Shortage.shortageSkills[1] as UI_Skill).SetCanDrag(true);
+                (ui_main.ui_Shortage.shortageSkills[3] as UI_Skill).SetCanDrag(false);
 
                 ui_main.ui_Shortage.shortageSkills[1].tag = "SkillUI";
                 ui_main.ui_Shortage.shortageSlots[2].tag = "Untagged";

@@ -95,7 +95,7 @@ public class UI_Guide3 : UIBase
  
         int index = ui_main.ui_Shortage.GetFirstEmptySlot();
         MonoSinglton<GameManager>.Instance.CostMoney(10);
-        ui_main.ui_Shortage.AddToShortage(index, MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.A));
+        ui_main.ui_Shortage.AddToShortage(index, MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.A), 1);
         ui_main.ui_Shortage.shortageSkills[index].PlayShowAnima(null);
  
         CurBuyCount++;

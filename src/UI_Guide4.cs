@@ -62,7 +62,7 @@ public class UI_Guide4 : UIBase
  
         int slot = ui_main.ui_Shortage.GetFirstEmptySlot();
         MonoSinglton<GameManager>.Instance.CostMoney(10);
-        ui_main.ui_Shortage.AddToShortage(slot, MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.B));
+        ui_main.ui_Shortage.AddToShortage(slot, MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.B), 1);
         ui_main.ui_Shortage.shortageSkills[slot].PlayShowAnima(null);
  
         // One purchase completes the step.

@@ -308,7 +308,7 @@ public class UI_Main : UIBase
 
     private void BeginBattle()
     {
-        if (MonoSinglton<GameManager>.Instance.gameMode == GameManager.GameMode.BattleMode)
+        if (MonoSinglton<GameManager>.Instance.gameMode == GameManager.GameMode.ShowMode)
         {
             MonoSinglton<GameManager>.Instance.BeginShowBattle();
         }

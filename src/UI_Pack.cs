@@ -244,7 +244,7 @@ public class UI_Pack : UIBase
             MonoSinglton<GameManager>.Instance.Save();
         }
         btnDestroy.gameObject.SetActive(addition.hasUnLockDestroy);
-        btnSort.GetComponentInChildren<Text>().text = addition.SortType == SortType.SortByType ? "按装备排序" : "按品质排序";
+        btnSort.GetComponentInChildren<Text>().text = addition.SortType == SortType.SortByEquip ? "按装备排序" : "按品质排序";
         foreach (var ei in PackGroup.GetComponentsInChildren<EquipItem>())
         {
             MonoSinglton<ObjPool>.Instance.Push("EquipItem", ei.gameObject);
@@ -282,7 +282,7 @@ public class UI_Pack : UIBase
     {
         var equip1 = new PlayerEquipment(s);
         var equip2 = new PlayerEquipment(s1);
-        if (MonoSinglton<GameManager>.Instance.GetAdditionData().SortType == SortType.SortByType)
+        if (MonoSinglton<GameManager>.Instance.GetAdditionData().SortType == SortType.SortByEquip)
         {
             //种类
             if (equip1.equipmentData.equipmentTpye.CompareTo(equip2.equipmentData.equipmentTpye) != 0)

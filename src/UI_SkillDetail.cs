@@ -233,19 +233,19 @@ public class UI_SkillDetail : UIBase
             // Example: 500 of 1000 attack at star 4 gives 0.5 + 0.02 = 0.52.
             float nextStarAtk = (float)curSkillLevelData.BaseAttack / (float)maxSkillLevelData.BaseAttack + 0.005f * curSkillLevelData.starLevel;
             nextStarAtkFill.GetComponent<Image>().fillAmount = nextStarAtk;
-            float curStarAtk = (float)skillData.BaseAttack / maxSkillLevelData.BaseAttack + 0.005f * skillData.starLevel;
+            float curStarAtk = (float)singleSkillData.BaseAttack / maxSkillLevelData.BaseAttack + 0.005f * singleSkillData.starLevel;
             curStarAtkFill.GetComponent<Image>().fillAmount = curStarAtk;
             float nextStarHp = (float)curSkillLevelData.BaseHealth / maxSkillLevelData.BaseHealth + 0.005f * curSkillLevelData.starLevel;
             nextStarHpFill.GetComponent<Image>().fillAmount = nextStarHp;
-            float curStarHp = (float)skillData.BaseHealth / maxSkillLevelData.BaseHealth + 0.005f * skillData.starLevel;
+            float curStarHp = (float)singleSkillData.BaseHealth / maxSkillLevelData.BaseHealth + 0.005f * singleSkillData.starLevel;
             curStarHpFill.GetComponent<Image>().fillAmount = curStarHp;
 
             // Despite the field names, these texts show the current values; only the "+" texts use
             // the next-level data.
-            this.nextStarAtk.text = skillData.BaseAttack.ToString();
-            this.nextStarHp.text = skillData.BaseHealth.ToString();
-            this.nextStarAddAtk.text = "+" + (curSkillLevelData.BaseAttack - skillData.BaseAttack);
-            this.nextStarAddHp.text = "+" + (curSkillLevelData.BaseHealth - skillData.BaseHealth);
+            this.nextStarAtk.text = singleSkillData.BaseAttack.ToString();
+            this.nextStarHp.text = singleSkillData.BaseHealth.ToString();
+            this.nextStarAddAtk.text = "+" + (curSkillLevelData.BaseAttack - singleSkillData.BaseAttack);
+            this.nextStarAddHp.text = "+" + (curSkillLevelData.BaseHealth - singleSkillData.BaseHealth);
             this.NextStarEffectText.text = string.Format(BuffHelper.GetBuffDesString(curSkillLevelData.buffData));
         }
 

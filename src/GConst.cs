@@ -1,0 +1,4 @@
+// Imported by "using GConst;" only; nothing from it is used.
+namespace GConst
+{
+}

@@ -1,0 +1,4 @@
+// Imported by "using Music;" only; nothing from it is used.
+namespace Music
+{
+}

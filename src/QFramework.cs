@@ -1,0 +1,4 @@
+// Imported by "using QFramework;" only; nothing from it is used.
+namespace QFramework
+{
+}

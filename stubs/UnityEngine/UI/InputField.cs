@@ -1,0 +1,123 @@
+// Part of the stand-in engine for running the game's scripts headless (not Unity).
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// Input field as plain state. Setting text (clipped to characterLimit) fires onValueChanged when
+    /// it changes and shows it in textComponent; the placeholder shows while the text is empty.
+    /// The host types with TypeText(text): the text is replaced and onEndEdit fires, as when the player
+    /// finishes editing.
+    /// </summary>
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
+        public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
+        public enum InputType { Standard = 0, AutoCorrect = 1, Password = 2 }
+        public enum CharacterValidation { None = 0, Integer = 1, Decimal = 2, Alphanumeric = 3, Name = 4, EmailAddress = 5 }
+
+        [Serializable]
+        public class SubmitEvent : Events.UnityEvent<string> { }
+
+        [Serializable]
+        public class EndEditEvent : Events.UnityEvent<string> { }
+
+        [Serializable]
+        public class OnChangeEvent : Events.UnityEvent<string> { }
+
+        [SerializeField] protected Text m_TextComponent;
+        [SerializeField] protected Graphic m_Placeholder;
+        [SerializeField] protected string m_Text = string.Empty;
+        [SerializeField] private int m_CharacterLimit;
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public ContentType contentType = ContentType.Standard;
+        public LineType lineType = LineType.SingleLine;
+        public InputType inputType = InputType.Standard;
+        public CharacterValidation characterValidation = CharacterValidation.None;
+        public bool readOnly;
+        public char asteriskChar = '*';
+        public Color selectionColor = new Color(0.65882355f, 0.80784315f, 1f, 0.7529412f);
+        public Color caretColor = new Color(0.19607843f, 0.19607843f, 0.19607843f, 1f);
+        public float caretBlinkRate = 0.85f;
+        public int caretWidth = 1;
+        public bool shouldHideMobileInput;
+
+        private bool m_Focused;
+
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; Refresh(); } }
+        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; Refresh(); } }
+        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
+        public bool isFocused => m_Focused;
+        public bool multiLine => lineType != LineType.SingleLine;
+        public int caretPosition { get; set; }
+        public int selectionAnchorPosition { get; set; }
+        public int selectionFocusPosition { get; set; }
+
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); } set { m_OnEndEdit = value; } }
+        public SubmitEvent onSubmit { get { return m_OnSubmit ?? (m_OnSubmit = new SubmitEvent()); } set { m_OnSubmit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } set { m_OnValueChanged = value; } }
+        public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
+
+        public string text
+        {
+            get { return m_Text ?? string.Empty; }
+            set { SetText(value, true); }
+        }
+
+        public void SetTextWithoutNotify(string input) { SetText(input, false); }
+
+        protected void SetText(string value, bool sendCallback)
+        {
+            string v = value ?? string.Empty;
+            if (!multiLine) v = v.Replace("\n", "").Replace("\r", "");
+            if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
+            if (v == m_Text) { Refresh(); return; }
+            m_Text = v;
+            caretPosition = v.Length;
+            Refresh();
+            if (sendCallback) onValueChanged.Invoke(m_Text);
+        }
+
+        private void Refresh()
+        {
+            if (m_TextComponent != null)
+                m_TextComponent.text = contentType == ContentType.Password || inputType == InputType.Password ? new string(asteriskChar, (m_Text ?? "").Length) : m_Text;
+            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+        }
+
+        /// <summary>
+        /// Stand-in (host): the player types text into the field and finishes editing. Ignored when the
+        /// field is inactive, not interactable or read-only; otherwise the text is replaced
+        /// (onValueChanged when it changes), then onEndEdit fires with the final text.
+        /// </summary>
+        public bool TypeText(string input)
+        {
+            if (!IsActive() || !IsInteractable() || readOnly) return false;
+            m_Focused = true;
+            SetText(input, true);
+            m_Focused = false;
+            onEndEdit.Invoke(text);
+            return true;
+        }
+
+        /// <summary>Stand-in (host): the player submits (Enter): onSubmit then onEndEdit with the current text.</summary>
+        public void Submit()
+        {
+            onSubmit.Invoke(text);
+            onEndEdit.Invoke(text);
+        }
+
+        public void ActivateInputField() { m_Focused = true; }
+        public void DeactivateInputField() { if (m_Focused) { m_Focused = false; onEndEdit.Invoke(text); } }
+        public void ForceLabelUpdate() { Refresh(); }
+        public void MoveTextEnd(bool shift) { caretPosition = text.Length; }
+        public void MoveTextStart(bool shift) { caretPosition = 0; }
+
+        public override void OnSelect(BaseEventData eventData) { ActivateInputField(); }
+        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
+    }
+}

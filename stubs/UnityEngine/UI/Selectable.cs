@@ -1,0 +1,138 @@
+// Part of the stand-in engine for running the game's scripts headless (not Unity).
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor;
+        public Color highlightedColor;
+        public Color pressedColor;
+        public Color selectedColor;
+        public Color disabledColor;
+        public float colorMultiplier;
+        public float fadeDuration;
+
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            normalColor = new Color(1f, 1f, 1f, 1f),
+            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
+            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
+            colorMultiplier = 1f,
+            fadeDuration = 0.1f,
+        };
+    }
+
+    [Serializable]
+    public class SpriteState
+    {
+        public Sprite highlightedSprite;
+        public Sprite pressedSprite;
+        public Sprite selectedSprite;
+        public Sprite disabledSprite;
+    }
+
+    /// <summary>
+    /// Base of interactive controls: interactable flag, target graphic (the Graphic on the same object
+    /// when none is set, as Unity's Awake does). IsInteractable also honours parent CanvasGroups.
+    /// </summary>
+    public class Selectable : UIBehaviour
+    {
+        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
+
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private Graphic m_TargetGraphic;
+
+        public Transition transition = Transition.ColorTint;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public SpriteState spriteState = new SpriteState();
+
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        public Graphic targetGraphic
+        {
+            get
+            {
+                if (m_TargetGraphic == null && this != null) m_TargetGraphic = GetComponent<Graphic>();
+                return m_TargetGraphic;
+            }
+            set { m_TargetGraphic = value; }
+        }
+
+        public Image image
+        {
+            get { return targetGraphic as Image; }
+            set { m_TargetGraphic = value; }
+        }
+
+        public Animator animator => GetComponent<Animator>();
+
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled)
+                {
+                    if (!g.interactable) return false;
+                    if (g.ignoreParentGroups) break;
+                }
+            }
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            EventSystem es = EventSystem.current;
+            if (es != null && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+
+    /// <summary>
+    /// Button: onClick holds the inspector-wired (persistent) calls and runtime listeners. Press()
+    /// (and OnPointerClick) invoke it only when the button is active and interactable, as a real tap
+    /// would. Button does not implement IPointerClickHandler here, so a host that invokes onClick and
+    /// the object's IPointerClickHandlers does not click twice.
+    /// </summary>
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : Events.UnityEvent { }
+
+        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); }
+            set { m_OnClick = value; }
+        }
+
+        /// <summary>A tap: invokes onClick when the button is active and interactable; returns whether it did.</summary>
+        public bool Press()
+        {
+            if (!IsActive() || !IsInteractable()) return false;
+            onClick.Invoke();
+            return true;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+    }
+}

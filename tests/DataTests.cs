@@ -1,0 +1,100 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Player data the jobs keep: a piece of equipment lives in the bag as its save string, the skill
+/// book turns gathered material into a star, and a disciple is recruited and sent on a mission.
+/// </summary>
+public class DataTests
+{
+    /// <summary>
+    /// A new player through the opening and the map to the main screen, where the battle runs.
+    /// </summary>
+    static void ReachMain()
+    {
+        TestGame.Build(TestGame.NewSave());
+        Assert.True(TestGame.RunUntil(() =>
+        {
+            UI_OP op = MonoSinglton<UIMgr>.Instance.FindUI<UI_OP>("UI_OP");
+            if (op != null && op.MaskButton.interactable)
+                EngineHost.Click(op.MaskButton.gameObject);
+            return MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main") != null;
+        }, 30));
+        EngineHost.Frame();
+    }
+
+    [Fact]
+    public void EquipmentKeepsQualityLevelAndLockThroughItsSaveString()
+    {
+        EngineHost.Reset();
+        new GameObject("GameConfigMgr").AddComponent<GameConfigMgr>();
+
+        PlayerEquipment equipment = new PlayerEquipment("Equip_Sword", QualityLevel.Purple, 3);
+        // An unlocked piece has three fields; the free treasure marks a claimed entry with a fourth.
+        Assert.Equal(3, equipment.ToSaveString().Split(',').Length);
+        equipment.setLock(true);
+
+        PlayerEquipment loaded = new PlayerEquipment(equipment.ToSaveString());
+        Assert.Equal(QualityLevel.Purple, loaded.qualityLevel);
+        Assert.Equal(3, loaded.equipmentLevel);
+        Assert.True(loaded.isLock);
+        Assert.Equal(equipment.ToSaveString(), loaded.ToSaveString());
+        Assert.Equal(equipment.levelSetup.equipmentEffects[0].effectParams[0], loaded.levelSetup.equipmentEffects[0].effectParams[0]);
+
+        Assert.False(new PlayerEquipment(new PlayerEquipment("Equip_Sword", QualityLevel.Green, 1).ToSaveString() + ",1").isLock);
+    }
+
+    [Fact]
+    public void SkillBookRaisesAStarWithGainedMaterial()
+    {
+        ReachMain();
+        SkillGroup group = MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.A);
+        int star = group.GetStarLevel(0);
+        int needMat = group.GetNextNeedMat(0);
+
+        // Rewards add material the way UI_Reward and the sign-in do.
+        group.GainMat(0, needMat);
+        UI_SkillDetail detail = MonoSinglton<UIMgr>.Instance.OpenUI<UI_SkillDetail>("UI_SkillDetail");
+        detail.SetSkillInfo(SkillGroupData.GroupType.A, 0);
+        EngineHost.Frame();
+        Assert.True(detail.levelUpButton.interactable);
+
+        EngineHost.Click(detail.levelUpButton.gameObject);
+        Assert.Equal(star + 1, group.GetStarLevel(0));
+        Assert.Equal(0, group.GetCurMat(0));
+        Assert.False(detail.levelUpButton.interactable);
+    }
+
+    [Fact]
+    public void DiscipleIsRecruitedThenSentOnAMission()
+    {
+        ReachMain();
+        SchoolSavaData school = MonoSinglton<GameManager>.Instance.GetAdditionData().schoolData;
+        DiscipleStaticData disciple = MonoSinglton<SchoolManager>.Instance.data.disciple[1];
+        Assert.Equal((int)DiscipleState.NULL, school.discipleSavaData[1].state);
+        school.totalExp = disciple.recruitExp;
+
+        UI_SchoolMain schoolMain = MonoSinglton<UIMgr>.Instance.OpenUI<UI_SchoolMain>("");
+        EngineHost.Frame();
+        Transform cards = schoolMain.disciplePanel.GetComponentInChildren<ScrollRect>().content;
+        EngineHost.Click(cards.GetChild(1).Find("Recruit_btn").gameObject);
+        Assert.Equal((int)DiscipleState.CANCHOOSE, school.discipleSavaData[1].state);
+
+        // The first mission of a new save takes one disciple; send the recruited one.
+        EngineHost.Click(schoolMain.task_btn.gameObject);
+        Transform missions = schoolMain.missionPanel.GetComponentInChildren<ScrollRect>().content;
+        EngineHost.Click(missions.GetChild(0).Find("Dispatch_btn").gameObject);
+        EngineHost.Frame();
+        UI_ChooseDisciple choose = schoolMain.GetComponentInChildren<UI_ChooseDisciple>();
+        Transform freeDisciples = choose.GetComponentInChildren<ScrollRect>().content;
+        Button recruited = freeDisciples.GetComponentsInChildren<Button>()
+            .First(item => item.transform.parent == freeDisciples && item.transform.Find("Name_txt").GetComponent<Text>().text == disciple.name);
+        EngineHost.Click(recruited.gameObject);
+        EngineHost.Click(choose.begin_btn.gameObject);
+
+        Assert.Equal(2, school.discipleSavaData[1].state);
+        Assert.Equal(new[] { 1 }, school.eachMissionInfo[0].discipleIndexList);
+    }
+}
