@@ -6,8 +6,8 @@
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 PORT="${TIME_SERVER_PORT:-18080}"
-dotnet build "$ROOT/start/Start.csproj" -nologo -v q >&2
-dotnet build "$ROOT/stubs/TimeServer/TimeServer.csproj" -nologo -v q >&2
+dotnet build "$ROOT/start/Start.csproj" -nologo -v q -clp:NoSummary >&2
+dotnet build "$ROOT/stubs/TimeServer/TimeServer.csproj" -nologo -v q -clp:NoSummary >&2
 dotnet "$ROOT/stubs/TimeServer/bin/Debug/net10.0/TimeServer.dll" "$PORT" >/dev/null &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT

@@ -66,8 +66,7 @@ public class TreasureInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Whether the box can be opened now without yuanbao: an ad (or the free first open) is left
-    /// and no wait is running.
+    /// Whether the box can be opened now with an ad: one is left and no wait is running.
     /// </summary>
     public bool CanOpenFree()
     {
@@ -81,14 +80,6 @@ public class TreasureInfo : MonoBehaviour
             default:
                 return false;
         }
-    }
-
-    /// <summary>
-    /// The first open of a free-then-watch box each day needs no ad.
-    /// </summary>
-    public bool IsFreeOpen()
-    {
-        return treasureData.awardMethod == TreasureData.AwardType.FreeTHENWatch && playerData.BoxAdCount[treasureData.boxId] == 0;
     }
 
     public void Refresh()
@@ -106,7 +97,7 @@ public class TreasureInfo : MonoBehaviour
         }
         else if (canOpenFree)
         {
-            stateText.text = IsFreeOpen() ? "免费领取" : string.Format("观看广告({0}/{1})", GetRestCount(), treasureData.adCount);
+            stateText.text = string.Format("观看广告({0}/{1})", GetRestCount(), treasureData.adCount);
             btnBuy.interactable = true;
         }
         else if (GetRestCount() <= 0)

@@ -12,8 +12,13 @@ public class UIBase : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Hides the screen. Screens also call it directly to close themselves (a back button), so
+    /// hiding is its part; UIMgr.CloseUI calls it and then hides or destroys the screen too.
+    /// </summary>
     public virtual void OnDisview()
     {
+        gameObject.SetActive(false);
     }
 
     /// <summary>

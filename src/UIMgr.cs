@@ -36,14 +36,22 @@ public class UIMgr : MonoSinglton<UIMgr>
     }
 
     /// <summary>
-    /// The last opened screen that is still open, or null when none is.
+    /// The last opened screen that is still open and shown, or null when none is. A screen that
+    /// hid itself (OnDisview called by its own back button) is passed over.
     /// </summary>
     public UIBase TopUI
     {
         get
         {
             openUIs.RemoveAll(ui => ui == null);
-            return openUIs.Count > 0 ? openUIs[openUIs.Count - 1] : null;
+            for (int i = openUIs.Count - 1; i >= 0; i--)
+            {
+                if (openUIs[i].gameObject.activeSelf)
+                {
+                    return openUIs[i];
+                }
+            }
+            return null;
         }
     }
 

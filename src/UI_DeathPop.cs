@@ -57,22 +57,23 @@ public class UI_DeathPop : UIBase
         
         
         // These child buttons are not cleared in OnDisview, so their old listeners are removed
-        // here before adding new ones.
-        GridLayoutGroup.transform.GetChild(3).GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-        GridLayoutGroup.transform.GetChild(4).GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-        GridLayoutGroup.transform.GetChild(5).GetComponentInChildren<Button>().onClick.RemoveAllListeners();
+        // here before adding new ones. The children may have just been hidden above, so the
+        // search includes inactive objects.
+        GridLayoutGroup.transform.GetChild(3).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
+        GridLayoutGroup.transform.GetChild(4).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
+        GridLayoutGroup.transform.GetChild(5).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
         
-        GridLayoutGroup.transform.GetChild(3).GetComponentInChildren<Button>().onClick.AddListener(() =>
+        GridLayoutGroup.transform.GetChild(3).GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             MonoSinglton<UIMgr>.Instance.OpenUI<UI_Acupoints>("UI_Acupoints");
             MonoSinglton<UIMgr>.Instance.CloseUI(Identity);
         });
-        GridLayoutGroup.transform.GetChild(4).GetComponentInChildren<Button>().onClick.AddListener(() =>
+        GridLayoutGroup.transform.GetChild(4).GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             MonoSinglton<UIMgr>.Instance.OpenUI<UI_Pack>("UI_Pack");
             MonoSinglton<UIMgr>.Instance.CloseUI(Identity);
         });
-        GridLayoutGroup.transform.GetChild(5).GetComponentInChildren<Button>().onClick.AddListener(() =>
+        GridLayoutGroup.transform.GetChild(5).GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             MonoSinglton<UIMgr>.Instance.OpenUI<UI_ChallengeManager>("UI_ChallengeManager");
             MonoSinglton<UIMgr>.Instance.CloseUI(Identity);

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 /// <summary>
 /// 商店
 /// Lists the boxes of the shop (every TreasureInfo under the screen, e.g. the 50-yuanbao ad box,
-/// the free box and the 至尊 box) and the free equipment of the day. A box is opened with an ad, for
-/// free, or for yuanbao, as its TreasureData says; a yuanbao box pays awardCount yuanbao, the others
+/// the free box and the 至尊 box) and the free equipment of the day. A box is opened with an ad or
+/// for yuanbao, as its TreasureData says; a yuanbao box pays awardCount yuanbao, the others
 /// open UI_Reward with their AwardConfig.
 /// </summary>
 public class UI_Treasure : UIBase
@@ -104,12 +104,6 @@ public class UI_Treasure : UIBase
         {
             return;
         }
-        if (info.IsFreeOpen())
-        {
-            CountOpen(info);
-            OpenBox(info);
-            return;
-        }
         if (!GDTAD.couldShow())
         {
             UI_Tips.ShowTips("广告正在准备中，请稍后...");
@@ -129,7 +123,7 @@ public class UI_Treasure : UIBase
     }
 
     /// <summary>
-    /// Counts one ad (or free) open. An ad box starts its wait now; a watch-then-cost box starts
+    /// Counts one ad open. An ad box starts its wait now; a watch-then-cost box starts
     /// its interval at the first ad, and GameManager.ResetBox gives the ads back when it ends.
     /// </summary>
     private void CountOpen(TreasureInfo info)

@@ -34,9 +34,9 @@ namespace Start
             GameObject ui = Inactive("UI");
             ui.layer = 5;
             ui.AddComponent<Canvas>();
-            ui.AddComponent<CanvasScaler>();
-            UIMgr uiMgr = ui.AddComponent<UIMgr>();
-            uiMgr.UIRoot = ui;
+            // Matched by height; UI_SchoolMain switches to width while it is open and back to 1.
+            ui.AddComponent<CanvasScaler>().matchWidthOrHeight = 1;
+            ui.AddComponent<UIMgr>();
             EngineHost.Fill(ui);
             ui.SetActive(true);
 

@@ -30,7 +30,7 @@ public class ConfigTests
 
             Assert.NotNull(config.gameConfig);
             Assert.Contains("Config  Awake", log);
-            Assert.DoesNotContain(log, line => line.StartsWith("Error"));
+            Assert.False(log.Any(line => line.StartsWith("Error") || line.StartsWith("Warning")), string.Join("\n", log));
             Assert.False(config.gameConfig.ShowMode);
             Assert.False(config.gameConfig.isOpenDebugConsole);
         }

@@ -83,6 +83,9 @@ public class DataTests
         Assert.Equal((int)DiscipleState.CANCHOOSE, school.discipleSavaData[1].state);
 
         // The first mission of a new save takes one disciple; send the recruited one.
+        // OnTaskButtonDown refreshes the list before it shows the hidden panel, and a hidden panel
+        // yields no ScrollRect, so the panel is shown first.
+        schoolMain.missionPanel.SetActive(true);
         EngineHost.Click(schoolMain.task_btn.gameObject);
         Transform missions = schoolMain.missionPanel.GetComponentInChildren<ScrollRect>().content;
         EngineHost.Click(missions.GetChild(0).Find("Dispatch_btn").gameObject);
@@ -95,6 +98,14 @@ public class DataTests
         EngineHost.Click(choose.begin_btn.gameObject);
 
         Assert.Equal(2, school.discipleSavaData[1].state);
+        Assert.Equal(new[] { 1 }, school.eachMissionInfo[0].discipleIndexList);
+
+        // The school is part of the addition save and comes back from it with the mission under way
+        // (while the opening guide runs, GameManager itself does not write the save).
+        Singlton<SaveDataMgr>.Instance.SavePlayerData(MonoSinglton<GameManager>.Instance.GetAdditionData());
+        school = Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>().schoolData;
+        Assert.Equal(2, school.discipleSavaData[1].state);
+        Assert.True(school.eachMissionInfo[0].isTask);
         Assert.Equal(new[] { 1 }, school.eachMissionInfo[0].discipleIndexList);
     }
 }

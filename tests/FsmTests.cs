@@ -74,8 +74,8 @@ public class FsmTests
     }
 
     /// <summary>
-    /// Runs the game's own scene (the start program's) on a fresh save from the main screen, with
-    /// the opening skipped, until a battle round has been fought.
+    /// State changes of both fighters ("From>To"), and whether a fighter lost health while the
+    /// other was in a skill state.
     /// </summary>
     class BattleRecord
     {
@@ -83,6 +83,10 @@ public class FsmTests
         public bool damagedBySkill;
     }
 
+    /// <summary>
+    /// Runs the start program's scene on a fresh save, opening on the main screen with one skill
+    /// piece equipped, and watches the level-1 battle.
+    /// </summary>
     static BattleRecord RunBattle(float seconds)
     {
         EngineHost.Reset();
@@ -91,6 +95,7 @@ public class FsmTests
         EngineHost.SavePath = save;
         Start.Scene.Build();
         MonoSinglton<GameManager>.Instance.GetPlayerData().opLoaded = 1;
+        MonoSinglton<GameManager>.Instance.GetPlayerData().equipSkills[0] = "A,1";
 
         var record = new BattleRecord();
         var lastState = new Dictionary<CControler, string>();
@@ -136,14 +141,14 @@ public class FsmTests
     [Fact]
     public void SkillStateSwitchesToIdleWhenItsSequenceEnds()
     {
-        BattleRecord record = RunBattle(40);
+        BattleRecord record = RunBattle(20);
         Assert.Contains(record.transitions, t => IsAttackState(t.Split('>')[0]) && t.EndsWith(">IdleState"));
     }
 
     [Fact]
     public void FighterTakesDamageFromTheOthersSkill()
     {
-        BattleRecord record = RunBattle(40);
+        BattleRecord record = RunBattle(20);
         Assert.True(record.damagedBySkill, string.Join(" ", record.transitions));
     }
 }

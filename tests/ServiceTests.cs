@@ -15,12 +15,13 @@ public class ServiceTests
         TestGame.Build(TestGame.NewSave());
         GameManager game = MonoSinglton<GameManager>.Instance;
         game.GetPlayerData().opLoaded = 1;
-        EngineHost.Frame();
+        EngineHost.Run(0.1f);
         UI_Main main = MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main");
         int ads = game.GetAdditionData().watchAdCount;
         Assert.True(game.GetAutoMergeRestTime() < 0.5f);
 
-        EngineHost.Click(main.AutoMergeButton.gameObject);
+        // The button's own handler (it is hidden on the first levels while the guide runs).
+        main.AutoMergeButton.onClick.Invoke();
         Assert.True(GDTAD.playing);
         EngineHost.Run(2);
 
@@ -32,7 +33,7 @@ public class ServiceTests
     [Fact]
     public void NetworkTimeFromTheLocalServerResetsTheDayOfAnOlderSave()
     {
-        TestGame.Build(TestGame.NewSave());
+        TestGame.Build(TestGame.NewSave(), true);
         GameManager game = MonoSinglton<GameManager>.Instance;
         DateTime serverNow = DateTime.UtcNow.AddHours(8);
         game.GetPlayerData().dayOfYear = Math.Max(serverNow.DayOfYear - 2, 0);

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -13,10 +11,10 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void NewPlayerReachesMainWinsLevelsAndComesBackToThem()
+    public void NewPlayerReachesMainWinsALevelAndComesBackToIt()
     {
         string save = TestGame.NewSave();
-        TestGame.Build(save);
+        TestGame.Build(save, true);
         EngineHost.Frame();
         Assert.IsType<UI_OP>(TestGame.Top);
 
@@ -26,35 +24,52 @@ public class StartTests
             if (op != null && op.MaskButton.interactable)
                 EngineHost.Click(op.MaskButton.gameObject);
             return TestGame.Top is UI_Map;
-        }, 30));
-        Assert.True(TestGame.RunUntil(() => MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main") != null, 5));
+        }, 20));
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Guide1, 5));
 
-        TestGame.PassGuides(60);
-        int level = MonoSinglton<GameManager>.Instance.GetPlayerData().maxPassedSceneLevel;
-        Assert.True(level > 1, "level " + level);
+        PlayFirstGuide();
+        GameManager.PlayerSaveData player = MonoSinglton<GameManager>.Instance.GetPlayerData();
+        Assert.True(TestGame.RunUntil(() => player.maxPassedSceneLevel > 1, 60));
 
         EngineHost.Quit();
-        TestGame.Build(save);
+        TestGame.Build(save, true);
         EngineHost.Frame();
-        Assert.IsType<UI_Main>(TestGame.Top);
-        Assert.Equal(level, MonoSinglton<GameManager>.Instance.GetPlayerData().maxPassedSceneLevel);
+        // The returning player skips the opening; the level's own guide may open over the main screen.
+        Assert.NotNull(MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main"));
+        Assert.Null(MonoSinglton<UIMgr>.Instance.FindUI<UI_OP>("UI_OP"));
+        Assert.Equal(player.currentSceneLevel, MonoSinglton<GameManager>.Instance.GetPlayerData().currentSceneLevel);
+    }
+
+    /// <summary>
+    /// The first tutorial as the player does it: four pieces bought, merged up to level 3, and the
+    /// level 3 piece dragged onto the first equip slot, which starts the battle.
+    /// </summary>
+    static void PlayFirstGuide()
+    {
+        UI_Main main = MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main");
+        UI_Guide1 guide = MonoSinglton<UIMgr>.Instance.FindUI<UI_Guide1>("UI_Guide1");
+        for (int i = 0; i < 4; i++)
+        {
+            EngineHost.Click(guide.buyButton.gameObject);
+            EngineHost.Run(0.5f);
+        }
+        foreach (int[] move in new[] { new[] { 0, 1 }, new[] { 2, 3 }, new[] { 1, 3 } })
+        {
+            EngineHost.Drag(main.ui_Shortage.shortageSkills[move[0]].gameObject, main.ui_Shortage.shortageSkills[move[1]].gameObject);
+            EngineHost.Run(1);
+        }
+        EngineHost.Drag(main.ui_Shortage.shortageSkills[3].gameObject, main.ui_Equipement.equipSlots[0].gameObject);
     }
 }
 
 /// <summary>
-/// A fresh engine with the start's scene on its own save folder. The local time server runs for
-/// the whole test process, and http_proxy points the game's time request at it before any request.
+/// A fresh engine with the start's scene on its own save folder. The game's network time request
+/// goes through http_proxy: to the local time server when a test asks for network time, otherwise
+/// to a closed port, so the request fails as without a network and no test reaches the internet.
 /// </summary>
 static class TestGame
 {
     static TimeServer.Server timeServer;
-
-    [ModuleInitializer]
-    internal static void StartTimeServer()
-    {
-        timeServer = TimeServer.Server.Start(0);
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + timeServer.Port);
-    }
 
     public static string NewSave()
     {
@@ -64,8 +79,11 @@ static class TestGame
     /// <summary>
     /// Builds the scene; the Awakes have run (the save is loaded), the first frame has not.
     /// </summary>
-    public static void Build(string save)
+    public static void Build(string save, bool networkTime = false)
     {
+        if (networkTime && timeServer == null)
+            timeServer = TimeServer.Server.Start(0);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + (networkTime ? timeServer.Port : 9));
         EngineHost.Reset();
         EngineHost.SavePath = save;
         GDTAD.playing = false;
@@ -79,26 +97,18 @@ static class TestGame
     }
 
     /// <summary>
-    /// Runs frames until done, at most the given real seconds (network replies take real time).
+    /// Runs frames until done, at most the given game seconds; each frame also gives a network
+    /// reply a millisecond of real time.
     /// </summary>
     public static bool RunUntil(Func<bool> done, float seconds)
     {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!done())
+        for (int frame = 0; frame < seconds * 60; frame++)
         {
-            if (clock.Elapsed.TotalSeconds > seconds)
-                return false;
+            if (done())
+                return true;
             EngineHost.Frame();
+            Thread.Sleep(1);
         }
-        return true;
-    }
-
-    /// <summary>
-    /// Runs the game for the given seconds with the tutorials done by hand: the guide screens the
-    /// levels open are finished through the game's own guide manager.
-    /// </summary>
-    public static void PassGuides(float seconds)
-    {
-        EngineHost.Run(seconds);
+        return done();
     }
 }

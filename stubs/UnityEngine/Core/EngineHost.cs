@@ -74,9 +74,12 @@ namespace UnityEngine
         public static void Pause(bool paused) { SceneGraph.Broadcast("OnApplicationPause", paused); }
 
         /// <summary>Destroys every object (without messages) and clears the engine's static state: time, scene,
-        /// coroutines, invokes, loaded resources, PlayerPrefs cache. ResourcesRoot, SavePath and Log stay.</summary>
+        /// coroutines, invokes, loaded resources, PlayerPrefs cache; ResourcesRoot and SavePath go back to their
+        /// defaults (set them after Reset). Log stays.</summary>
         public static void Reset()
         {
+            resourcesRoot = null;
+            savePath = null;
             Scheduler.Reset();
             SceneGraph.Clear();
             Resources.ClearCache();
@@ -149,7 +152,21 @@ namespace UnityEngine
         internal static void ReportException(Exception e)
         {
             ExceptionCount++;
-            Write("Exception: " + e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+            Write("Exception: " + e.GetType().Name + ": " + e.Message + Environment.NewLine + GameFrames(e.StackTrace));
+        }
+
+        /// <summary>The stack trace without the reflection frames of the engine's message calls.</summary>
+        static string GameFrames(string stackTrace)
+        {
+            if (stackTrace == null) return "";
+            List<string> kept = new List<string>();
+            foreach (string line in stackTrace.Split('\n'))
+            {
+                string trimmed = line.TrimStart();
+                if (trimmed.StartsWith("at System.Reflection.") || trimmed.StartsWith("at InvokeStub_")) continue;
+                kept.Add(line.TrimEnd('\r'));
+            }
+            return string.Join(Environment.NewLine, kept);
         }
     }
 }

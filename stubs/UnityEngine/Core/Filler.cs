@@ -44,7 +44,27 @@ namespace UnityEngine
         {
             if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return false;
             if (t.IsGenericTypeDefinition || t.ContainsGenericParameters) return false;
-            return !t.IsAbstract || SerializedFields.IsEngineType(t);
+            if (SerializedFields.IsEngineType(t)) return true;
+            return !t.IsAbstract && !IsSingleton(t);
+        }
+
+        /// <summary>A project type with a static member of its own type (an Instance): a scene singleton, which a
+        /// blank part must not duplicate (a prefab cannot reference it, so the field stays null as in Unity).</summary>
+        static bool IsSingleton(Type t)
+        {
+            const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+            for (Type b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
+            {
+                foreach (PropertyInfo p in b.GetProperties(Statics | BindingFlags.DeclaredOnly))
+                {
+                    if (p.PropertyType == t) return true;
+                }
+                foreach (FieldInfo f in b.GetFields(Statics | BindingFlags.DeclaredOnly))
+                {
+                    if (f.FieldType == t) return true;
+                }
+            }
+            return false;
         }
 
         static GameObject NewChild(GameObject parent, string name)

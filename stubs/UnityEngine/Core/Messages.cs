@@ -12,6 +12,17 @@ namespace UnityEngine
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<MethodInfo, ParameterInfo[]> parameters = new Dictionary<MethodInfo, ParameterInfo[]>();
+        static readonly object[] NoArgs = new object[0];
+
+        static ParameterInfo[] Parameters(MethodInfo m)
+        {
+            lock (parameters)
+            {
+                if (!parameters.TryGetValue(m, out ParameterInfo[] ps)) parameters[m] = ps = m.GetParameters();
+                return ps;
+            }
+        }
 
         /// <summary>The most derived method of that name taking no parameters, or one parameter (or all optional).</summary>
         internal static MethodInfo Find(Type type, string name)
@@ -53,7 +64,7 @@ namespace UnityEngine
         {
             MethodInfo m = Find(c.GetType(), name);
             if (m == null) return null;
-            ParameterInfo[] ps = m.GetParameters();
+            ParameterInfo[] ps = Parameters(m);
             if (arg == null && ps.Length > 0 && !ps[0].IsOptional) return null;
             if (arg != null && ps.Length == 0) return null;
             return Invoke(c, m, arg, true);
@@ -73,8 +84,8 @@ namespace UnityEngine
 
         internal static object Invoke(object target, MethodInfo m, object arg, bool logExceptions)
         {
-            ParameterInfo[] ps = m.GetParameters();
-            object[] args = new object[ps.Length];
+            ParameterInfo[] ps = Parameters(m);
+            object[] args = ps.Length == 0 ? NoArgs : new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
             {
                 if (i == 0 && arg != null) args[i] = arg;

@@ -9,6 +9,8 @@ namespace UnityEngine
     internal static class TypeFinder
     {
         static readonly Dictionary<string, Type> cache = new Dictionary<string, Type>();
+        /// <summary>Names not found, with the number of loaded assemblies then (looked up again when more load).</summary>
+        static readonly Dictionary<string, int> missing = new Dictionary<string, int>();
 
         static bool IsSystem(Assembly a)
         {
@@ -21,14 +23,16 @@ namespace UnityEngine
         internal static Type Find(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
+            Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
             lock (cache)
             {
                 if (cache.TryGetValue(name, out Type cached)) return cached;
+                if (missing.TryGetValue(name, out int count) && count == loaded.Length) return null;
             }
             Type found = null;
             Assembly engine = typeof(Object).Assembly;
             List<Assembly> assemblies = new List<Assembly>();
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly a in loaded)
             {
                 if (a != engine && !a.IsDynamic && !IsSystem(a)) assemblies.Add(a);
             }
@@ -52,9 +56,10 @@ namespace UnityEngine
                     if (found != null) break;
                 }
             }
-            if (found != null)
+            lock (cache)
             {
-                lock (cache) cache[name] = found;
+                if (found != null) cache[name] = found;
+                else missing[name] = loaded.Length;
             }
             return found;
         }
