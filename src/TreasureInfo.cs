@@ -50,7 +50,7 @@ public class TreasureInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Whether the next open is paid with yuanbao rather than an ad or for free.
+    /// Whether the next open is paid with yuanbao rather than with an ad.
     /// </summary>
     public bool IsCostOpen()
     {
@@ -68,12 +68,11 @@ public class TreasureInfo : MonoBehaviour
     /// <summary>
     /// Whether the box can be opened now with an ad: one is left and no wait is running.
     /// </summary>
-    public bool CanOpenFree()
+    public bool CanWatchAD()
     {
         switch (treasureData.awardMethod)
         {
             case TreasureData.AwardType.WATCHAD:
-            case TreasureData.AwardType.FreeTHENWatch:
                 return GetRestCount() > 0 && GetRestTime() < 0.5f;
             case TreasureData.AwardType.WATCHTHENCOST:
                 return GetRestCount() > 0;
@@ -88,14 +87,14 @@ public class TreasureInfo : MonoBehaviour
         descText.text = treasureData.desc;
         icon.sprite = treasureData.iconPath;
 
-        bool canOpenFree = CanOpenFree();
-        redPoint.SetActive(canOpenFree);
+        bool canWatchAD = CanWatchAD();
+        redPoint.SetActive(canWatchAD);
         if (IsCostOpen())
         {
             stateText.text = string.Format("{0}元宝", treasureData.costCount);
             btnBuy.interactable = true;
         }
-        else if (canOpenFree)
+        else if (canWatchAD)
         {
             stateText.text = string.Format("观看广告({0}/{1})", GetRestCount(), treasureData.adCount);
             btnBuy.interactable = true;

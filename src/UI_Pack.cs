@@ -244,7 +244,9 @@ public class UI_Pack : UIBase
             MonoSinglton<GameManager>.Instance.Save();
         }
         btnDestroy.gameObject.SetActive(addition.hasUnLockDestroy);
-        btnSort.GetComponentInChildren<Text>().text = addition.SortType == SortType.SortByEquip ? "按装备排序" : "按品质排序";
+        // includeInactive: UI_Main.CheckEquipMeetLvUp and GainEquipMat refresh the pack while it is
+        // closed (hidden), where a plain GetComponentInChildren finds no Text.
+        btnSort.GetComponentInChildren<Text>(true).text = addition.SortType == SortType.SortByEquip ? "按装备排序" : "按品质排序";
         foreach (var ei in PackGroup.GetComponentsInChildren<EquipItem>())
         {
             MonoSinglton<ObjPool>.Instance.Push("EquipItem", ei.gameObject);

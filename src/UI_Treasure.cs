@@ -100,7 +100,7 @@ public class UI_Treasure : UIBase
             OpenBox(info);
             return;
         }
-        if (!info.CanOpenFree())
+        if (!info.CanWatchAD())
         {
             return;
         }

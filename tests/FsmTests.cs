@@ -129,6 +129,7 @@ public class FsmTests
                 lastHealth[fighter] = health;
             }
         }
+        Directory.Delete(save, true);
         return record;
     }
 

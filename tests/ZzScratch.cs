@@ -18,14 +18,14 @@ public class ZzScratch
         var pd = GameManager.Instance.GetPlayerData();
         pd.equipSkills[0]="A,6"; pd.equipSkills[1]="B,6"; pd.equipSkills[2]="A,6"; pd.equipSkills[3]="A,6"; pd.equipSkills[4]="B,6";
         GuideManager.Instance.NextGuide(GuideManager.GuideState.Guide12);
-        pd.maxPassedSceneLevel = 45;
+        pd.maxPassedSceneLevel = 45; foreach (var g in Enum.GetNames(typeof(GuideManager.ConditionGuideState))) GameManager.Instance.GetAdditionData().conditionGuideState.Add(g);
         EngineHost.Run(15f);
         foreach (var name in new[]{"BossBox_1","BossBox_2","BossBox_3","FreeAward_Guide","ChallengeBox_1","TreasureBox_Free","TreasureBox_Max"}) {
             log.Add("== reward " + name);
             var r = UIMgr.Instance.OpenUI<UI_Reward>("UI_Reward");
             bool done = false;
             r.ShowReward(GameConfigMgr.Instance.FindAwardConfig(name), () => done = true);
-            for (int k = 0; k < 20 && !done; k++) { EngineHost.Run(1f); if (r.btnGet.gameObject.activeInHierarchy) EngineHost.Click(r.btnGet.gameObject); }
+            for (int k = 0; k < 20 && !done; k++) { EngineHost.Run(1f); if (r.btnGet.gameObject.activeInHierarchy) { try { EngineHost.Click(r.btnGet.gameObject); } catch (Exception e) { log.Add("THROW " + e.GetType().Name + " " + e.StackTrace.Split(new[]{"\n"}, StringSplitOptions.None)[0]); done = true; } } }
             log.Add("== done " + done + " buyMat=" + pd.buyMat + " iron=" + GameManager.Instance.GetAdditionData().equipMat);
         }
         log.Add("== challenge");
@@ -40,7 +40,7 @@ public class ZzScratch
             var skills = mode.storageSkillGroup.GetComponentsInChildren<UI_Skill>();
             log.Add("== challenge skills " + skills.Length);
             for (int i = 0; i < Math.Min(3, skills.Length); i++) EngineHost.Drag(skills[i].gameObject, mode.equipSkillGroup.transform.GetChild(i).gameObject);
-            mode.BeginBattle();
+            try { mode.BeginBattle(); } catch (Exception e) { log.Add("THROW " + e); }
             for (int k = 0; k < 120; k++) { EngineHost.Run(1f); if (UIMgr.Instance.TopUI is UI_ChallengeWin || UIMgr.Instance.TopUI is UI_ChallengeLose) break; }
             log.Add("== challenge end top=" + UIMgr.Instance.TopUI?.Identity + " t");
         }

@@ -1,0 +1,252 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The reward jobs run through the start's scene and the buttons' own listeners: the ginseng box,
+/// offline earnings, a boss chest, the daily reset with the sign-in, the daily missions with an
+/// activity chest, the sound switches and the shop. Each test starts from a save of a player at
+/// level 30 past the tutorials, written by the game's own save code.
+/// </summary>
+public class RewardJobTests
+{
+    static GameManager Game
+    {
+        get { return MonoSinglton<GameManager>.Instance; }
+    }
+
+    static GameManager.PlayerSaveData Player
+    {
+        get { return Game.GetPlayerData(); }
+    }
+
+    static GameConfig Config
+    {
+        get { return MonoSinglton<GameConfigMgr>.Instance.gameConfig; }
+    }
+
+    static T Screen<T>(string name) where T : UIBase
+    {
+        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
+    }
+
+    /// <summary>
+    /// Writes the save (level 30, five level 5 pieces equipped, buy level 20, tutorials and condition guides done, today's
+    /// sign-in taken, then the change) and starts the game on it; the first second has run.
+    /// </summary>
+    static string Start(Action change = null, bool networkTime = false)
+    {
+        string save = TestGame.NewSave();
+        TestGame.Build(save);
+        Player.opLoaded = 1;
+        Player.maxPassedSceneLevel = 30;
+        Player.currentSceneLevel = 30;
+        Player.buyLevel = 20;
+        Player.curGuideState = (int)GuideManager.GuideState.Max;
+        Player.canGetSignReward = false;
+        Player.equipSkills = Enumerable.Repeat("A,5", 5).ToList();
+        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
+        change?.Invoke();
+        Game.Save();
+        Singlton<SaveDataMgr>.Instance.SavePlayerData(Game.GetFixSaveDataPart1());
+        TestGame.Build(save, networkTime);
+        EngineHost.Run(1);
+        return save;
+    }
+
+    static void Tap(Component button)
+    {
+        Assert.True(EngineHost.Click(button.gameObject), button.name);
+        EngineHost.Frame();
+    }
+
+    static string SecondsAgo(double seconds)
+    {
+        return UnbiasedTime.Instance.Now().AddSeconds(-seconds).ToBinary().ToString();
+    }
+
+    [Fact]
+    public void GinsengBoxPaysFreeFirstThenByAd()
+    {
+        Start();
+        Config.RandomMoneyMinTime = Config.RandomMoneyMaxTime = 5;
+        double addMoney = Player.buyLevel * Config.RandomMoneyRatio;
+        UI_Main main = Screen<UI_Main>("UI_Main");
+
+        Assert.True(TestGame.RunUntil(() => Game.hasRandomMoney, 10));
+        Tap(main.RandomMoneyButton);
+        UI_RandomMoney box = Assert.IsType<UI_RandomMoney>(TestGame.Top);
+        double money = Player.GetMoney();
+        Tap(box.freeGetButton);
+        Assert.Equal(money + addMoney, Player.GetMoney());
+        Assert.False(Player.isFirstRandomMoneyBox);
+        Assert.False(Game.hasRandomMoney);
+
+        Assert.True(TestGame.RunUntil(() => Game.hasRandomMoney, 10));
+        Tap(main.RandomMoneyButton);
+        Assert.False(box.freeGetButton.gameObject.activeSelf);
+        money = Player.GetMoney();
+        Tap(box.getButton);
+        Assert.True(TestGame.RunUntil(() => Player.GetMoney() >= money + addMoney, 5));
+        Assert.True(Player.GetMoney() < money + 2 * addMoney);
+    }
+
+    [Fact]
+    public void OfflineHourPaysOnStartAndDoubleByAd()
+    {
+        Start(() => Player.lastOfflineTime = SecondsAgo(3600));
+        double offline = Player.buyLevel * Config.OfflineMoneyRatio * 3600;
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_OffLine, 3));
+        UI_OffLine popup = (UI_OffLine)TestGame.Top;
+        double money = Player.GetMoney();
+
+        Tap(popup.doubleGetButton);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Main, 5));
+        // The hour was written before the two starts, so a few seconds more may count.
+        Assert.InRange(Player.GetMoney() - money, 2 * offline, 2 * offline * 1.002);
+    }
+
+    [Fact]
+    public void OfflineTimeBelowTheMinimumPaysNothingAndAboveTheMaximumIsCapped()
+    {
+        Start();
+        Player.lastOfflineTime = SecondsAgo(Config.offlineMinTime - 10);
+        Assert.Equal(0, Game.CalculateOfflineMoney());
+        Player.lastOfflineTime = SecondsAgo(Config.offlineMaxTime * 2.0);
+        Assert.Equal(Player.buyLevel * Config.OfflineMoneyRatio * Config.offlineMaxTime, Game.CalculateOfflineMoney(), 0);
+    }
+
+    [Fact]
+    public void BossChestPaysItsDrawsAndStartsTheNextLevel()
+    {
+        Start(() =>
+        {
+            Player.currentSceneLevel = Player.maxPassedSceneLevel = 35;
+            Player.equipSkills = Enumerable.Repeat("A,20", 5).ToList();
+        });
+        AwardConfig chest = MonoSinglton<GameConfigMgr>.Instance.FindAwardConfig("BossBox_3");
+        int buyMat = Player.buyMat;
+        int iron = Game.GetAdditionData().equipMat;
+
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reward, 30));
+        UI_Reward reward = (UI_Reward)TestGame.Top;
+        Assert.True(TestGame.RunUntil(() =>
+        {
+            if (reward.WindowClick.interactable)
+                EngineHost.Click(reward.WindowClick.gameObject);
+            return reward.ResultPage.activeSelf;
+        }, 30));
+        Tap(reward.btnGet);
+
+        Assert.Equal(buyMat + chest.buyMat, Player.buyMat);
+        Assert.Equal(iron + chest.slab, Game.GetAdditionData().equipMat);
+        Assert.Equal(36, Player.currentSceneLevel);
+        Assert.IsType<UI_Main>(TestGame.Top);
+    }
+
+    [Fact]
+    public void NewDaySignInPaysTheDayOnce()
+    {
+        Start(() => Player.dayOfYear = Math.Max(DateTime.UtcNow.AddHours(8).DayOfYear - 2, 0), networkTime: true);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_SignIn, 10));
+        UI_SignIn signIn = (UI_SignIn)TestGame.Top;
+        double coin = Player.GetCoin();
+
+        Tap(signIn.getButton);
+        Assert.Equal(coin + Config.rewardInfos[0].rewardCount, Player.GetCoin());
+        Assert.Equal(1, Player.getSignRewardDay);
+
+        // A claimed day is not paid again.
+        signIn.getButton.onClick.Invoke();
+        Assert.Equal(coin + Config.rewardInfos[0].rewardCount, Player.GetCoin());
+        Assert.Equal(1, Player.getSignRewardDay);
+    }
+
+    [Fact]
+    public void PassedLevelsFinishAMissionWhosePointsOpenTheFirstActivityChest()
+    {
+        Start(() =>
+        {
+            Player.currentSceneLevel = Player.maxPassedSceneLevel = 28;
+            Player.equipSkills = Enumerable.Repeat("A,20", 5).ToList();
+            Game.GetFixSaveDataPart1().dailyMissionDatas[(int)DailyMissionType.PassLevel - 1].completeCounter = 4;
+        });
+        Assert.True(TestGame.RunUntil(() => Player.maxPassedSceneLevel > 28, 30));
+        Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
+        UI_DailyMission daily = Screen<UI_DailyMission>("UI_DailyMission");
+        UI_DailyMissionInfo row = daily.ui_DailyMissionInfoList.First(info => info.dailyMissionType == DailyMissionType.PassLevel);
+
+        Tap(row.GetButton);
+        GameManager.FixSaveDataPart1 fix = Game.GetFixSaveDataPart1();
+        Assert.True(TestGame.RunUntil(() => fix.dailyActiveCount == 20, 5));
+        // A claimed mission is not paid again.
+        Assert.False(MonoSinglton<DailyMissionManager>.Instance.GetDailyMissionReward(DailyMissionType.PassLevel));
+        Assert.Equal(20, fix.dailyActiveCount);
+
+        double coin = Player.GetCoin();
+        Tap(daily.activeRewards[0]);
+        Tap(daily.ui_ActiveReward.DoubleGetButton);
+        Assert.True(Game.GetDoubleAttackRestTime() > 0);
+        Assert.Equal(coin + MonoSinglton<GameConfigMgr>.Instance.activeRewardTable.activeRewards[0].count, Player.GetCoin());
+        Assert.Contains(0, fix.dailyActiveReward);
+    }
+
+    [Fact]
+    public void SoundSwitchesAreSavedAndAppliedAtTheNextStart()
+    {
+        string save = Start();
+        Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
+        UI_DailyMission daily = Screen<UI_DailyMission>("UI_DailyMission");
+        Tap(daily.SoundSwitch);
+        Tap(daily.BgmSwitch);
+        Tap(daily.BgmSwitch);
+
+        TestGame.Build(save);
+        Assert.True(Game.GetFixSaveDataPart1().SoundMute);
+        Assert.False(Game.GetFixSaveDataPart1().BgmMute);
+        Assert.True(MonoSinglton<SoundMgr>.Instance.isSoundMute);
+        Assert.False(MonoSinglton<SoundMgr>.Instance.isBgmMute);
+    }
+
+    [Fact]
+    public void ShopCoinBoxPaysByAdAndTheFreeEquipmentSlotGivesItsPiece()
+    {
+        Start(() => Game.RefreshFreeEquip());
+        Tap(Screen<UI_Main>("UI_Main").ShopButton);
+        UI_Treasure shop = Assert.IsType<UI_Treasure>(TestGame.Top);
+        TreasureInfo coinBox = shop.transform.Find("BG/Scroll/Viewport/Content/CoinBox").GetComponent<TreasureInfo>();
+        double coin = Player.GetCoin();
+
+        Tap(coinBox.btnBuy);
+        Assert.True(TestGame.RunUntil(() => Player.GetCoin() > coin, 5));
+        Assert.Equal(coin + coinBox.treasureData.awardCount, Player.GetCoin());
+        Assert.Equal(1, Player.BoxAdCount[coinBox.treasureData.boxId]);
+        // The next ad waits for the box's interval.
+        Assert.False(coinBox.btnBuy.interactable);
+
+        UI_Reward_Treasure slot = shop.FreeEquipGroup.GetComponentsInChildren<UI_Reward_Treasure>()[0];
+        int pieces = Game.GetAdditionData().newShortageEquipments.Count;
+        Tap(slot.ADGet);
+        Assert.True(TestGame.RunUntil(() => Game.GetAdditionData().newShortageEquipments.Count == pieces + 1, 5));
+        Assert.False(slot.ADGet.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ShopBoxPastItsDailyCountRefuses()
+    {
+        Start(() =>
+        {
+            TreasureData coinData = Config.TreasureDatas.First(data => data.earnGem);
+            Player.BoxAdCount[coinData.boxId] = coinData.adCount;
+        });
+        Tap(Screen<UI_Main>("UI_Main").ShopButton);
+        TreasureInfo coinBox = TestGame.Top.GetComponentsInChildren<TreasureInfo>().First(info => info.treasureData.earnGem);
+        double coin = Player.GetCoin();
+
+        Assert.False(EngineHost.Click(coinBox.btnBuy.gameObject));
+        EngineHost.Run(2);
+        Assert.Equal(coin, Player.GetCoin());
+        Assert.Equal(coinBox.treasureData.adCount, Player.BoxAdCount[coinBox.treasureData.boxId]);
+    }
+}
