@@ -71,6 +71,7 @@ public class RewardJobTests
     {
         Start();
         Config.RandomMoneyMinTime = Config.RandomMoneyMaxTime = 5;
+        Game.ResetRandomMoney();
         double addMoney = Player.buyLevel * Config.RandomMoneyRatio;
         UI_Main main = Screen<UI_Main>("UI_Main");
 
@@ -150,6 +151,7 @@ public class RewardJobTests
     {
         Start(() => Player.dayOfYear = Math.Max(DateTime.UtcNow.AddHours(8).DayOfYear - 2, 0), networkTime: true);
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_SignIn, 10));
+        EngineHost.Frame();
         UI_SignIn signIn = (UI_SignIn)TestGame.Top;
         double coin = Player.GetCoin();
 
