@@ -81,8 +81,6 @@ public class SkillC23 : CAttackState
 
 		void OtherHitNormal(object data){
 			CControler attacker = (CControler) data;
-			// The hit state lasts 2 seconds, which is longer than the 5-frame gap between hits.
-			// The target stays in the hit state through all three rounds.
 			attacker.OtherHit ("CommonHit2State", 2f);
 			attacker.DoDamageToOther ();
 

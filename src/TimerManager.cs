@@ -51,8 +51,11 @@ public class TimerManager : MonoSinglton<TimerManager>
         {
             timer.restTime -= timer.ignoreTimeScale ? realDelta : scaledDelta;
         }
-        foreach (var timer in current)
+        // Timers due in the same frame run newest first: UI_OP.onFinish calls UI_Map.DelayClose(2)
+        // before its own 2 second timer that opens UI_Main, and the map's close refreshes UI_Main.
+        for (int i = current.Count - 1; i >= 0; i--)
         {
+            var timer = current[i];
             if (timer.restTime > 0)
             {
                 continue;

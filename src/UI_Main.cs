@@ -1200,18 +1200,19 @@ public class UI_Main : UIBase
 
     public void ShowReferencePower()
     {
-        // A press while the tip is showing is ignored, so the running fade is not cut off.
+        // A press while the tip is showing is ignored, so the running fade is not cut off. The
+        // tip is still hidden while it is set up, so its text is looked up including inactive.
         if (RefrencePower.activeSelf) return;
         RefrencePower.transform.DOKill();
         RefrencePower.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-        Color startTextColor = RefrencePower.transform.GetComponentInChildren<Text>().color;
-        RefrencePower.transform.GetComponentInChildren<Text>().color = new Color(startTextColor.r, startTextColor.g, startTextColor.b, 0f);
+        Color startTextColor = RefrencePower.transform.GetComponentInChildren<Text>(true).color;
+        RefrencePower.transform.GetComponentInChildren<Text>(true).color = new Color(startTextColor.r, startTextColor.g, startTextColor.b, 0f);
         RefrencePower.GetComponent<Image>().DOColor(Color.white, 0.5f).SetUpdate(true);
         // Fades in over 0.5 s, holds, and starts fading out after 3.5 s, then deactivates.
         // Unscaled time is used.
         RefrencePower.GetComponent<Image>().DOColor(new Color(1, 1, 1, 0), 0.5f).SetDelay(3.5f).SetUpdate(true).OnComplete(() => { RefrencePower.SetActive(false); });
-        RefrencePower.transform.GetComponentInChildren<Text>().DOColor(new Color(startTextColor.r, startTextColor.g, startTextColor.b, 1f), 0.5f).SetUpdate(true);
-        RefrencePower.transform.GetComponentInChildren<Text>().DOColor(new Color(startTextColor.r, startTextColor.g, startTextColor.b, 0f), 0.5f).SetDelay(3.5f).SetUpdate(true);
+        RefrencePower.transform.GetComponentInChildren<Text>(true).DOColor(new Color(startTextColor.r, startTextColor.g, startTextColor.b, 1f), 0.5f).SetUpdate(true);
+        RefrencePower.transform.GetComponentInChildren<Text>(true).DOColor(new Color(startTextColor.r, startTextColor.g, startTextColor.b, 0f), 0.5f).SetDelay(3.5f).SetUpdate(true);
         RefrencePower.gameObject.SetActive(true);
     }
 

@@ -196,21 +196,21 @@ public class UI_SchoolMain : UIBase
 
     void OnDiscipleButtonDown()
     {
+        disciplePanel.SetActive(true);
+        missionPanel.SetActive(false);
         RefreshDisciplePanel();
         int count = GameManager.Instance.GetAdditionData().schoolData.discipleSavaData.Count(disciple => disciple.state != (int)DiscipleState.NULL);
         // Reports the current disciple count to GDTAD each time the disciple tab opens.
         GDTAD.sendSchoolCounter(count);
-        disciplePanel.SetActive(true);
-        missionPanel.SetActive(false);
         SchoolManager.ChangeButtonImage(disciple_btn, select_sprite);
         SchoolManager.ChangeButtonImage(task_btn, unselect_sprite);
     }
 
     public void OnTaskButtonDown()
     {
-        RefreshMissionPanel();
         disciplePanel.SetActive(false);
         missionPanel.SetActive(true);
+        RefreshMissionPanel();
         SchoolManager.ChangeButtonImage(disciple_btn, unselect_sprite);
         SchoolManager.ChangeButtonImage(task_btn, select_sprite);
     }

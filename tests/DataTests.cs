@@ -83,9 +83,6 @@ public class DataTests
         Assert.Equal((int)DiscipleState.CANCHOOSE, school.discipleSavaData[1].state);
 
         // The first mission of a new save takes one disciple; send the recruited one.
-        // OnTaskButtonDown refreshes the list before it shows the hidden panel, and a hidden panel
-        // yields no ScrollRect, so the panel is shown first.
-        schoolMain.missionPanel.SetActive(true);
         EngineHost.Click(schoolMain.task_btn.gameObject);
         Transform missions = schoolMain.missionPanel.GetComponentInChildren<ScrollRect>().content;
         EngineHost.Click(missions.GetChild(0).Find("Dispatch_btn").gameObject);

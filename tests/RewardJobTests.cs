@@ -142,7 +142,7 @@ public class RewardJobTests
 
         Assert.Equal(buyMat + chest.buyMat, Player.buyMat);
         Assert.Equal(iron + chest.slab, Game.GetAdditionData().equipMat);
-        Assert.Equal(36, Player.currentSceneLevel);
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 36, 2));
         Assert.IsType<UI_Main>(TestGame.Top);
     }
 
