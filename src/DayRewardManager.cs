@@ -85,7 +85,7 @@ public class DayRewardManager : MonoSinglton<DayRewardManager>
                 // it counts as a new day.
                 if (dayOfYearTemp >= 0)
                 {
-                    if ((updatedNow.DayOfYear - dayOfYearTemp) <= 1)
+                    if ((updatedNow.DayOfYear - dayOfYearTemp) <= 1 && updatedNow.DayOfYear >= dayOfYearTemp)
                     {
                         //相隔一天 且5点已过
                         if ((updatedNow.DayOfYear - dayOfYearTemp) == 1 && updatedNow.Hour >= 5)

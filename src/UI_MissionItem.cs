@@ -57,8 +57,8 @@ public class UI_MissionItem : MonoBehaviour {
     {
         // Looks up the school screen each click; it must be open when claiming.
         var awardInfoPanel = UnityEngine.Object.FindObjectOfType<UI_SchoolMain>().awardInfoPanel;
-        awardInfoPanel.GetComponent<UI_AwardInfo>().SetAwardInfo(missionListIndex, missionIndex,gameObject);
         awardInfoPanel.SetActive(true);
+        awardInfoPanel.GetComponent<UI_AwardInfo>().SetAwardInfo(missionListIndex, missionIndex,gameObject);
     }
 
     public void OnReduceTimeButtonDown()

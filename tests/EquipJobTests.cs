@@ -65,6 +65,11 @@ public class EquipJobTests
         get { return EngineHost.FindPath("UI/UI_Tips(Clone)/hint").GetComponent<Text>().text; }
     }
 
+    static HeroSkinData.HeroInfo SecondSkin
+    {
+        get { return MonoSinglton<GameConfigMgr>.Instance.gameConfig.HeroSkinData.HeroInfos[1]; }
+    }
+
     static GameManager.AdditionSaveData SavedAddition
     {
         get { return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>(); }
@@ -137,8 +142,8 @@ public class EquipJobTests
     [Fact]
     public void LockedSkinCannotBeSelectedUntilEnoughAdsAreWatched()
     {
-        HeroSkinData.HeroInfo second = MonoSinglton<GameConfigMgr>.Instance.gameConfig.HeroSkinData.HeroInfos[1];
-        Start(new string[0], new[] { "Equip_Jade,Blue,1" }, 0, new string[0], () => Addition.watchAdCount = second.unLockAdCount - 1);
+        Start(new string[0], new[] { "Equip_Jade,Blue,1" }, 0, new string[0], () => Addition.watchAdCount = SecondSkin.unLockAdCount - 1);
+        HeroSkinData.HeroInfo second = SecondSkin;
 
         Tap(Pack + "btnSelect");
         UI_HeroSkin skins = Assert.IsType<UI_HeroSkin>(TestGame.Top);

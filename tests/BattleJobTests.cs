@@ -1,0 +1,233 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The battle and level jobs run through the start's scene and the buttons' own listeners: the
+/// auto-battle through the levels with the boss chest, losses, the blocked boss and its retry, the
+/// revive, the defeat popup, parrying with the daily blocking challenge and the power hint. Each
+/// test starts from a save written by the game's own save code: a player past the tutorials
+/// standing on a level, with five pieces of one kind equipped.
+/// </summary>
+public class BattleJobTests
+{
+    const string Weak = "A,1";
+    const string Strong = "A,20";
+
+    static GameManager Game
+    {
+        get { return MonoSinglton<GameManager>.Instance; }
+    }
+
+    static GameManager.PlayerSaveData Player
+    {
+        get { return Game.GetPlayerData(); }
+    }
+
+    static T Screen<T>(string name) where T : UIBase
+    {
+        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
+    }
+
+    /// <summary>
+    /// Writes the save (the level, its best level, the piece in all five slots, tutorials, condition
+    /// guides and today's sign-in done, then the change) and starts the game on it; the first frame
+    /// has run.
+    /// </summary>
+    static void Start(int level, string piece, Action change = null)
+    {
+        string save = TestGame.NewSave();
+        TestGame.Build(save);
+        Player.opLoaded = 1;
+        Player.currentSceneLevel = level;
+        Player.maxPassedSceneLevel = level;
+        Player.curGuideState = (int)GuideManager.GuideState.Max;
+        Player.canGetSignReward = false;
+        Player.equipSkills = Enumerable.Repeat(piece, 5).ToList();
+        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
+        change?.Invoke();
+        Game.Save();
+        Singlton<SaveDataMgr>.Instance.SavePlayerData(Game.GetFixSaveDataPart1());
+        TestGame.Build(save);
+        EngineHost.Frame();
+    }
+
+    static void Tap(Component button)
+    {
+        Assert.True(EngineHost.Click(button.gameObject), button.name);
+        EngineHost.Frame();
+    }
+
+    /// <summary>
+    /// Taps the block button as a player who watches the enemy: a little after each enemy skill
+    /// starts, before its hit lands. Runs until done, at most the given game seconds.
+    /// </summary>
+    static bool ParryUntil(Button block, Func<bool> done, float seconds)
+    {
+        string lastState = "";
+        int tapFrame = -1;
+        for (int frame = 0; frame < seconds * 60; frame++)
+        {
+            if (done())
+                return true;
+            CControler enemy = BattleManager.Instance.currentTargetEnemy;
+            string state = enemy != null ? enemy.CurState : "";
+            if (state != lastState && state.StartsWith("Skill"))
+                tapFrame = frame + 10;
+            lastState = state;
+            if (frame == tapFrame)
+                EngineHost.Click(block.gameObject);
+            EngineHost.Frame();
+        }
+        return done();
+    }
+
+    [Fact]
+    public void KillsPayAndClearedLevelsLeadToTheBossChest()
+    {
+        Start(4, "A,5");
+        SceneLevelData level4 = MonoSinglton<GameConfigMgr>.Instance.FindSecenLevelData(4);
+        int minions = MonoSinglton<GameConfigMgr>.Instance.FindSpawnData(level4.SpawnDataUid).spawnList.Count;
+
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 5, 60));
+        Assert.Equal(100 + minions * level4.RewardMoney, Player.GetMoney());
+        Assert.Equal(5, Player.maxPassedSceneLevel);
+
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reward, 60));
+        UI_Reward chest = Screen<UI_Reward>("UI_Reward");
+        Assert.True(TestGame.RunUntil(() =>
+        {
+            if (chest.WindowClick.interactable)
+                EngineHost.Click(chest.WindowClick.gameObject);
+            return chest.ResultPage.activeSelf;
+        }, 20));
+        Tap(chest.btnGet);
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 6 && BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.IsType<UI_Main>(TestGame.Top);
+    }
+
+    [Fact]
+    public void LossStepsBackAndABossLossBlocksTheBoss()
+    {
+        Start(11, Weak);
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 11 && BattleManager.Instance.isUnderSingleBattle, 10));
+        // The level before 11 is the boss level 10, so the loss keeps the player on 11.
+        Assert.True(TestGame.RunUntil(() => !BattleManager.Instance.isUnderGroupBattle, 60));
+        Assert.True(TestGame.RunUntil(() => BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.Equal(11, Player.currentSceneLevel);
+
+        Start(10, Weak);
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 9, 60));
+        Assert.Equal(10, Player.failedBossLevel);
+    }
+
+    [Fact]
+    public void NextLevelStopsAtTheLastLevelAndAtABlockedBoss()
+    {
+        int last = MonoSinglton<GameConfigMgr>.Instance.MaxSceneLevel;
+        Start(last, Strong);
+        Game.NextSceneLevel();
+        Assert.Equal(last, Player.currentSceneLevel);
+
+        Player.currentSceneLevel = 29;
+        Player.failedBossLevel = 30;
+        Game.NextSceneLevel();
+        Assert.Equal(29, Player.currentSceneLevel);
+    }
+
+    [Fact]
+    public void BlockedBossIsRetriedFromTheLevelBar()
+    {
+        Start(29, Strong, () =>
+        {
+            Player.maxPassedSceneLevel = 30;
+            Player.failedBossLevel = 30;
+        });
+        UI_LevelBar bar = Screen<UI_Main>("UI_Main").uiLevelBar;
+        UI_LevelBar.LevelItem boss = bar.LevelItems.First(item => item.LevelID == 30);
+        Assert.True(TestGame.RunUntil(() => boss.challengeBossButton.gameObject.activeSelf && BattleManager.Instance.isUnderSingleBattle, 10));
+
+        Tap(boss.challengeBossButton);
+        Assert.Equal(-1, Player.failedBossLevel);
+        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 30 && BattleManager.Instance.isUnderSingleBattle, 20));
+    }
+
+    [Fact]
+    public void BossLossAboveLevel25RevivesOncePerBattle()
+    {
+        Start(30, Weak);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reborn, 30));
+        Assert.Equal(-1, Player.failedBossLevel);
+
+        Tap(Screen<UI_Reborn>("UI_Reborn").rebornButton);
+        CStatus hero = BattleManager.Instance.playerCtl.Status;
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Main && hero.GetCurrentHealth() == hero.GetHealth(), 5));
+
+        // The second death in the same battle blocks the boss without another revive.
+        Assert.True(TestGame.RunUntil(() => Player.failedBossLevel == 30, 30));
+        Assert.False(TestGame.RunUntil(() => TestGame.Top is UI_Reborn, 3));
+    }
+
+    [Fact]
+    public void EveryThirdLossOpensTheDefeatPopupWithItsShortcuts()
+    {
+        Start(14, Weak, () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.unlockAcupointLevel);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_DeathPop, 150));
+        Assert.Equal(12, Player.currentSceneLevel);
+
+        Transform grid = Screen<UI_DeathPop>("UI_DeathPop").GridLayoutGroup.transform;
+        Assert.True(grid.GetChild(3).gameObject.activeSelf);
+        Assert.False(grid.GetChild(4).gameObject.activeSelf);
+        Tap(grid.GetChild(3).GetComponent<Button>());
+        Assert.IsType<UI_Acupoints>(TestGame.Top);
+    }
+
+    [Fact]
+    public void BlockButtonParriesInABossFight()
+    {
+        Start(MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingFunctionUnlockLevel + 1, "A,8");
+        UI_Main main = Screen<UI_Main>("UI_Main");
+        Assert.True(TestGame.RunUntil(() => main.BlockButton.gameObject.activeSelf, 5));
+
+        DailyMissionManager missions = MonoSinglton<DailyMissionManager>.Instance;
+        Assert.True(ParryUntil(main.BlockButton, () => missions.GetMissionCompleteCount(DailyMissionType.Block) > 0, 30));
+    }
+
+    [Fact]
+    public void BlockingChallengeWinPaysOnceADay()
+    {
+        Start(44, "A,12", () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1);
+        Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
+        UI_DailyMission daily = Assert.IsType<UI_DailyMission>(TestGame.Top);
+        Tap(daily.blcokingButton);
+        UI_BlockingMode challenge = Assert.IsType<UI_BlockingMode>(TestGame.Top);
+
+        Tap(challenge.battleButton);
+        Assert.True(ParryUntil(challenge.blockButton, () => TestGame.Top is UI_BlockingWin, 40));
+        Tap(Screen<UI_BlockingWin>("UI_BlockingWin").getButton);
+        Assert.Equal(100, Player.GetCoin());
+        Assert.True(Game.GetFixSaveDataPart1().passBlockingLevel);
+        Assert.Equal(GameManager.GameMode.SceneLevelMode, Game.gameMode);
+
+        Assert.IsType<UI_DailyMission>(TestGame.Top);
+        Assert.False(EngineHost.Click(daily.blcokingButton.gameObject));
+        daily.blcokingButton.onClick.Invoke();
+        EngineHost.Frame();
+        Assert.IsType<UI_DailyMission>(TestGame.Top);
+    }
+
+    [Fact]
+    public void PowerHintShowsTheNextBossPowerForFourSeconds()
+    {
+        Start(12, Weak);
+        UI_Main main = Screen<UI_Main>("UI_Main");
+        Tap(main.RefrencePowerButton);
+        EngineHost.Run(1);
+        Assert.True(main.RefrencePower.activeSelf);
+        Assert.StartsWith("下个强敌推荐战力：", main.RefrencePower.GetComponentInChildren<Text>().text);
+        EngineHost.Run(4);
+        Assert.False(main.RefrencePower.activeSelf);
+    }
+}
