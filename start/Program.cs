@@ -7,8 +7,11 @@
 //   screen                    print the active UI objects and their texts
 //   quit                      quit the game (also at the end of input)
 // Paths are "A/B/C" from a root object; a path not found there is looked up under the "UI" root.
+// A part "Name#N" is the N-th of the siblings with that name (pack items, skin pages).
 // Debug.Log writes to standard output.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -99,10 +102,33 @@ namespace Start
 
         static GameObject Find(string path)
         {
-            GameObject go = EngineHost.FindPath(path) ?? EngineHost.FindPath("UI/" + path);
+            GameObject go = Walk(path) ?? Walk("UI/" + path);
             if (go == null)
                 Console.WriteLine("no object at " + path);
             return go;
+        }
+
+        /// <summary>
+        /// A path from a root object; a part "Name#N" is the N-th (1-based) of the siblings with
+        /// that name, for lists whose items share a name.
+        /// </summary>
+        static GameObject Walk(string path)
+        {
+            if (!path.Contains('#'))
+                return EngineHost.FindPath(path);
+            Transform node = null;
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                string[] nameAndIndex = part.Split('#');
+                int wanted = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+                IEnumerable<Transform> candidates = node == null
+                    ? EngineHost.Roots.Select(r => r.transform)
+                    : Enumerable.Range(0, node.childCount).Select(node.GetChild);
+                node = candidates.Where(c => c.name == nameAndIndex[0]).Skip(wanted - 1).FirstOrDefault();
+                if (node == null)
+                    return null;
+            }
+            return node.gameObject;
         }
 
         /// <summary>

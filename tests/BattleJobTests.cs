@@ -13,8 +13,13 @@ using Xunit;
 /// </summary>
 public class BattleJobTests
 {
-    const string Weak = "A,1";
-    const string Strong = "A,20";
+    static readonly string[] Weak = { "A,1", "Null", "Null", "Null", "Null" };
+    static readonly string[] Strong = Five("A,20");
+
+    static string[] Five(string piece)
+    {
+        return Enumerable.Repeat(piece, 5).ToArray();
+    }
 
     static GameManager Game
     {
@@ -32,11 +37,11 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// Writes the save (the level, its best level, the piece in all five slots, tutorials, condition
-    /// guides and today's sign-in done, then the change) and starts the game on it; the first frame
-    /// has run.
+    /// Writes the save (the level, its best level, the equipped pieces, tutorials, condition guides
+    /// and today's sign-in done, then the change) and starts the game on it; the first frame has
+    /// run.
     /// </summary>
-    static void Start(int level, string piece, Action change = null)
+    static void Start(int level, string[] pieces, Action change = null)
     {
         string save = TestGame.NewSave();
         TestGame.Build(save);
@@ -45,7 +50,7 @@ public class BattleJobTests
         Player.maxPassedSceneLevel = level;
         Player.curGuideState = (int)GuideManager.GuideState.Max;
         Player.canGetSignReward = false;
-        Player.equipSkills = Enumerable.Repeat(piece, 5).ToList();
+        Player.equipSkills = pieces.ToList();
         Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
         change?.Invoke();
         Game.Save();
@@ -87,7 +92,7 @@ public class BattleJobTests
     [Fact]
     public void KillsPayAndClearedLevelsLeadToTheBossChest()
     {
-        Start(4, "A,5");
+        Start(4, Five("A,5"));
         SceneLevelData level4 = MonoSinglton<GameConfigMgr>.Instance.FindSecenLevelData(4);
         int minions = MonoSinglton<GameConfigMgr>.Instance.FindSpawnData(level4.SpawnDataUid).spawnList.Count;
 
@@ -187,7 +192,7 @@ public class BattleJobTests
     [Fact]
     public void BlockButtonParriesInABossFight()
     {
-        Start(MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingFunctionUnlockLevel + 1, "A,8");
+        Start(MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingFunctionUnlockLevel + 1, Five("A,8"));
         UI_Main main = Screen<UI_Main>("UI_Main");
         Assert.True(TestGame.RunUntil(() => main.BlockButton.gameObject.activeSelf, 5));
 
@@ -198,7 +203,7 @@ public class BattleJobTests
     [Fact]
     public void BlockingChallengeWinPaysOnceADay()
     {
-        Start(44, "A,12", () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1);
+        Start(44, Five("A,12"), () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1);
         Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
         UI_DailyMission daily = Assert.IsType<UI_DailyMission>(TestGame.Top);
         Tap(daily.blcokingButton);
