@@ -166,6 +166,7 @@ public class BattleJobTests
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reborn, 30));
         Assert.Equal(-1, Player.failedBossLevel);
 
+        EngineHost.Run(0.5f);
         Tap(Screen<UI_Reborn>("UI_Reborn").rebornButton);
         CStatus hero = BattleManager.Instance.playerCtl.Status;
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Main && hero.GetCurrentHealth() == hero.GetHealth(), 5));
@@ -203,7 +204,12 @@ public class BattleJobTests
     [Fact]
     public void BlockingChallengeWinPaysOnceADay()
     {
-        Start(44, Five("A,12"), () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1);
+        // Day numbers as the network time has set them; the day picks the challenge's enemy.
+        Start(44, Five("A,12"), () =>
+        {
+            Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1;
+            Player.dayOfYear = Game.GetFixSaveDataPart1().blockOpenDayOfYear = DateTime.Now.DayOfYear;
+        });
         Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
         UI_DailyMission daily = Assert.IsType<UI_DailyMission>(TestGame.Top);
         Tap(daily.blcokingButton);
