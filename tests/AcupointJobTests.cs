@@ -73,8 +73,7 @@ public class AcupointJobTests
         Tap(Acupoints + "DoGainPowerButton");
         Assert.True(SavedAddition.inGainAcuPower);
         Assert.Equal(1, SavedAddition.gainAcuPowerCount);
-        Tap(Acupoints + "SkipPanel/SkipButton", 1);
-        Tap(Acupoints + "SkipPanel/SkipButton", 1);
+        Tap(Acupoints + "SkipPanel/SkipButton", 1.5f);
         Assert.Equal(0, Game.GetGainAcuRestTime());
 
         Tap(Acupoints + "GainButton");

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The challenge jobs run through the start's scene and the buttons' own listeners (the
+/// inspector-wired ones as persistent listeners of the view files): a stage won, lost and left,
+/// the map chest, and the AFK run. Each test starts from a save written by the game's own save
+/// code: tutorials and condition guides done, three skill groups at star level 3.
+/// </summary>
+public class ChallengeJobTests
+{
+    static GameManager Game
+    {
+        get { return MonoSinglton<GameManager>.Instance; }
+    }
+
+    static List<int> Results
+    {
+        get { return Game.GetAdditionData().challengeResult; }
+    }
+
+    static T Screen<T>(string name) where T : UIBase
+    {
+        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
+    }
+
+    /// <summary>
+    /// Writes the save (the given level and challenge results, then the change), starts the game
+    /// on it and opens the challenge screen with UI_Main.ChallengeButton.
+    /// </summary>
+    static UI_ChallengeManager Open(int level, int[] results, Action<GameManager.AdditionSaveData> change = null)
+    {
+        string save = TestGame.NewSave();
+        TestGame.Build(save);
+        GameManager.PlayerSaveData player = Game.GetPlayerData();
+        player.opLoaded = 1;
+        player.maxPassedSceneLevel = player.currentSceneLevel = level;
+        player.curGuideState = (int)GuideManager.GuideState.Max;
+        player.canGetSignReward = false;
+        foreach (SkillGroup group in player.playerSkillGroups)
+            group.skillStarLevel = new List<int> { 3, 3, 3, 3 };
+        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
+        Game.GetAdditionData().challengeResult = new List<int>(results);
+        change?.Invoke(Game.GetAdditionData());
+        Game.Save();
+        TestGame.Build(save);
+        EngineHost.Run(1);
+        Tap(Screen<UI_Main>("UI_Main").ChallengeButton);
+        EngineHost.Run(1);
+        return Assert.IsType<UI_ChallengeManager>(TestGame.Top);
+    }
+
+    static void Tap(Component button)
+    {
+        Assert.True(EngineHost.Click(button.gameObject), button.name);
+        EngineHost.Frame();
+    }
+
+    static Button Stage(UI_ChallengeManager manager, int index)
+    {
+        return manager.ChallengeGroup.GetChild(index).GetComponent<Button>();
+    }
+
+    /// <summary>
+    /// Starts the current stage from the swap panel's challenge button, puts the first three
+    /// skills on the equip slots and taps BtnBattle.
+    /// </summary>
+    static UI_ChallengeMode Fight(UI_ChallengeManager manager)
+    {
+        Tap(manager.ui_ChallengeSwap.challengeButton);
+        UI_ChallengeMode mode = Assert.IsType<UI_ChallengeMode>(TestGame.Top);
+        for (int i = 0; i < 3; i++)
+        {
+            EngineHost.Drag(mode.ui_Shortage.shortageSkills[2 * i].gameObject, mode.ui_Equipement.equipSlots[i].gameObject);
+            EngineHost.Run(0.5f);
+        }
+        Tap(mode.BtnBattle);
+        return mode;
+    }
+
+    [Fact]
+    public void AWonStageGrantsItsRewardsAndUnlocksTheNext()
+    {
+        UI_ChallengeManager manager = Open(35, new int[0]);
+        Tap(Stage(manager, 1));
+        Assert.False(manager.ChallengePop.activeSelf);
+        Tap(Stage(manager, 0));
+        Assert.True(manager.ChallengePop.activeSelf);
+        Tap(manager.ChallengePop.transform.Find("CloseButton"));
+        Assert.False(manager.ChallengePop.activeSelf);
+        int iron = Game.GetAdditionData().equipMat;
+
+        Fight(manager);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120));
+        // Stage 1 of the first map: Weapon#White#1 and 10 iron, granted on display.
+        Assert.Equal(iron + 10, Game.GetAdditionData().equipMat);
+        Assert.Equal(1, Singlton<BlueprintManager>.Instance.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
+        Tap(((UI_ChallengeWin)TestGame.Top).BtnGet);
+        EngineHost.Run(1);
+
+        Assert.Same(manager, TestGame.Top);
+        Assert.Equal(1, Results[0]);
+        Tap(Stage(manager, 1));
+        Assert.True(manager.ChallengePop.activeSelf);
+    }
+
+    [Fact]
+    public void LeavingABattleLosesAndBackReturnsToTheLevels()
+    {
+        UI_ChallengeManager manager = Open(35, new int[0]);
+        UI_ChallengeMode mode = Fight(manager);
+        EngineHost.Run(2);
+        Tap(mode.BtnBack);
+        UI_ChallengeLose lose = Assert.IsType<UI_ChallengeLose>(TestGame.Top);
+
+        Tap(lose.transform.Find("BackButton"));
+        Assert.Same(manager, TestGame.Top);
+        Assert.Null(Screen<UI_ChallengeMode>("UI_ChallengeMode"));
+        Assert.Equal(0, Results[0]);
+
+        Tap(manager.transform.Find("BackButton"));
+        Assert.Equal(GameManager.GameMode.SceneLevelMode, Game.gameMode);
+        Assert.IsType<UI_Main>(TestGame.Top);
+    }
+
+    [Fact]
+    public void TheMapChestPaysOnceAndTheNextMapOpens()
+    {
+        UI_ChallengeManager manager = Open(45, new[] { 5 });
+        int iron = Game.GetAdditionData().equipMat;
+        Tap(Stage(manager, 5));
+        UI_Reward reward = Assert.IsType<UI_Reward>(TestGame.Top);
+        Assert.True(TestGame.RunUntil(() =>
+        {
+            if (reward.WindowClick.interactable)
+                EngineHost.Click(reward.WindowClick.gameObject);
+            return reward.ResultPage.activeSelf;
+        }, 30));
+        Tap(reward.btnGet);
+        EngineHost.Run(1);
+
+        Assert.Equal(iron + 30, Game.GetAdditionData().equipMat);
+        Assert.Equal(6, Results[0]);
+        Assert.Equal(1, manager.CurMapIndex);
+        Assert.False(EngineHost.Click(Stage(manager, 5).gameObject) && TestGame.Top is UI_Reward);
+    }
+
+    [Fact]
+    public void ALockedMapCannotBeChosen()
+    {
+        UI_ChallengeManager manager = Open(45, new[] { 0 });
+        ChalllengeMapItem[] maps = manager.MapGroup.GetComponentsInChildren<ChalllengeMapItem>(true);
+        // The second map's level is reached but the first map is not done; the third needs level 50.
+        Tap(maps[1].MapButton);
+        Tap(maps[2].MapButton);
+        Assert.Equal(0, manager.CurMapIndex);
+
+        Results[0] = 6;
+        Tap(maps[1].MapButton);
+        Assert.Equal(1, manager.CurMapIndex);
+    }
+
+    [Fact]
+    public void AnAfkRunPaysAfterItsTimeDoubledByAd()
+    {
+        UI_ChallengeManager manager = Open(45, new[] { 6 });
+        UI_ChallengeSwap swap = manager.ui_ChallengeSwap;
+        Tap(swap.timeSelBtns[1]);
+        Tap(swap.SwapButton);
+        Assert.True(Game.GetAdditionData().inChallengeSwap);
+        Assert.False(EngineHost.Click(swap.GetButton.gameObject));
+        Assert.Null(Singlton<ChallengeSwapManager>.Instance.EndSwap());
+
+        // Two hours (the second time set) have passed: the first map gives 10 iron an hour.
+        Game.GetAdditionData().challengeSwapTime = UnbiasedTime.Instance.Now().AddSeconds(-7201).ToBinary().ToString();
+        EngineHost.Run(1);
+        int iron = Game.GetAdditionData().equipMat;
+        Tap(swap.GetButton);
+        Tap(swap.doubleButton);
+        EngineHost.Run(2);
+
+        Assert.Equal(iron + 40, Game.GetAdditionData().equipMat);
+        Assert.False(Game.GetAdditionData().inChallengeSwap);
+        Assert.Equal("40", Assert.IsType<UI_SwapResult>(TestGame.Top).IronNum.text);
+    }
+}
