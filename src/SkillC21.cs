@@ -68,14 +68,14 @@ public class SkillC21 : CAttackState
         }
 
         /// <summary>
-        /// The move's only damage; it lifts by 2 with no hit effect or sound, and passes false to
-        /// DoDamageToOther.
+        /// The move's only damage; it lifts by 2 with no hit effect or sound. Being the last hit,
+        /// it checks for death.
         /// </summary>
         void OtherHit1(System.Object data)
         {
             CControler self = (CControler)data;
             self.OtherFloat("2,0");
-            self.DoDamageToOther(false);
+            self.DoDamageToOther(true);
         }
 
         /// <summary>

@@ -138,7 +138,9 @@ public class UI_StoryStruct : UIBase
                 Title = storyDictionary.StoryDatas[i].Title;
             }
 
-            node.rect.GetComponentInChildren<Text>().text = Title;
+            // From the second opening on, storyTemp has been hidden by Start, so the new node is
+            // still hidden here.
+            node.rect.GetComponentInChildren<Text>(true).text = Title;
 
             node.rewardStr = rewardStr;
             node.nodeID = storyDictionary.StoryDatas[i].stepId;

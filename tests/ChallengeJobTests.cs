@@ -47,7 +47,8 @@ public class ChallengeJobTests
         change?.Invoke(Game.GetAdditionData());
         Game.Save();
         TestGame.Build(save);
-        EngineHost.Run(1);
+        // The challenge opens only while a level battle runs.
+        Assert.True(TestGame.RunUntil(() => MonoSinglton<BattleManager>.Instance.isUnderGroupBattle, 10));
         Tap(Screen<UI_Main>("UI_Main").ChallengeButton);
         EngineHost.Run(1);
         return Assert.IsType<UI_ChallengeManager>(TestGame.Top);
@@ -93,8 +94,10 @@ public class ChallengeJobTests
         Assert.False(manager.ChallengePop.activeSelf);
         int iron = Game.GetAdditionData().equipMat;
 
-        Fight(manager);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120));
+        UI_ChallengeMode mode0 = Fight(manager);
+        bool won = TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120);
+        var bmx = MonoSinglton<BattleManager>.Instance;
+        Assert.True(won, $"DEBUG top={TestGame.Top} p={bmx.playerCtl.CurState} hp={bmx.playerCtl.Status.GetCurrentHealth()} groups={bmx.playerCtl.playerEquipGroup.Count} e={bmx.currentTargetEnemy?.name} {bmx.currentTargetEnemy?.CurState} {bmx.currentTargetEnemy?.Status.GetCurrentHealth()} eq={string.Join(",", mode0.ui_Equipement.equipSkills.Keys)}");
         // Stage 1 of the first map: Weapon#White#1 and 10 iron, granted on display.
         Assert.Equal(iron + 10, Game.GetAdditionData().equipMat);
         Assert.Equal(1, Singlton<BlueprintManager>.Instance.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
