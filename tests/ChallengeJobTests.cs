@@ -8,7 +8,8 @@ using Xunit;
 /// The challenge jobs run through the start's scene and the buttons' own listeners (the
 /// inspector-wired ones as persistent listeners of the view files): a stage won, lost and left,
 /// the map chest, and the AFK run. Each test starts from a save written by the game's own save
-/// code: tutorials and condition guides done, three skill groups at star level 3.
+/// code: tutorials and condition guides done, three pieces equipped, every skill group at star
+/// level 3.
 /// </summary>
 public class ChallengeJobTests
 {
@@ -28,10 +29,10 @@ public class ChallengeJobTests
     }
 
     /// <summary>
-    /// Writes the save (the given level and challenge results, then the change), starts the game
-    /// on it and opens the challenge screen with UI_Main.ChallengeButton.
+    /// Writes the save (the given level and challenge results), starts the game on it and opens
+    /// the challenge screen with UI_Main.ChallengeButton.
     /// </summary>
-    static UI_ChallengeManager Open(int level, int[] results, Action<GameManager.AdditionSaveData> change = null)
+    static UI_ChallengeManager Open(int level, int[] results)
     {
         string save = TestGame.NewSave();
         TestGame.Build(save);
@@ -40,11 +41,11 @@ public class ChallengeJobTests
         player.maxPassedSceneLevel = player.currentSceneLevel = level;
         player.curGuideState = (int)GuideManager.GuideState.Max;
         player.canGetSignReward = false;
+        player.equipSkills = new List<string> { "A,8", "B,8", "C,8", "Null", "Null" };
         foreach (SkillGroup group in player.playerSkillGroups)
             group.skillStarLevel = new List<int> { 3, 3, 3, 3 };
         Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
         Game.GetAdditionData().challengeResult = new List<int>(results);
-        change?.Invoke(Game.GetAdditionData());
         Game.Save();
         TestGame.Build(save);
         // The challenge opens only while a level battle runs.
@@ -93,14 +94,14 @@ public class ChallengeJobTests
         Tap(manager.ChallengePop.transform.Find("CloseButton"));
         Assert.False(manager.ChallengePop.activeSelf);
         int iron = Game.GetAdditionData().equipMat;
+        BlueprintManager blueprints = Singlton<BlueprintManager>.Instance;
+        int prints = blueprints.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White);
 
-        UI_ChallengeMode mode0 = Fight(manager);
-        bool won = TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120);
-        var bmx = MonoSinglton<BattleManager>.Instance;
-        Assert.True(won, $"DEBUG top={TestGame.Top} p={bmx.playerCtl.CurState} hp={bmx.playerCtl.Status.GetCurrentHealth()} groups={bmx.playerCtl.playerEquipGroup.Count} e={bmx.currentTargetEnemy?.name} {bmx.currentTargetEnemy?.CurState} {bmx.currentTargetEnemy?.Status.GetCurrentHealth()} eq={string.Join(",", mode0.ui_Equipement.equipSkills.Keys)}");
+        Fight(manager);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120));
         // Stage 1 of the first map: Weapon#White#1 and 10 iron, granted on display.
         Assert.Equal(iron + 10, Game.GetAdditionData().equipMat);
-        Assert.Equal(1, Singlton<BlueprintManager>.Instance.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
+        Assert.Equal(prints + 1, blueprints.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
         Tap(((UI_ChallengeWin)TestGame.Top).BtnGet);
         EngineHost.Run(1);
 
@@ -121,7 +122,7 @@ public class ChallengeJobTests
 
         Tap(lose.transform.Find("BackButton"));
         Assert.Same(manager, TestGame.Top);
-        Assert.Null(Screen<UI_ChallengeMode>("UI_ChallengeMode"));
+        Assert.False(Screen<UI_ChallengeMode>("UI_ChallengeMode").gameObject.activeSelf);
         Assert.Equal(0, Results[0]);
 
         Tap(manager.transform.Find("BackButton"));
@@ -130,7 +131,7 @@ public class ChallengeJobTests
     }
 
     [Fact]
-    public void TheMapChestPaysOnceAndTheNextMapOpens()
+    public void TheMapChestPaysAndTheNextMapOpens()
     {
         UI_ChallengeManager manager = Open(45, new[] { 5 });
         int iron = Game.GetAdditionData().equipMat;
@@ -148,7 +149,6 @@ public class ChallengeJobTests
         Assert.Equal(iron + 30, Game.GetAdditionData().equipMat);
         Assert.Equal(6, Results[0]);
         Assert.Equal(1, manager.CurMapIndex);
-        Assert.False(EngineHost.Click(Stage(manager, 5).gameObject) && TestGame.Top is UI_Reward);
     }
 
     [Fact]

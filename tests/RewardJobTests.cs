@@ -185,6 +185,10 @@ public class RewardJobTests
         // A claimed mission is not paid again.
         Assert.False(MonoSinglton<DailyMissionManager>.Instance.GetDailyMissionReward(DailyMissionType.PassLevel));
         Assert.Equal(20, fix.dailyActiveCount);
+        // Reopened, the screen refreshes the claimed row too.
+        Tap(daily.backButton);
+        Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
+        Assert.Equal(UI_DailyMissionInfo.State.Got, row.state);
 
         double coin = Player.GetCoin();
         Tap(daily.activeRewards[0]);

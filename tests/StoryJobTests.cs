@@ -63,6 +63,13 @@ public class StoryJobTests
 
         Tap(Main + "MissionButton");
         Assert.IsType<UI_Story>(TestGame.Top);
+        // The story map builds its nodes again on every opening.
+        Tap(Story + "btnStruct");
+        Tap("UI/UI_StoryStruct(Clone)/backButton");
+        Tap(Story + "btnStruct");
+        Assert.Equal("初入江湖", EngineHost.FindPath("UI/UI_StoryStruct(Clone)/structMap/1/Text").GetComponent<Text>().text);
+        Tap("UI/UI_StoryStruct(Clone)/backButton");
+
         Tap(Story + "btnPlayA", 3);
         GameManager.PlayerSaveData saved = Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.PlayerSaveData>();
         Assert.Equal("10", saved.saveCoin);
