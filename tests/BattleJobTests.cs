@@ -179,13 +179,15 @@ public class BattleJobTests
     [Fact]
     public void EveryThirdLossOpensTheDefeatPopupWithItsShortcuts()
     {
-        Start(14, Weak, () => Player.maxPassedSceneLevel = MonoSinglton<GameConfigMgr>.Instance.gameConfig.unlockAcupointLevel);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_DeathPop, 150));
-        Assert.Equal(12, Player.currentSceneLevel);
+        // Losses on 28 and 27 step back; on 26 the boss level 25 behind keeps the player there.
+        Start(28, Weak);
+        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_DeathPop, 90));
+        Assert.Equal(26, Player.currentSceneLevel);
 
+        // Acupoints (level 21) and equipment (25) are open at 28, the challenge (30) is not.
         Transform grid = Screen<UI_DeathPop>("UI_DeathPop").GridLayoutGroup.transform;
         Assert.True(grid.GetChild(3).gameObject.activeSelf);
-        Assert.False(grid.GetChild(4).gameObject.activeSelf);
+        Assert.False(grid.GetChild(5).gameObject.activeSelf);
         Tap(grid.GetChild(3).GetComponent<Button>());
         Assert.IsType<UI_Acupoints>(TestGame.Top);
     }
