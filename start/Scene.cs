@@ -16,6 +16,11 @@ namespace Start
         const int BackgroundCount = 3;
 
         /// <summary>
+        /// The hero's base health, CStatus.BaseHealth on the player object.
+        /// </summary>
+        const int PlayerBaseHealth = 100;
+
+        /// <summary>
         /// Builds the scene. The Awakes run here; Start and the first Update come with the first
         /// frame.
         /// </summary>
@@ -55,7 +60,9 @@ namespace Start
             GameObject player = Inactive("Player");
             player.transform.SetParent(GameObject.Find("GameScene").transform);
             player.AddComponent<Rigidbody>();
-            player.AddComponent<CStatus>();
+            // The hero's own health (an inspector value): the blocking challenge counts only this,
+            // since its skills add health in the scene and challenge modes alone.
+            player.AddComponent<CStatus>().BaseHealth = PlayerBaseHealth;
             CControler playerCtl = player.AddComponent<CControler>();
             player.AddComponent<CEquipment>();
             player.AddComponent<CAcupoint>();

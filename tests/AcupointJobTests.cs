@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The acupoints job (J17) through the start's scene and the buttons' own listeners: meditation
@@ -14,55 +14,26 @@ public class AcupointJobTests
 {
     const string Acupoints = "UI/UI_Acupoints(Clone)/";
 
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.AdditionSaveData Addition
-    {
-        get { return Game.GetAdditionData(); }
-    }
-
-    static GameManager.AdditionSaveData SavedAddition
-    {
-        get { return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>(); }
-    }
-
-    static CControler Player
+    static CControler Hero
     {
         get { return BattleManager.Instance.playerCtl; }
     }
 
     /// <summary>
-    /// Writes the save (level 30, tutorials and condition guides done, the acupoint power and the
-    /// change), starts the game on it and opens the acupoints screen.
+    /// Writes the save (level 30, one piece equipped, the acupoint power and the change), starts
+    /// the game on it and opens the acupoints screen.
     /// </summary>
     static void Start(double power, Action change = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        GameManager.PlayerSaveData player = Game.GetPlayerData();
-        player.opLoaded = 1;
-        player.maxPassedSceneLevel = player.currentSceneLevel = 30;
-        player.curGuideState = (int)GuideManager.GuideState.Max;
-        player.canGetSignReward = false;
-        player.equipSkills = new List<string> { "A,5", "Null", "Null", "Null", "Null" };
-        Addition.conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        Addition.acuPower = power;
-        change?.Invoke();
-        Game.Save();
-        TestGame.Build(save);
+        BuildPrepared(30, () =>
+        {
+            Player.equipSkills = new List<string> { "A,5", "Null", "Null", "Null", "Null" };
+            Addition.acuPower = power;
+            change?.Invoke();
+        });
         EngineHost.Run(1);
         Tap("UI/UI_Main(Clone)/AcupointsButton");
         Assert.IsType<UI_Acupoints>(TestGame.Top);
-    }
-
-    static void Tap(string path, float seconds = 0)
-    {
-        Assert.True(EngineHost.Click(EngineHost.FindPath(path)), path);
-        EngineHost.Frame();
-        EngineHost.Run(seconds);
     }
 
     [Fact]
@@ -83,13 +54,13 @@ public class AcupointJobTests
         Assert.Equal(360, SavedAddition.acuPower);
         Assert.False(SavedAddition.inGainAcuPower);
 
-        double battlePower = Player.Status.battlePower;
+        double battlePower = Hero.Status.battlePower;
         Tap(Acupoints + "gainPointButton", 1);
         Assert.Equal(260, SavedAddition.acuPower);
         Assert.Equal(0, SavedAddition.playerAcupoints[0].unlockIndex);
-        Assert.Equal(1.02f, Player.cAcupoint.GetTotalAtkAddtion(), 4);
-        Assert.Equal(1.02f, Player.Status.acupoint_hp_addtion, 4);
-        Assert.True(Player.Status.battlePower > battlePower);
+        Assert.Equal(1.02f, Hero.cAcupoint.GetTotalAtkAddtion(), 4);
+        Assert.Equal(1.02f, Hero.Status.acupoint_hp_addtion, 4);
+        Assert.True(Hero.Status.battlePower > battlePower);
     }
 
     [Fact]
@@ -103,21 +74,21 @@ public class AcupointJobTests
 
         Assert.Equal(99, SavedAddition.acuPower);
         Assert.Empty(Addition.playerAcupoints);
-        Assert.Equal(1, Player.cAcupoint.GetTotalAtkAddtion());
-        Assert.Equal("真气不足，无法打通经脉", EngineHost.FindPath("UI/UI_Tips(Clone)/hint").GetComponent<Text>().text);
+        Assert.Equal(1, Hero.cAcupoint.GetTotalAtkAddtion());
+        Assert.Equal("真气不足，无法打通经脉", Tip);
     }
 
     [Fact]
     public void TheLastPointOfASetCompletesItsEffect()
     {
         Start(250, () => Addition.playerAcupoints.Add(new PlayerAcupoint(1, 2)));
-        Assert.Equal(1, Player.cAcupoint.GetAutoDurationMulti());
+        Assert.Equal(1, Hero.cAcupoint.GetAutoDurationMulti());
 
         Tap(Acupoints + "gainPointButton", 1);
 
         Assert.Equal(3, SavedAddition.playerAcupoints[0].unlockIndex);
-        Assert.Equal(1.08f, Player.cAcupoint.GetTotalHpAddtion(), 4);
-        Assert.Equal(2, Player.cAcupoint.GetAutoDurationMulti());
+        Assert.Equal(1.08f, Hero.cAcupoint.GetTotalHpAddtion(), 4);
+        Assert.Equal(2, Hero.cAcupoint.GetAutoDurationMulti());
     }
 
     [Fact]

@@ -1,67 +1,34 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The battle and level jobs run through the start's scene and the buttons' own listeners: the
 /// auto-battle through the levels with the boss chest, losses, the blocked boss and its retry, the
 /// revive, the defeat popup, parrying with the daily blocking challenge and the power hint. Each
 /// test starts from a save written by the game's own save code: a player past the tutorials
-/// standing on a level, with five pieces of one kind equipped.
+/// standing on a level, with one weak piece or five equal ones equipped.
 /// </summary>
 public class BattleJobTests
 {
     static readonly string[] Weak = { "A,1", "Null", "Null", "Null", "Null" };
-    static readonly string[] Strong = Five("A,20");
-
-    static string[] Five(string piece)
-    {
-        return Enumerable.Repeat(piece, 5).ToArray();
-    }
-
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.PlayerSaveData Player
-    {
-        get { return Game.GetPlayerData(); }
-    }
-
-    static T Screen<T>(string name) where T : UIBase
-    {
-        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
-    }
+    static readonly string[] Strong = Five("A,20").ToArray();
 
     /// <summary>
-    /// Writes the save (the level, its best level, the equipped pieces, tutorials, condition guides
-    /// and today's sign-in done, then the change) and starts the game on it; the first frame has
-    /// run.
+    /// Writes the save (the level past the tutorials, the equipped pieces, then the change) and
+    /// starts the game on it; the first frame has run.
     /// </summary>
-    static void Start(int level, string[] pieces, Action change = null)
+    static void Start(int level, IEnumerable<string> pieces, Action change = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        Player.opLoaded = 1;
-        Player.currentSceneLevel = level;
-        Player.maxPassedSceneLevel = level;
-        Player.curGuideState = (int)GuideManager.GuideState.Max;
-        Player.canGetSignReward = false;
-        Player.equipSkills = pieces.ToList();
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        change?.Invoke();
-        Game.Save();
-        Singlton<SaveDataMgr>.Instance.SavePlayerData(Game.GetFixSaveDataPart1());
-        TestGame.Build(save);
-        EngineHost.Frame();
-    }
-
-    static void Tap(Component button)
-    {
-        Assert.True(EngineHost.Click(button.gameObject), button.name);
+        BuildPrepared(level, () =>
+        {
+            Player.equipSkills = pieces.ToList();
+            change?.Invoke();
+        });
         EngineHost.Frame();
     }
 
@@ -96,35 +63,30 @@ public class BattleJobTests
         SceneLevelData level4 = MonoSinglton<GameConfigMgr>.Instance.FindSecenLevelData(4);
         int minions = MonoSinglton<GameConfigMgr>.Instance.FindSpawnData(level4.SpawnDataUid).spawnList.Count;
 
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 5, 60));
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 5, 60));
         Assert.Equal(100 + minions * level4.RewardMoney, Player.GetMoney());
         Assert.Equal(5, Player.maxPassedSceneLevel);
 
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reward, 60));
+        Assert.True(RunUntil(() => Top is UI_Reward, 60));
         UI_Reward chest = Screen<UI_Reward>("UI_Reward");
-        Assert.True(TestGame.RunUntil(() =>
-        {
-            if (chest.WindowClick.interactable)
-                EngineHost.Click(chest.WindowClick.gameObject);
-            return chest.ResultPage.activeSelf;
-        }, 20));
+        Assert.True(OpenChest(chest, 20));
         Tap(chest.btnGet);
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 6 && BattleManager.Instance.isUnderSingleBattle, 10));
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 6 && BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.IsType<UI_Main>(Top);
     }
 
     [Fact]
     public void LossStepsBackAndABossLossBlocksTheBoss()
     {
         Start(11, Weak);
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 11 && BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 11 && BattleManager.Instance.isUnderSingleBattle, 10));
         // The level before 11 is the boss level 10, so the loss keeps the player on 11.
-        Assert.True(TestGame.RunUntil(() => !BattleManager.Instance.isUnderGroupBattle, 60));
-        Assert.True(TestGame.RunUntil(() => BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.True(RunUntil(() => !BattleManager.Instance.isUnderGroupBattle, 60));
+        Assert.True(RunUntil(() => BattleManager.Instance.isUnderSingleBattle, 10));
         Assert.Equal(11, Player.currentSceneLevel);
 
         Start(10, Weak);
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 9, 60));
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 9, 60));
         Assert.Equal(10, Player.failedBossLevel);
     }
 
@@ -152,28 +114,28 @@ public class BattleJobTests
         });
         UI_LevelBar bar = Screen<UI_Main>("UI_Main").uiLevelBar;
         UI_LevelBar.LevelItem boss = bar.LevelItems.First(item => item.LevelID == 30);
-        Assert.True(TestGame.RunUntil(() => boss.challengeBossButton.gameObject.activeSelf && BattleManager.Instance.isUnderSingleBattle, 10));
+        Assert.True(RunUntil(() => boss.challengeBossButton.gameObject.activeSelf && BattleManager.Instance.isUnderSingleBattle, 10));
 
         Tap(boss.challengeBossButton);
         Assert.Equal(-1, Player.failedBossLevel);
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 30 && BattleManager.Instance.isUnderSingleBattle, 20));
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 30 && BattleManager.Instance.isUnderSingleBattle, 20));
     }
 
     [Fact]
     public void BossLossAboveLevel25RevivesOncePerBattle()
     {
         Start(30, Weak);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reborn, 30));
+        Assert.True(RunUntil(() => Top is UI_Reborn, 30));
         Assert.Equal(-1, Player.failedBossLevel);
 
         EngineHost.Run(0.5f);
         Tap(Screen<UI_Reborn>("UI_Reborn").rebornButton);
         CStatus hero = BattleManager.Instance.playerCtl.Status;
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Main && hero.GetCurrentHealth() == hero.GetHealth(), 5));
+        Assert.True(RunUntil(() => Top is UI_Main && hero.GetCurrentHealth() == hero.GetHealth(), 5));
 
         // The second death in the same battle blocks the boss without another revive.
-        Assert.True(TestGame.RunUntil(() => Player.failedBossLevel == 30, 30));
-        Assert.False(TestGame.RunUntil(() => TestGame.Top is UI_Reborn, 3));
+        Assert.True(RunUntil(() => Player.failedBossLevel == 30, 30));
+        Assert.False(RunUntil(() => Top is UI_Reborn, 3));
     }
 
     [Fact]
@@ -181,7 +143,7 @@ public class BattleJobTests
     {
         // Losses on 28 and 27 step back; on 26 the boss level 25 behind keeps the player there.
         Start(28, Weak);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_DeathPop, 90));
+        Assert.True(RunUntil(() => Top is UI_DeathPop, 90));
         Assert.Equal(26, Player.currentSceneLevel);
 
         // Acupoints (level 21) and equipment (25) are open at 28, the challenge (30) is not.
@@ -189,7 +151,7 @@ public class BattleJobTests
         Assert.True(grid.GetChild(3).gameObject.activeSelf);
         Assert.False(grid.GetChild(5).gameObject.activeSelf);
         Tap(grid.GetChild(3).GetComponent<Button>());
-        Assert.IsType<UI_Acupoints>(TestGame.Top);
+        Assert.IsType<UI_Acupoints>(Top);
     }
 
     [Fact]
@@ -197,7 +159,7 @@ public class BattleJobTests
     {
         Start(MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingFunctionUnlockLevel + 1, Five("A,8"));
         UI_Main main = Screen<UI_Main>("UI_Main");
-        Assert.True(TestGame.RunUntil(() => main.BlockButton.gameObject.activeSelf, 5));
+        Assert.True(RunUntil(() => main.BlockButton.gameObject.activeSelf, 5));
 
         DailyMissionManager missions = MonoSinglton<DailyMissionManager>.Instance;
         Assert.True(ParryUntil(main.BlockButton, () => missions.GetMissionCompleteCount(DailyMissionType.Block) > 0, 30));
@@ -213,22 +175,23 @@ public class BattleJobTests
             Player.dayOfYear = Game.GetFixSaveDataPart1().blockOpenDayOfYear = DateTime.Now.DayOfYear;
         });
         Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
-        UI_DailyMission daily = Assert.IsType<UI_DailyMission>(TestGame.Top);
+        UI_DailyMission daily = Assert.IsType<UI_DailyMission>(Top);
         Tap(daily.blcokingButton);
-        UI_BlockingMode challenge = Assert.IsType<UI_BlockingMode>(TestGame.Top);
+        UI_BlockingMode challenge = Assert.IsType<UI_BlockingMode>(Top);
 
         Tap(challenge.battleButton);
-        Assert.True(ParryUntil(challenge.blockButton, () => TestGame.Top is UI_BlockingWin, 40));
+        Assert.True(ParryUntil(challenge.blockButton, () => Top is UI_BlockingWin, 40));
+        EngineHost.Run(0.5f);
         Tap(Screen<UI_BlockingWin>("UI_BlockingWin").getButton);
         Assert.Equal(100, Player.GetCoin());
         Assert.True(Game.GetFixSaveDataPart1().passBlockingLevel);
         Assert.Equal(GameManager.GameMode.SceneLevelMode, Game.gameMode);
 
-        Assert.IsType<UI_DailyMission>(TestGame.Top);
+        Assert.IsType<UI_DailyMission>(Top);
         Assert.False(EngineHost.Click(daily.blcokingButton.gameObject));
         daily.blcokingButton.onClick.Invoke();
         EngineHost.Frame();
-        Assert.IsType<UI_DailyMission>(TestGame.Top);
+        Assert.IsType<UI_DailyMission>(Top);
     }
 
     [Fact]

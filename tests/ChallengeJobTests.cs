@@ -1,8 +1,8 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The challenge jobs run through the start's scene and the buttons' own listeners (the
@@ -13,19 +13,9 @@ using Xunit;
 /// </summary>
 public class ChallengeJobTests
 {
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
     static List<int> Results
     {
-        get { return Game.GetAdditionData().challengeResult; }
-    }
-
-    static T Screen<T>(string name) where T : UIBase
-    {
-        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
+        get { return Addition.challengeResult; }
     }
 
     /// <summary>
@@ -34,31 +24,17 @@ public class ChallengeJobTests
     /// </summary>
     static UI_ChallengeManager Open(int level, int[] results)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        GameManager.PlayerSaveData player = Game.GetPlayerData();
-        player.opLoaded = 1;
-        player.maxPassedSceneLevel = player.currentSceneLevel = level;
-        player.curGuideState = (int)GuideManager.GuideState.Max;
-        player.canGetSignReward = false;
-        player.equipSkills = new List<string> { "A,8", "B,8", "C,8", "Null", "Null" };
-        foreach (SkillGroup group in player.playerSkillGroups)
-            group.skillStarLevel = new List<int> { 3, 3, 3, 3 };
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        Game.GetAdditionData().challengeResult = new List<int>(results);
-        Game.Save();
-        TestGame.Build(save);
+        BuildPrepared(level, () =>
+        {
+            Player.equipSkills = new List<string> { "A,8", "B,8", "C,8", "Null", "Null" };
+            foreach (SkillGroup group in Player.playerSkillGroups)
+                group.skillStarLevel = new List<int> { 3, 3, 3, 3 };
+            Addition.challengeResult = new List<int>(results);
+        });
         // The challenge opens only while a level battle runs.
         Assert.True(TestGame.RunUntil(() => MonoSinglton<BattleManager>.Instance.isUnderGroupBattle, 10));
-        Tap(Screen<UI_Main>("UI_Main").ChallengeButton);
-        EngineHost.Run(1);
+        Tap(Screen<UI_Main>("UI_Main").ChallengeButton, 1);
         return Assert.IsType<UI_ChallengeManager>(TestGame.Top);
-    }
-
-    static void Tap(Component button)
-    {
-        Assert.True(EngineHost.Click(button.gameObject), button.name);
-        EngineHost.Frame();
     }
 
     static Button Stage(UI_ChallengeManager manager, int index)
@@ -93,17 +69,14 @@ public class ChallengeJobTests
         Assert.True(manager.ChallengePop.activeSelf);
         Tap(manager.ChallengePop.transform.Find("CloseButton"));
         Assert.False(manager.ChallengePop.activeSelf);
-        int iron = Game.GetAdditionData().equipMat;
-        BlueprintManager blueprints = Singlton<BlueprintManager>.Instance;
-        int prints = blueprints.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White);
+        int iron = Addition.equipMat;
 
         Fight(manager);
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120));
         // Stage 1 of the first map: Weapon#White#1 and 10 iron, granted on display.
-        Assert.Equal(iron + 10, Game.GetAdditionData().equipMat);
-        Assert.Equal(prints + 1, blueprints.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
-        Tap(((UI_ChallengeWin)TestGame.Top).BtnGet);
-        EngineHost.Run(1);
+        Assert.Equal(iron + 10, Addition.equipMat);
+        Assert.Equal(1, Singlton<BlueprintManager>.Instance.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
+        Tap(((UI_ChallengeWin)TestGame.Top).BtnGet, 1);
 
         Assert.Same(manager, TestGame.Top);
         Assert.Equal(1, Results[0]);
@@ -134,19 +107,13 @@ public class ChallengeJobTests
     public void TheMapChestPaysAndTheNextMapOpens()
     {
         UI_ChallengeManager manager = Open(45, new[] { 5 });
-        int iron = Game.GetAdditionData().equipMat;
+        int iron = Addition.equipMat;
         Tap(Stage(manager, 5));
         UI_Reward reward = Assert.IsType<UI_Reward>(TestGame.Top);
-        Assert.True(TestGame.RunUntil(() =>
-        {
-            if (reward.WindowClick.interactable)
-                EngineHost.Click(reward.WindowClick.gameObject);
-            return reward.ResultPage.activeSelf;
-        }, 30));
-        Tap(reward.btnGet);
-        EngineHost.Run(1);
+        Assert.True(OpenChest(reward, 30));
+        Tap(reward.btnGet, 1);
 
-        Assert.Equal(iron + 30, Game.GetAdditionData().equipMat);
+        Assert.Equal(iron + 30, Addition.equipMat);
         Assert.Equal(6, Results[0]);
         Assert.Equal(1, manager.CurMapIndex);
     }
@@ -173,20 +140,20 @@ public class ChallengeJobTests
         UI_ChallengeSwap swap = manager.ui_ChallengeSwap;
         Tap(swap.timeSelBtns[1]);
         Tap(swap.SwapButton);
-        Assert.True(Game.GetAdditionData().inChallengeSwap);
+        Assert.True(Addition.inChallengeSwap);
         Assert.False(EngineHost.Click(swap.GetButton.gameObject));
         Assert.Null(Singlton<ChallengeSwapManager>.Instance.EndSwap());
 
         // Two hours (the second time set) have passed: the first map gives 10 iron an hour.
-        Game.GetAdditionData().challengeSwapTime = UnbiasedTime.Instance.Now().AddSeconds(-7201).ToBinary().ToString();
+        Addition.challengeSwapTime = SecondsAgo(7201);
         EngineHost.Run(1);
-        int iron = Game.GetAdditionData().equipMat;
+        int iron = Addition.equipMat;
         Tap(swap.GetButton);
         Tap(swap.doubleButton);
         EngineHost.Run(2);
 
-        Assert.Equal(iron + 40, Game.GetAdditionData().equipMat);
-        Assert.False(Game.GetAdditionData().inChallengeSwap);
+        Assert.Equal(iron + 40, Addition.equipMat);
+        Assert.False(Addition.inChallengeSwap);
         Assert.Equal("40", Assert.IsType<UI_SwapResult>(TestGame.Top).IronNum.text);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -77,7 +76,7 @@ public class CoreTests
         Assert.NotNull(first);
         Assert.Same(first, second);
         Assert.Equal(1, CountedManager.awakeCount);
-        Assert.Single(EngineHost.Roots.Where(go => go.GetComponent<CountedManager>() != null));
+        Assert.Single(EngineHost.Roots, go => go.GetComponent<CountedManager>() != null);
 
         // Registration does not depend on base.Awake, and a component already in the scene is
         // used rather than a new one.

@@ -4,27 +4,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Player data the jobs keep: a piece of equipment lives in the bag as its save string, the skill
-/// book turns gathered material into a star, and a disciple is recruited and sent on a mission.
+/// Player data the jobs keep: a piece of equipment lives in the bag as its save string, and a
+/// disciple is recruited and sent on a mission.
 /// </summary>
 public class DataTests
 {
-    /// <summary>
-    /// A new player through the opening and the map to the main screen, where the battle runs.
-    /// </summary>
-    static void ReachMain()
-    {
-        TestGame.Build(TestGame.NewSave());
-        Assert.True(TestGame.RunUntil(() =>
-        {
-            UI_OP op = MonoSinglton<UIMgr>.Instance.FindUI<UI_OP>("UI_OP");
-            if (op != null && op.MaskButton.interactable)
-                EngineHost.Click(op.MaskButton.gameObject);
-            return MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main") != null;
-        }, 30));
-        EngineHost.Frame();
-    }
-
     [Fact]
     public void EquipmentKeepsQualityLevelAndLockThroughItsSaveString()
     {
@@ -47,30 +31,12 @@ public class DataTests
     }
 
     [Fact]
-    public void SkillBookRaisesAStarWithGainedMaterial()
-    {
-        ReachMain();
-        SkillGroup group = MonoSinglton<GameManager>.Instance.GetSkillGroup(SkillGroupData.GroupType.A);
-        int star = group.GetStarLevel(0);
-        int needMat = group.GetNextNeedMat(0);
-
-        // Rewards add material the way UI_Reward and the sign-in do.
-        group.GainMat(0, needMat);
-        UI_SkillDetail detail = MonoSinglton<UIMgr>.Instance.OpenUI<UI_SkillDetail>("UI_SkillDetail");
-        detail.SetSkillInfo(SkillGroupData.GroupType.A, 0);
-        EngineHost.Frame();
-        Assert.True(detail.levelUpButton.interactable);
-
-        EngineHost.Click(detail.levelUpButton.gameObject);
-        Assert.Equal(star + 1, group.GetStarLevel(0));
-        Assert.Equal(0, group.GetCurMat(0));
-        Assert.False(detail.levelUpButton.interactable);
-    }
-
-    [Fact]
     public void DiscipleIsRecruitedThenSentOnAMission()
     {
-        ReachMain();
+        // A new player through the opening to the main screen, where the battle runs.
+        TestGame.Build(TestGame.NewSave());
+        Assert.True(TestGame.PlayOpening(() => TestGame.Screen<UI_Main>("UI_Main") != null, 30));
+        EngineHost.Frame();
         SchoolSavaData school = MonoSinglton<GameManager>.Instance.GetAdditionData().schoolData;
         DiscipleStaticData disciple = MonoSinglton<SchoolManager>.Instance.data.disciple[1];
         Assert.Equal((int)DiscipleState.NULL, school.discipleSavaData[1].state);

@@ -71,7 +71,7 @@ namespace EngineTestTypes
         public List<int> values;
         public Sprite icon;
         public E1Config next;
-        [SerializeField] private string secret;
+        [SerializeField] private string secret = null;
         public string Secret { get { return secret; } }
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The equipment jobs run through the start's scene and the buttons' own listeners: the bag with
@@ -15,64 +16,28 @@ public class EquipJobTests
     const string Pack = "UI/UI_Pack(Clone)/";
     const string Detail = "UI/UI_EquipDetail(Clone)/";
 
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.AdditionSaveData Addition
-    {
-        get { return Game.GetAdditionData(); }
-    }
-
     /// <summary>
-    /// Writes the save (level 30, tutorials and condition guides done, the worn and carried pieces,
-    /// iron and blueprints, then the change), starts the game on it and opens the bag.
+    /// Writes the save (level 30, the worn and carried pieces, iron and blueprints, then the
+    /// change), starts the game on it and opens the bag.
     /// </summary>
     static void Start(string[] worn, string[] carried, int iron, string[] blueprints, Action change = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        GameManager.PlayerSaveData player = Game.GetPlayerData();
-        player.opLoaded = 1;
-        player.maxPassedSceneLevel = player.currentSceneLevel = 30;
-        player.curGuideState = (int)GuideManager.GuideState.Max;
-        player.canGetSignReward = false;
-        Addition.conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        Addition.newUsedEquipments = new List<string>(worn);
-        Addition.newShortageEquipments = new List<string>(carried);
-        Addition.equipMat = iron;
-        Addition.blueprints = new List<string>(blueprints);
-        change?.Invoke();
-        Game.Save();
-        TestGame.Build(save);
+        BuildPrepared(30, () =>
+        {
+            Addition.newUsedEquipments = new List<string>(worn);
+            Addition.newShortageEquipments = new List<string>(carried);
+            Addition.equipMat = iron;
+            Addition.blueprints = new List<string>(blueprints);
+            change?.Invoke();
+        });
         EngineHost.Run(1);
-        // BlueprintManager is a plain singleton that outlives the engine reset; a new process
-        // loads it from the save on first use, as here.
-        Singlton<BlueprintManager>.Instance.Load(Addition.blueprints);
         Tap("UI/UI_Main(Clone)/PackButton");
         Assert.IsType<UI_Pack>(TestGame.Top);
-    }
-
-    static void Tap(string path)
-    {
-        Assert.True(EngineHost.Click(EngineHost.FindPath(path)), path);
-        EngineHost.Frame();
-    }
-
-    static string Tip
-    {
-        get { return EngineHost.FindPath("UI/UI_Tips(Clone)/hint").GetComponent<Text>().text; }
     }
 
     static HeroSkinData.HeroInfo SecondSkin
     {
         get { return MonoSinglton<GameConfigMgr>.Instance.gameConfig.HeroSkinData.HeroInfos[1]; }
-    }
-
-    static GameManager.AdditionSaveData SavedAddition
-    {
-        get { return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>(); }
     }
 
     [Fact]

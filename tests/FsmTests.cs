@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -89,11 +88,7 @@ public class FsmTests
     /// </summary>
     static BattleRecord RunBattle(float seconds)
     {
-        EngineHost.Reset();
-        string save = Path.Combine(Path.GetTempPath(), "fsmtests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(save);
-        EngineHost.SavePath = save;
-        Start.Scene.Build();
+        TestGame.Build(TestGame.NewSave());
         MonoSinglton<GameManager>.Instance.GetPlayerData().opLoaded = 1;
         MonoSinglton<GameManager>.Instance.GetPlayerData().equipSkills[0] = "A,1";
 
@@ -129,7 +124,6 @@ public class FsmTests
                 lastHealth[fighter] = health;
             }
         }
-        Directory.Delete(save, true);
         return record;
     }
 

@@ -1,7 +1,6 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The tutorials and the saving run through the start's scene and the guides' own buttons: a step
@@ -10,54 +9,20 @@ using Xunit;
 /// </summary>
 public class GuideJobTests
 {
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.PlayerSaveData Player
-    {
-        get { return Game.GetPlayerData(); }
-    }
-
     /// <summary>
-    /// Writes a save through the game's own save code (the level, the guide step, every condition
-    /// guide done but the given one) and starts the game on it; the first second has run.
+    /// Writes the save (the level, the guide step, five pieces equipped, every condition guide done
+    /// but the given one) and starts the game on it; the first second has run.
     /// </summary>
     static string Start(int level, GuideManager.GuideState step, string openGuide = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        Player.opLoaded = 1;
-        Player.maxPassedSceneLevel = level;
-        Player.currentSceneLevel = level;
-        Player.curGuideState = (int)step;
-        Player.canGetSignReward = false;
-        Player.equipSkills = new List<string> { "A,8", "A,8", "A,8", "A,8", "A,8" };
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        Game.GetAdditionData().conditionGuideState.Remove(openGuide);
-        Game.Save();
-        Restart(save);
-        return save;
-    }
-
-    static void Restart(string save)
-    {
-        EngineHost.Quit();
-        TestGame.Build(save);
+        string save = BuildPrepared(level, () =>
+        {
+            Player.curGuideState = (int)step;
+            Player.equipSkills = Five("A,8");
+            Addition.conditionGuideState.Remove(openGuide);
+        });
         EngineHost.Run(1);
-    }
-
-    static void Tap(string path, float seconds = 0.5f)
-    {
-        Assert.True(EngineHost.Click(EngineHost.FindPath(path)), path);
-        EngineHost.Frame();
-        EngineHost.Run(seconds);
-    }
-
-    static GameManager.AdditionSaveData SavedAddition()
-    {
-        return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>();
+        return save;
     }
 
     [Fact]
@@ -67,16 +32,16 @@ public class GuideJobTests
         Assert.IsType<UI_Guide4>(TestGame.Top);
         Assert.False(BattleManager.Instance.isUnderGroupBattle);
 
-        Tap("UI/UI_Guide4(Clone)/BuySkillButton(Clone)");
+        Tap("UI/UI_Guide4(Clone)/BuySkillButton(Clone)", 0.5f);
         Assert.IsType<UI_Main>(TestGame.Top);
         Assert.Equal("B,1", Player.playerSkills[0]);
-        Assert.Equal((int)GuideManager.GuideState.Guide6, Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.PlayerSaveData>().curGuideState);
+        Assert.Equal((int)GuideManager.GuideState.Guide6, SavedPlayer.curGuideState);
         Assert.True(TestGame.RunUntil(() => BattleManager.Instance.isUnderGroupBattle, 5));
 
         // Back at the same level, the finished step does not open again.
         Restart(save);
         Assert.IsType<UI_Main>(TestGame.Top);
-        Assert.Null(MonoSinglton<UIMgr>.Instance.FindUI<UI_Guide4>("UI_Guide4"));
+        Assert.Null(Screen<UI_Guide4>("UI_Guide4"));
     }
 
     [Fact]
@@ -86,18 +51,18 @@ public class GuideJobTests
         Start(24, GuideManager.GuideState.Max, "OpenAcupointGuide");
         Assert.IsType<UI_OpenAcupointGuide>(TestGame.Top);
 
-        Tap(Guide + "AcupointsButton(Clone)");
-        Tap(Guide + "DoGainPowerButton(Clone)");
-        Assert.True(Game.GetAdditionData().inGainAcuPower);
-        Assert.False(SavedAddition().inGainAcuPower);
+        Tap(Guide + "AcupointsButton(Clone)", 0.5f);
+        Tap(Guide + "DoGainPowerButton(Clone)", 0.5f);
+        Assert.True(Addition.inGainAcuPower);
+        Assert.False(SavedAddition.inGainAcuPower);
         // One skip ends the meditation, so the guide's copy of the get button is shown.
         Tap(Guide + "SkipButton(Clone)", 1);
         Tap(Guide + "GainButton(Clone)", 4.5f);
         Tap(Guide + "gainPointButton(Clone)", 4.5f);
-        Tap(Guide + "BackButton(Clone)");
+        Tap(Guide + "BackButton(Clone)", 0.5f);
 
         Assert.IsType<UI_Main>(TestGame.Top);
-        GameManager.AdditionSaveData saved = SavedAddition();
+        GameManager.AdditionSaveData saved = SavedAddition;
         Assert.Contains("OpenAcupointGuide", saved.conditionGuideState);
         Assert.Equal(0, saved.playerAcupoints[0].unlockIndex);
         Assert.False(saved.inGainAcuPower);
@@ -109,7 +74,7 @@ public class GuideJobTests
         string save = Start(24, GuideManager.GuideState.Max);
         Player.AddMoney(1234.5);
         Player.stepId = 3;
-        Game.GetAdditionData().acuPower = 77;
+        Addition.acuPower = 77;
         Game.GetFixSaveDataPart1().freeTreasureCache["Treasure_Box"] = 2;
         Game.GetFixSaveDataPart1().BgmMute = true;
         Game.Save();
@@ -121,7 +86,7 @@ public class GuideJobTests
         TestGame.Build(save);
         Assert.Equal(money, Player.GetMoney());
         Assert.Equal(3, Player.stepId);
-        Assert.Equal(77.0, Game.GetAdditionData().acuPower);
+        Assert.Equal(77.0, Addition.acuPower);
         Assert.Equal(2, Game.GetFixSaveDataPart1().freeTreasureCache["Treasure_Box"]);
         Assert.True(Game.GetFixSaveDataPart1().BgmMute);
     }

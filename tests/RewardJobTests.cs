@@ -2,68 +2,35 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The reward jobs run through the start's scene and the buttons' own listeners: the ginseng box,
-/// offline earnings, a boss chest, the daily reset with the sign-in, the daily missions with an
-/// activity chest, the sound switches and the shop. Each test starts from a save of a player at
-/// level 30 past the tutorials, written by the game's own save code.
+/// offline earnings, a boss chest, the daily reset by the network time with the sign-in, the daily
+/// missions with an activity chest, the sound switches and the shop. Each test starts from a save
+/// of a player at level 30 past the tutorials, written by the game's own save code.
 /// </summary>
 public class RewardJobTests
 {
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.PlayerSaveData Player
-    {
-        get { return Game.GetPlayerData(); }
-    }
-
     static GameConfig Config
     {
         get { return MonoSinglton<GameConfigMgr>.Instance.gameConfig; }
     }
 
-    static T Screen<T>(string name) where T : UIBase
-    {
-        return MonoSinglton<UIMgr>.Instance.FindUI<T>(name);
-    }
-
     /// <summary>
-    /// Writes the save (level 30, five level 5 pieces equipped, buy level 20, tutorials and condition guides done, today's
-    /// sign-in taken, then the change) and starts the game on it; the first second has run.
+    /// Writes the save (level 30, five level 5 pieces equipped, buy level 20, then the change) and
+    /// starts the game on it; the first second has run.
     /// </summary>
     static string Start(Action change = null, bool networkTime = false)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        Player.opLoaded = 1;
-        Player.maxPassedSceneLevel = 30;
-        Player.currentSceneLevel = 30;
-        Player.buyLevel = 20;
-        Player.curGuideState = (int)GuideManager.GuideState.Max;
-        Player.canGetSignReward = false;
-        Player.equipSkills = Enumerable.Repeat("A,5", 5).ToList();
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        change?.Invoke();
-        Game.Save();
-        Singlton<SaveDataMgr>.Instance.SavePlayerData(Game.GetFixSaveDataPart1());
-        TestGame.Build(save, networkTime);
+        string save = BuildPrepared(30, () =>
+        {
+            Player.buyLevel = 20;
+            Player.equipSkills = Five("A,5");
+            change?.Invoke();
+        }, networkTime);
         EngineHost.Run(1);
         return save;
-    }
-
-    static void Tap(Component button)
-    {
-        Assert.True(EngineHost.Click(button.gameObject), button.name);
-        EngineHost.Frame();
-    }
-
-    static string SecondsAgo(double seconds)
-    {
-        return UnbiasedTime.Instance.Now().AddSeconds(-seconds).ToBinary().ToString();
     }
 
     [Fact]
@@ -124,24 +91,19 @@ public class RewardJobTests
         Start(() =>
         {
             Player.currentSceneLevel = Player.maxPassedSceneLevel = 35;
-            Player.equipSkills = Enumerable.Repeat("A,20", 5).ToList();
+            Player.equipSkills = Five("A,20");
         });
         AwardConfig chest = MonoSinglton<GameConfigMgr>.Instance.FindAwardConfig("BossBox_3");
         int buyMat = Player.buyMat;
-        int iron = Game.GetAdditionData().equipMat;
+        int iron = Addition.equipMat;
 
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reward, 30));
         UI_Reward reward = (UI_Reward)TestGame.Top;
-        Assert.True(TestGame.RunUntil(() =>
-        {
-            if (reward.WindowClick.interactable)
-                EngineHost.Click(reward.WindowClick.gameObject);
-            return reward.ResultPage.activeSelf;
-        }, 30));
+        Assert.True(OpenChest(reward, 30));
         Tap(reward.btnGet);
 
         Assert.Equal(buyMat + chest.buyMat, Player.buyMat);
-        Assert.Equal(iron + chest.slab, Game.GetAdditionData().equipMat);
+        Assert.Equal(iron + chest.slab, Addition.equipMat);
         Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 36, 2));
         Assert.IsType<UI_Main>(TestGame.Top);
     }
@@ -149,8 +111,19 @@ public class RewardJobTests
     [Fact]
     public void NewDaySignInPaysTheDayOnce()
     {
-        Start(() => Player.dayOfYear = Math.Max(DateTime.UtcNow.AddHours(8).DayOfYear - 2, 0), networkTime: true);
+        DateTime serverNow = DateTime.UtcNow.AddHours(8);
+        Start(() =>
+        {
+            Player.dayOfYear = Math.Max(serverNow.DayOfYear - 2, 0);
+            Addition.gainAcuPowerCount = 3;
+        }, networkTime: true);
         Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_SignIn, 10));
+        // The network time from the local server has reset the day of the older save.
+        DateTime updated = DayRewardManager.Instance.updatedNow;
+        Assert.InRange((updated - serverNow).TotalSeconds, -5, 60);
+        Assert.Equal(updated.DayOfYear, Player.dayOfYear);
+        Assert.True(Player.canGetSignReward);
+        Assert.Equal(0, Addition.gainAcuPowerCount);
         EngineHost.Frame();
         UI_SignIn signIn = (UI_SignIn)TestGame.Top;
         double coin = Player.GetCoin();
@@ -171,7 +144,7 @@ public class RewardJobTests
         Start(() =>
         {
             Player.currentSceneLevel = Player.maxPassedSceneLevel = 28;
-            Player.equipSkills = Enumerable.Repeat("A,20", 5).ToList();
+            Player.equipSkills = Five("A,20");
             Game.GetFixSaveDataPart1().dailyMissionDatas[(int)DailyMissionType.PassLevel - 1].completeCounter = 4;
         });
         Assert.True(TestGame.RunUntil(() => Player.maxPassedSceneLevel > 28, 30));
@@ -232,9 +205,9 @@ public class RewardJobTests
         Assert.False(coinBox.btnBuy.interactable);
 
         UI_Reward_Treasure slot = shop.FreeEquipGroup.GetComponentsInChildren<UI_Reward_Treasure>()[0];
-        int pieces = Game.GetAdditionData().newShortageEquipments.Count;
+        int pieces = Addition.newShortageEquipments.Count;
         Tap(slot.ADGet);
-        Assert.True(TestGame.RunUntil(() => Game.GetAdditionData().newShortageEquipments.Count == pieces + 1, 5));
+        Assert.True(TestGame.RunUntil(() => Addition.newShortageEquipments.Count == pieces + 1, 5));
         Assert.False(slot.ADGet.gameObject.activeSelf);
     }
 

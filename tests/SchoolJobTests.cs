@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The school jobs (J22, J23) through the start's scene and the buttons' own listeners: naming the
@@ -18,63 +19,27 @@ public class SchoolJobTests
     const string Missions = School + "MissionPanel/Scroll/Viewport/Content/";
     const string Chooser = School + "UI_ChooseDisciplePanel(Clone)/";
 
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
     static SchoolSavaData Saved
     {
-        get { return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>().schoolData; }
-    }
-
-    static string Tip
-    {
-        get { return EngineHost.FindPath("UI/UI_Tips(Clone)/hint").GetComponent<Text>().text; }
+        get { return SavedAddition.schoolData; }
     }
 
     /// <summary>
-    /// Writes the save (level 40, tutorials and condition guides done, the school change), starts
-    /// the game on it and opens the school with its button.
+    /// Writes the save (level 40, the school change), starts the game on it and opens the school
+    /// with its button.
     /// </summary>
     static SchoolSavaData Start(Action<SchoolSavaData> change = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        GameManager.PlayerSaveData player = Game.GetPlayerData();
-        player.opLoaded = 1;
-        player.maxPassedSceneLevel = player.currentSceneLevel = 40;
-        player.curGuideState = (int)GuideManager.GuideState.Max;
-        player.canGetSignReward = false;
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        change?.Invoke(Game.GetAdditionData().schoolData);
-        Game.Save();
-        TestGame.Build(save);
+        BuildPrepared(40, () => change?.Invoke(Addition.schoolData));
         EngineHost.Run(1);
-        Tap(UI_Main("SchoolButton"));
+        Tap("UI/UI_Main(Clone)/SchoolButton");
         Assert.IsType<UI_SchoolMain>(TestGame.Top);
-        return Game.GetAdditionData().schoolData;
+        return Addition.schoolData;
     }
 
-    static string UI_Main(string child)
+    static Transform Card(int disciple, string child)
     {
-        return "UI/UI_Main(Clone)/" + child;
-    }
-
-    static void Tap(string path)
-    {
-        Tap(EngineHost.FindPath(path));
-    }
-
-    static void Tap(GameObject button)
-    {
-        Assert.True(EngineHost.Click(button), button.name);
-        EngineHost.Frame();
-    }
-
-    static GameObject Card(int disciple, string child)
-    {
-        return EngineHost.FindPath(School + "disciplePanel/Scroll/Viewport/Content").transform.GetChild(disciple).Find(child).gameObject;
+        return EngineHost.FindPath(School + "disciplePanel/Scroll/Viewport/Content").transform.GetChild(disciple).Find(child);
     }
 
     /// <summary>
@@ -87,7 +52,7 @@ public class SchoolJobTests
         mission.discipleIndexList.Add(disciple);
         mission.isTask = true;
         mission.missionState = 1;
-        mission.missionBeginTime = UnbiasedTime.Instance.Now().ToBinary().ToString();
+        mission.missionBeginTime = SecondsAgo(0);
     }
 
     [Fact]
@@ -128,8 +93,8 @@ public class SchoolJobTests
         // A new save: disciple 1 costs 100 school exp, disciple 0 has no exp for level 2.
         SchoolSavaData school = Start();
 
-        Assert.False(EngineHost.Click(Card(1, "Recruit_btn")));
-        Assert.False(EngineHost.Click(Card(0, "Upgrade_btn")));
+        Assert.False(EngineHost.Click(Card(1, "Recruit_btn").gameObject));
+        Assert.False(EngineHost.Click(Card(0, "Upgrade_btn").gameObject));
         Assert.Equal((int)DiscipleState.NULL, school.discipleSavaData[1].state);
         Assert.Equal(1, school.discipleSavaData[0].level);
     }
@@ -182,10 +147,10 @@ public class SchoolJobTests
 
         Tap(Chooser + "UI_MissionItem/Begin_btn");
         Assert.Equal("当前没有选派弟子", Tip);
-        Tap(free.GetChild(0).gameObject);
+        Tap(free.GetChild(0));
         Tap(Chooser + "UI_MissionItem/Begin_btn");
         Assert.Equal("战力不足", Tip);
-        Tap(free.GetChild(0).gameObject);
+        Tap(free.GetChild(0));
         Assert.Equal("人数已满", Tip);
         Assert.Equal(0, school.eachMissionInfo[0].missionState);
         Assert.Equal((int)DiscipleState.CANCHOOSE, school.discipleSavaData[0].state);

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The skill jobs run through the start's scene and the buttons' own listeners: buying, merging,
-/// equipping and selling pieces, auto-merge, the skill book, the buy level, the timed boosts and
-/// the insight box. Each test starts from a prepared save of a player past the tutorials.
+/// equipping and selling pieces, auto-merge by a rewarded ad, the skill book, the buy level, the
+/// timed boosts and the insight box. Each test starts from a prepared save of a player past the
+/// tutorials.
 /// </summary>
 public class SkillJobTests
 {
@@ -14,48 +16,23 @@ public class SkillJobTests
     const string Storage = Main + "storageSkillGroup/";
     const string Equip = Main + "equipSkillGroup/";
 
-    static GameManager Game
-    {
-        get { return MonoSinglton<GameManager>.Instance; }
-    }
-
-    static GameManager.PlayerSaveData Player
-    {
-        get { return Game.GetPlayerData(); }
-    }
-
     /// <summary>
-    /// Writes a save through the game's own save code (level 24, tutorials and condition guides
-    /// done, today's sign-in taken, the given money, storage and equip bar, then the change), and
+    /// Writes the save (level 24, the given money, storage and equip bar, then the change) and
     /// starts the game on it at the main screen.
     /// </summary>
     static string Start(double money, string[] storage, string[] equip, Action<GameManager.PlayerSaveData> change = null)
     {
-        string save = TestGame.NewSave();
-        TestGame.Build(save);
-        GameManager.PlayerSaveData player = Player;
-        player.opLoaded = 1;
-        player.maxPassedSceneLevel = 24;
-        player.currentSceneLevel = 24;
-        player.curGuideState = (int)GuideManager.GuideState.Max;
-        player.canGetSignReward = false;
-        player.SubMoney(player.GetMoney());
-        player.AddMoney(money);
-        player.playerSkills = new List<string>(storage);
-        player.equipSkills = new List<string>(equip);
-        change?.Invoke(player);
-        Game.GetAdditionData().conditionGuideState.AddRange(Enum.GetNames(typeof(GuideManager.ConditionGuideState)));
-        Game.Save();
-        Restart(save);
-        return save;
-    }
-
-    static void Restart(string save)
-    {
-        EngineHost.Quit();
-        TestGame.Build(save);
+        string save = BuildPrepared(24, () =>
+        {
+            Player.SubMoney(Player.GetMoney());
+            Player.AddMoney(money);
+            Player.playerSkills = new List<string>(storage);
+            Player.equipSkills = new List<string>(equip);
+            change?.Invoke(Player);
+        });
         EngineHost.Run(1);
         Assert.IsType<UI_Main>(TestGame.Top);
+        return save;
     }
 
     static string[] Slots(int count, params string[] pieces)
@@ -66,21 +43,10 @@ public class SkillJobTests
         return slots;
     }
 
-    static void Tap(string path)
-    {
-        Assert.True(EngineHost.Click(EngineHost.FindPath(path)), path);
-        EngineHost.Frame();
-    }
-
     static void Drag(string from, string to)
     {
         EngineHost.Drag(EngineHost.FindPath(from), EngineHost.FindPath(to));
         EngineHost.Run(2);
-    }
-
-    static GameManager.PlayerSaveData Saved()
-    {
-        return Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.PlayerSaveData>();
     }
 
     [Fact]
@@ -92,8 +58,8 @@ public class SkillJobTests
 
         Assert.Equal(990, Player.GetMoney());
         Assert.Equal("A,1", Player.playerSkills[0]);
-        Assert.NotEqual("Null", Saved().playerSkills[1]);
-        Assert.Equal("Null", Saved().playerSkills[2]);
+        Assert.NotEqual("Null", SavedPlayer.playerSkills[1]);
+        Assert.Equal("Null", SavedPlayer.playerSkills[2]);
     }
 
     [Fact]
@@ -117,15 +83,15 @@ public class SkillJobTests
         Start(1000, Slots(10, "A,1", "A,1"), Slots(5));
 
         Drag(Storage + "1/SkillA11", Storage + "0/SkillA11");
-        Assert.Equal(Slots(10, "A,2"), Saved().playerSkills);
+        Assert.Equal(Slots(10, "A,2"), SavedPlayer.playerSkills);
 
         Drag(Storage + "0/SkillA11", Equip + "2");
-        Assert.Equal(Slots(10), Saved().playerSkills);
-        Assert.Equal("A,2", Saved().equipSkills[2]);
+        Assert.Equal(Slots(10), SavedPlayer.playerSkills);
+        Assert.Equal("A,2", SavedPlayer.equipSkills[2]);
 
         Drag(Equip + "2/SkillA11", Storage + "5");
-        Assert.Equal("A,2", Saved().playerSkills[5]);
-        Assert.Equal(Slots(5), Saved().equipSkills);
+        Assert.Equal("A,2", SavedPlayer.playerSkills[5]);
+        Assert.Equal(Slots(5), SavedPlayer.equipSkills);
     }
 
     [Fact]
@@ -134,10 +100,10 @@ public class SkillJobTests
         Start(1000, Slots(10, "A,1", "B,1", "A,2"), Slots(5));
 
         Drag(Storage + "1/SkillB11", Storage + "0/SkillA11");
-        Assert.Equal(Slots(10, "B,1", "A,1", "A,2"), Saved().playerSkills);
+        Assert.Equal(Slots(10, "B,1", "A,1", "A,2"), SavedPlayer.playerSkills);
 
         Drag(Storage + "2/SkillA11", Storage + "1/SkillA11");
-        Assert.Equal(Slots(10, "B,1", "A,2", "A,1"), Saved().playerSkills);
+        Assert.Equal(Slots(10, "B,1", "A,2", "A,1"), SavedPlayer.playerSkills);
     }
 
     [Fact]
@@ -147,26 +113,32 @@ public class SkillJobTests
 
         Drag(Storage + "0/SkillA11", Main + "TrashCan");
         Assert.Equal(1005, Player.GetMoney());
-        Assert.Equal("Null", Saved().playerSkills[0]);
+        Assert.Equal("Null", SavedPlayer.playerSkills[0]);
 
         Drag(Storage + "1/SkillA11", Main + "TrashCan");
         Assert.IsType<UI_TrashConfrim>(TestGame.Top);
         Tap("UI/UI_TrashConfrim(Clone)/ConfrimBtn");
         EngineHost.Run(2);
         Assert.Equal(1045, Player.GetMoney());
-        Assert.Equal(Slots(10), Saved().playerSkills);
+        Assert.Equal(Slots(10), SavedPlayer.playerSkills);
     }
 
     [Fact]
     public void AutoMergeAdMergesEqualPairsWhileTheTimeLasts()
     {
         Start(1000, Slots(10, "A,1", "B,2", "A,1", "B,2", "A,3"), Slots(5));
+        int ads = Addition.watchAdCount;
+        Assert.True(Game.GetAutoMergeRestTime() < 0.5f);
 
+        // The ad pays through the callback the game set and counts as a watched ad.
         Tap(Main + "AutoMergeButton");
+        Assert.True(GDTAD.playing);
         EngineHost.Run(6);
 
+        Assert.False(GDTAD.playing);
+        Assert.Equal(ads + 1, Addition.watchAdCount);
         Assert.True(Game.GetAutoMergeRestTime() > 3500);
-        List<string> pieces = Saved().playerSkills;
+        List<string> pieces = SavedPlayer.playerSkills;
         Assert.Contains("A,2", pieces);
         Assert.Contains("B,3", pieces);
         Assert.Contains("A,3", pieces);
@@ -188,7 +160,7 @@ public class SkillJobTests
         SkillGroup group = Game.GetSkillGroup(SkillGroupData.GroupType.A);
         Assert.Equal(2, group.GetStarLevel(0));
         Assert.Equal(1, group.GetCurMat(0));
-        Assert.Equal(2, Saved().playerSkillGroups[0].skillStarLevel[0]);
+        Assert.Equal(2, SavedPlayer.playerSkillGroups[0].skillStarLevel[0]);
         Assert.False(EngineHost.FindPath("UI/UI_SkillDetail(Clone)/levelUpButton").GetComponent<UnityEngine.UI.Button>().interactable);
 
         Tap("UI/UI_SkillDetail(Clone)/backButton");
@@ -207,9 +179,9 @@ public class SkillJobTests
         Tap("UI/UI_Skills(Clone)/buttonBuyLevel");
         Tap("UI/UI_Quality(Clone)/buttonBuyLevelUp");
 
-        Assert.Equal(2, Saved().buyLevel);
-        Assert.Equal(1, Saved().buyMat);
-        Assert.Equal(Slots(10, "A,2", "B,4"), Saved().playerSkills);
+        Assert.Equal(2, SavedPlayer.buyLevel);
+        Assert.Equal(1, SavedPlayer.buyMat);
+        Assert.Equal(Slots(10, "A,2", "B,4"), SavedPlayer.playerSkills);
         Assert.Equal("A,2", Player.equipSkills[0]);
     }
 
@@ -226,10 +198,11 @@ public class SkillJobTests
         Assert.IsType<UI_Main>(TestGame.Top);
         Assert.True(Game.GetDoubleAttackRestTime() > 3590);
         Assert.Equal(coin + 50, Player.GetCoin());
-        Assert.Equal(0, Saved().doubleAttackAdCount);
+        Assert.Equal(0, SavedPlayer.doubleAttackAdCount);
         Assert.True(BattleManager.Instance.playerCtl.Status.doubleMultiRate > 1f);
 
         Restart(save);
+        Assert.IsType<UI_Main>(TestGame.Top);
         Assert.InRange(Game.GetDoubleAttackRestTime(), 3500, 3600);
     }
 
@@ -244,7 +217,7 @@ public class SkillJobTests
         // The box waits for its cooldown after the start and for enough merges; the merges
         // count in UI_Main.newSkillUpCounter, which is not saved.
         EngineHost.Run(30);
-        MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main").newSkillUpCounter = 40;
+        Screen<UI_Main>("UI_Main").newSkillUpCounter = 40;
 
         Drag(Equip + "1/SkillA11", Equip + "0/SkillA11");
         Assert.IsType<UI_NewSkillLvUp>(TestGame.Top);
@@ -252,6 +225,6 @@ public class SkillJobTests
         EngineHost.Run(3);
 
         Assert.IsType<UI_Main>(TestGame.Top);
-        Assert.Equal(Slots(5, "A,7"), Saved().equipSkills);
+        Assert.Equal(Slots(5, "A,7"), SavedPlayer.equipSkills);
     }
 }
