@@ -33,7 +33,7 @@ public class AcupointJobTests
         });
         EngineHost.Run(1);
         Tap("UI/UI_Main(Clone)/AcupointsButton");
-        Assert.IsType<UI_Acupoints>(TestGame.Top);
+        Assert.IsType<UI_Acupoints>(Top);
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class AcupointJobTests
     public void OpeningAPointWithoutEnoughPowerIsRefused()
     {
         Start(99);
-        UI_Acupoints screen = (UI_Acupoints)TestGame.Top;
+        UI_Acupoints screen = (UI_Acupoints)Top;
         // The screen hides the button while the power is short; its listener still refuses.
         screen.gainPointButton.onClick.Invoke();
         EngineHost.Frame();
@@ -95,7 +95,7 @@ public class AcupointJobTests
     public void MeditationIsRefusedOnceTheDailyCountIsUsed()
     {
         Start(0, () => Addition.gainAcuPowerCount = 8);
-        UI_Acupoints screen = (UI_Acupoints)TestGame.Top;
+        UI_Acupoints screen = (UI_Acupoints)Top;
 
         Assert.False(screen.DoGainPowerButton.interactable);
         screen.DoGainPowerButton.onClick.Invoke();

@@ -199,8 +199,7 @@ public class BattleJobTests
     {
         Start(12, Weak);
         UI_Main main = Screen<UI_Main>("UI_Main");
-        Tap(main.RefrencePowerButton);
-        EngineHost.Run(1);
+        Tap(main.RefrencePowerButton, 1);
         Assert.True(main.RefrencePower.activeSelf);
         Assert.StartsWith("下个强敌推荐战力：", main.RefrencePower.GetComponentInChildren<Text>().text);
         EngineHost.Run(4);

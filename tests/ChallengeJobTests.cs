@@ -32,9 +32,9 @@ public class ChallengeJobTests
             Addition.challengeResult = new List<int>(results);
         });
         // The challenge opens only while a level battle runs.
-        Assert.True(TestGame.RunUntil(() => MonoSinglton<BattleManager>.Instance.isUnderGroupBattle, 10));
+        Assert.True(RunUntil(() => MonoSinglton<BattleManager>.Instance.isUnderGroupBattle, 10));
         Tap(Screen<UI_Main>("UI_Main").ChallengeButton, 1);
-        return Assert.IsType<UI_ChallengeManager>(TestGame.Top);
+        return Assert.IsType<UI_ChallengeManager>(Top);
     }
 
     static Button Stage(UI_ChallengeManager manager, int index)
@@ -49,7 +49,7 @@ public class ChallengeJobTests
     static UI_ChallengeMode Fight(UI_ChallengeManager manager)
     {
         Tap(manager.ui_ChallengeSwap.challengeButton);
-        UI_ChallengeMode mode = Assert.IsType<UI_ChallengeMode>(TestGame.Top);
+        UI_ChallengeMode mode = Assert.IsType<UI_ChallengeMode>(Top);
         for (int i = 0; i < 3; i++)
         {
             EngineHost.Drag(mode.ui_Shortage.shortageSkills[2 * i].gameObject, mode.ui_Equipement.equipSlots[i].gameObject);
@@ -72,13 +72,13 @@ public class ChallengeJobTests
         int iron = Addition.equipMat;
 
         Fight(manager);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_ChallengeWin, 120));
+        Assert.True(RunUntil(() => Top is UI_ChallengeWin, 120));
         // Stage 1 of the first map: Weapon#White#1 and 10 iron, granted on display.
         Assert.Equal(iron + 10, Addition.equipMat);
         Assert.Equal(1, Singlton<BlueprintManager>.Instance.GetBlueprintCount(EquipmentData.EquipmentTpye.Weapon, QualityLevel.White));
-        Tap(((UI_ChallengeWin)TestGame.Top).BtnGet, 1);
+        Tap(((UI_ChallengeWin)Top).BtnGet, 1);
 
-        Assert.Same(manager, TestGame.Top);
+        Assert.Same(manager, Top);
         Assert.Equal(1, Results[0]);
         Tap(Stage(manager, 1));
         Assert.True(manager.ChallengePop.activeSelf);
@@ -91,16 +91,16 @@ public class ChallengeJobTests
         UI_ChallengeMode mode = Fight(manager);
         EngineHost.Run(2);
         Tap(mode.BtnBack);
-        UI_ChallengeLose lose = Assert.IsType<UI_ChallengeLose>(TestGame.Top);
+        UI_ChallengeLose lose = Assert.IsType<UI_ChallengeLose>(Top);
 
         Tap(lose.transform.Find("BackButton"));
-        Assert.Same(manager, TestGame.Top);
+        Assert.Same(manager, Top);
         Assert.False(Screen<UI_ChallengeMode>("UI_ChallengeMode").gameObject.activeSelf);
         Assert.Equal(0, Results[0]);
 
         Tap(manager.transform.Find("BackButton"));
         Assert.Equal(GameManager.GameMode.SceneLevelMode, Game.gameMode);
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
     }
 
     [Fact]
@@ -109,7 +109,7 @@ public class ChallengeJobTests
         UI_ChallengeManager manager = Open(45, new[] { 5 });
         int iron = Addition.equipMat;
         Tap(Stage(manager, 5));
-        UI_Reward reward = Assert.IsType<UI_Reward>(TestGame.Top);
+        UI_Reward reward = Assert.IsType<UI_Reward>(Top);
         Assert.True(OpenChest(reward, 30));
         Tap(reward.btnGet, 1);
 
@@ -149,11 +149,10 @@ public class ChallengeJobTests
         EngineHost.Run(1);
         int iron = Addition.equipMat;
         Tap(swap.GetButton);
-        Tap(swap.doubleButton);
-        EngineHost.Run(2);
+        Tap(swap.doubleButton, 2);
 
         Assert.Equal(iron + 40, Addition.equipMat);
         Assert.False(Addition.inChallengeSwap);
-        Assert.Equal("40", Assert.IsType<UI_SwapResult>(TestGame.Top).IronNum.text);
+        Assert.Equal("40", Assert.IsType<UI_SwapResult>(Top).IronNum.text);
     }
 }

@@ -37,7 +37,7 @@ public class DataTests
         TestGame.Build(TestGame.NewSave());
         Assert.True(TestGame.PlayOpening(() => TestGame.Screen<UI_Main>("UI_Main") != null, 30));
         EngineHost.Frame();
-        SchoolSavaData school = MonoSinglton<GameManager>.Instance.GetAdditionData().schoolData;
+        SchoolSavaData school = TestGame.Addition.schoolData;
         DiscipleStaticData disciple = MonoSinglton<SchoolManager>.Instance.data.disciple[1];
         Assert.Equal((int)DiscipleState.NULL, school.discipleSavaData[1].state);
         school.totalExp = disciple.recruitExp;
@@ -66,7 +66,7 @@ public class DataTests
         // The school is part of the addition save and comes back from it with the mission under way
         // (while the opening guide runs, GameManager itself does not write the save).
         Singlton<SaveDataMgr>.Instance.SavePlayerData(MonoSinglton<GameManager>.Instance.GetAdditionData());
-        school = Singlton<SaveDataMgr>.Instance.LoadPlayerData<GameManager.AdditionSaveData>().schoolData;
+        school = TestGame.SavedAddition.schoolData;
         Assert.Equal(2, school.discipleSavaData[1].state);
         Assert.True(school.eachMissionInfo[0].isTask);
         Assert.Equal(new[] { 1 }, school.eachMissionInfo[0].discipleIndexList);

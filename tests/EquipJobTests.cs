@@ -32,7 +32,7 @@ public class EquipJobTests
         });
         EngineHost.Run(1);
         Tap("UI/UI_Main(Clone)/PackButton");
-        Assert.IsType<UI_Pack>(TestGame.Top);
+        Assert.IsType<UI_Pack>(Top);
     }
 
     static HeroSkinData.HeroInfo SecondSkin
@@ -60,15 +60,13 @@ public class EquipJobTests
         Tap(Pack + "PackGroup/EquipItem(Clone)/BgQuality");
         Tap(Detail + "btnDestroy");
         Assert.Contains("Equip_Boots,Purple,1", SavedAddition.newShortageEquipments);
-        Tap(Detail + "DestroyPop/Confirm");
-        EngineHost.Run(3);
+        Tap(Detail + "DestroyPop/Confirm", 3);
         Assert.DoesNotContain("Equip_Boots,Purple,1", SavedAddition.newShortageEquipments);
         Assert.True(SavedAddition.equipMat > 95);
 
         int iron = SavedAddition.equipMat;
         Tap(Pack + "PackGroup/EquipItem(Clone)/BgQuality");
-        Tap(Detail + "btnRestore");
-        EngineHost.Run(2);
+        Tap(Detail + "btnRestore", 2);
         Assert.Contains("Equip_Jade,White,1", SavedAddition.newShortageEquipments);
         Assert.Equal(iron + 20, SavedAddition.equipMat);
     }
@@ -111,7 +109,7 @@ public class EquipJobTests
         HeroSkinData.HeroInfo second = SecondSkin;
 
         Tap(Pack + "btnSelect");
-        UI_HeroSkin skins = Assert.IsType<UI_HeroSkin>(TestGame.Top);
+        UI_HeroSkin skins = Assert.IsType<UI_HeroSkin>(Top);
         EngineHost.Drag(skins.PageView.gameObject, skins.skinContent.GetChild(1).gameObject);
         EngineHost.Frame();
         Assert.False(EngineHost.Click(skins.BtnSel.gameObject));
@@ -120,8 +118,7 @@ public class EquipJobTests
         // One more ad (the bag's restore ad) unlocks the skin.
         Tap("UI/UI_HeroSkin(Clone)/BackButton");
         Tap(Pack + "PackGroup/EquipItem(Clone)/BgQuality");
-        Tap(Detail + "btnRestore");
-        EngineHost.Run(2);
+        Tap(Detail + "btnRestore", 2);
         Tap(Detail + "BtnBack");
         Tap(Pack + "btnSelect");
         Tap("UI/UI_HeroSkin(Clone)/BtnSel");
@@ -137,7 +134,7 @@ public class EquipJobTests
         Tap(Pack + "BlueprintGroup/BlueprintTemp(Clone)");
         Tap("UI/UI_MakeEquipment(Clone)/makeButton");
 
-        Assert.IsType<UI_Pack>(TestGame.Top);
+        Assert.IsType<UI_Pack>(Top);
         Assert.Equal(new[] { "Equip_Robe,Green,1" }, SavedAddition.newShortageEquipments);
         Assert.Equal(80, SavedAddition.equipMat);
         Assert.Equal(new[] { "Armor,Green,1" }, SavedAddition.blueprints);

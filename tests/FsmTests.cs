@@ -89,8 +89,8 @@ public class FsmTests
     static BattleRecord RunBattle(float seconds)
     {
         TestGame.Build(TestGame.NewSave());
-        MonoSinglton<GameManager>.Instance.GetPlayerData().opLoaded = 1;
-        MonoSinglton<GameManager>.Instance.GetPlayerData().equipSkills[0] = "A,1";
+        TestGame.Player.opLoaded = 1;
+        TestGame.Player.equipSkills[0] = "A,1";
 
         var record = new BattleRecord();
         var lastState = new Dictionary<CControler, string>();

@@ -29,18 +29,18 @@ public class GuideJobTests
     public void AStepGuideOpensAtItsLevelOnceAndTheBattleGoesOnWhenItEnds()
     {
         string save = Start(7, GuideManager.GuideState.Guide4);
-        Assert.IsType<UI_Guide4>(TestGame.Top);
+        Assert.IsType<UI_Guide4>(Top);
         Assert.False(BattleManager.Instance.isUnderGroupBattle);
 
         Tap("UI/UI_Guide4(Clone)/BuySkillButton(Clone)", 0.5f);
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         Assert.Equal("B,1", Player.playerSkills[0]);
         Assert.Equal((int)GuideManager.GuideState.Guide6, SavedPlayer.curGuideState);
-        Assert.True(TestGame.RunUntil(() => BattleManager.Instance.isUnderGroupBattle, 5));
+        Assert.True(RunUntil(() => BattleManager.Instance.isUnderGroupBattle, 5));
 
         // Back at the same level, the finished step does not open again.
         Restart(save);
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         Assert.Null(Screen<UI_Guide4>("UI_Guide4"));
     }
 
@@ -49,7 +49,7 @@ public class GuideJobTests
     {
         const string Guide = "UI/UI_OpenAcupointGuide(Clone)/";
         Start(24, GuideManager.GuideState.Max, "OpenAcupointGuide");
-        Assert.IsType<UI_OpenAcupointGuide>(TestGame.Top);
+        Assert.IsType<UI_OpenAcupointGuide>(Top);
 
         Tap(Guide + "AcupointsButton(Clone)", 0.5f);
         Tap(Guide + "DoGainPowerButton(Clone)", 0.5f);
@@ -61,7 +61,7 @@ public class GuideJobTests
         Tap(Guide + "gainPointButton(Clone)", 4.5f);
         Tap(Guide + "BackButton(Clone)", 0.5f);
 
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         GameManager.AdditionSaveData saved = SavedAddition;
         Assert.Contains("OpenAcupointGuide", saved.conditionGuideState);
         Assert.Equal(0, saved.playerAcupoints[0].unlockIndex);
@@ -83,7 +83,7 @@ public class GuideJobTests
 
         // The loaded values, before any frame runs.
         EngineHost.Quit();
-        TestGame.Build(save);
+        Build(save);
         Assert.Equal(money, Player.GetMoney());
         Assert.Equal(3, Player.stepId);
         Assert.Equal(77.0, Addition.acuPower);

@@ -42,21 +42,21 @@ public class RewardJobTests
         double addMoney = Player.buyLevel * Config.RandomMoneyRatio;
         UI_Main main = Screen<UI_Main>("UI_Main");
 
-        Assert.True(TestGame.RunUntil(() => Game.hasRandomMoney, 10));
+        Assert.True(RunUntil(() => Game.hasRandomMoney, 10));
         Tap(main.RandomMoneyButton);
-        UI_RandomMoney box = Assert.IsType<UI_RandomMoney>(TestGame.Top);
+        UI_RandomMoney box = Assert.IsType<UI_RandomMoney>(Top);
         double money = Player.GetMoney();
         Tap(box.freeGetButton);
         Assert.Equal(money + addMoney, Player.GetMoney());
         Assert.False(Player.isFirstRandomMoneyBox);
         Assert.False(Game.hasRandomMoney);
 
-        Assert.True(TestGame.RunUntil(() => Game.hasRandomMoney, 10));
+        Assert.True(RunUntil(() => Game.hasRandomMoney, 10));
         Tap(main.RandomMoneyButton);
         Assert.False(box.freeGetButton.gameObject.activeSelf);
         money = Player.GetMoney();
         Tap(box.getButton);
-        Assert.True(TestGame.RunUntil(() => Player.GetMoney() >= money + addMoney, 5));
+        Assert.True(RunUntil(() => Player.GetMoney() >= money + addMoney, 5));
         Assert.True(Player.GetMoney() < money + 2 * addMoney);
     }
 
@@ -65,12 +65,12 @@ public class RewardJobTests
     {
         Start(() => Player.lastOfflineTime = SecondsAgo(3600));
         double offline = Player.buyLevel * Config.OfflineMoneyRatio * 3600;
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_OffLine, 3));
-        UI_OffLine popup = (UI_OffLine)TestGame.Top;
+        Assert.True(RunUntil(() => Top is UI_OffLine, 3));
+        UI_OffLine popup = (UI_OffLine)Top;
         double money = Player.GetMoney();
 
         Tap(popup.doubleGetButton);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Main, 5));
+        Assert.True(RunUntil(() => Top is UI_Main, 5));
         // The hour was written before the two starts, so a few seconds more may count.
         Assert.InRange(Player.GetMoney() - money, 2 * offline, 2 * offline * 1.002);
     }
@@ -97,15 +97,15 @@ public class RewardJobTests
         int buyMat = Player.buyMat;
         int iron = Addition.equipMat;
 
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Reward, 30));
-        UI_Reward reward = (UI_Reward)TestGame.Top;
+        Assert.True(RunUntil(() => Top is UI_Reward, 30));
+        UI_Reward reward = (UI_Reward)Top;
         Assert.True(OpenChest(reward, 30));
         Tap(reward.btnGet);
 
         Assert.Equal(buyMat + chest.buyMat, Player.buyMat);
         Assert.Equal(iron + chest.slab, Addition.equipMat);
-        Assert.True(TestGame.RunUntil(() => Player.currentSceneLevel == 36, 2));
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.True(RunUntil(() => Player.currentSceneLevel == 36, 2));
+        Assert.IsType<UI_Main>(Top);
     }
 
     [Fact]
@@ -117,7 +117,7 @@ public class RewardJobTests
             Player.dayOfYear = Math.Max(serverNow.DayOfYear - 2, 0);
             Addition.gainAcuPowerCount = 3;
         }, networkTime: true);
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_SignIn, 10));
+        Assert.True(RunUntil(() => Top is UI_SignIn, 10));
         // The network time from the local server has reset the day of the older save.
         DateTime updated = DayRewardManager.Instance.updatedNow;
         Assert.InRange((updated - serverNow).TotalSeconds, -5, 60);
@@ -125,7 +125,7 @@ public class RewardJobTests
         Assert.True(Player.canGetSignReward);
         Assert.Equal(0, Addition.gainAcuPowerCount);
         EngineHost.Frame();
-        UI_SignIn signIn = (UI_SignIn)TestGame.Top;
+        UI_SignIn signIn = (UI_SignIn)Top;
         double coin = Player.GetCoin();
 
         Tap(signIn.getButton);
@@ -147,14 +147,14 @@ public class RewardJobTests
             Player.equipSkills = Five("A,20");
             Game.GetFixSaveDataPart1().dailyMissionDatas[(int)DailyMissionType.PassLevel - 1].completeCounter = 4;
         });
-        Assert.True(TestGame.RunUntil(() => Player.maxPassedSceneLevel > 28, 30));
+        Assert.True(RunUntil(() => Player.maxPassedSceneLevel > 28, 30));
         Tap(Screen<UI_Main>("UI_Main").DailyMissionButton);
         UI_DailyMission daily = Screen<UI_DailyMission>("UI_DailyMission");
         UI_DailyMissionInfo row = daily.ui_DailyMissionInfoList.First(info => info.dailyMissionType == DailyMissionType.PassLevel);
 
         Tap(row.GetButton);
         GameManager.FixSaveDataPart1 fix = Game.GetFixSaveDataPart1();
-        Assert.True(TestGame.RunUntil(() => fix.dailyActiveCount == 20, 5));
+        Assert.True(RunUntil(() => fix.dailyActiveCount == 20, 5));
         // A claimed mission is not paid again.
         Assert.False(MonoSinglton<DailyMissionManager>.Instance.GetDailyMissionReward(DailyMissionType.PassLevel));
         Assert.Equal(20, fix.dailyActiveCount);
@@ -181,7 +181,7 @@ public class RewardJobTests
         Tap(daily.BgmSwitch);
         Tap(daily.BgmSwitch);
 
-        TestGame.Build(save);
+        Build(save);
         Assert.True(Game.GetFixSaveDataPart1().SoundMute);
         Assert.False(Game.GetFixSaveDataPart1().BgmMute);
         Assert.True(MonoSinglton<SoundMgr>.Instance.isSoundMute);
@@ -193,12 +193,12 @@ public class RewardJobTests
     {
         Start(() => Game.RefreshFreeEquip());
         Tap(Screen<UI_Main>("UI_Main").ShopButton);
-        UI_Treasure shop = Assert.IsType<UI_Treasure>(TestGame.Top);
+        UI_Treasure shop = Assert.IsType<UI_Treasure>(Top);
         TreasureInfo coinBox = shop.transform.Find("BG/Scroll/Viewport/Content/CoinBox").GetComponent<TreasureInfo>();
         double coin = Player.GetCoin();
 
         Tap(coinBox.btnBuy);
-        Assert.True(TestGame.RunUntil(() => Player.GetCoin() > coin, 5));
+        Assert.True(RunUntil(() => Player.GetCoin() > coin, 5));
         Assert.Equal(coin + coinBox.treasureData.awardCount, Player.GetCoin());
         Assert.Equal(1, Player.BoxAdCount[coinBox.treasureData.boxId]);
         // The next ad waits for the box's interval.
@@ -207,7 +207,7 @@ public class RewardJobTests
         UI_Reward_Treasure slot = shop.FreeEquipGroup.GetComponentsInChildren<UI_Reward_Treasure>()[0];
         int pieces = Addition.newShortageEquipments.Count;
         Tap(slot.ADGet);
-        Assert.True(TestGame.RunUntil(() => Addition.newShortageEquipments.Count == pieces + 1, 5));
+        Assert.True(RunUntil(() => Addition.newShortageEquipments.Count == pieces + 1, 5));
         Assert.False(slot.ADGet.gameObject.activeSelf);
     }
 
@@ -220,7 +220,7 @@ public class RewardJobTests
             Player.BoxAdCount[coinData.boxId] = coinData.adCount;
         });
         Tap(Screen<UI_Main>("UI_Main").ShopButton);
-        TreasureInfo coinBox = TestGame.Top.GetComponentsInChildren<TreasureInfo>().First(info => info.treasureData.earnGem);
+        TreasureInfo coinBox = Top.GetComponentsInChildren<TreasureInfo>().First(info => info.treasureData.earnGem);
         double coin = Player.GetCoin();
 
         Assert.False(EngineHost.Click(coinBox.btnBuy.gameObject));

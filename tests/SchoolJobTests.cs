@@ -33,7 +33,7 @@ public class SchoolJobTests
         BuildPrepared(40, () => change?.Invoke(Addition.schoolData));
         EngineHost.Run(1);
         Tap("UI/UI_Main(Clone)/SchoolButton");
-        Assert.IsType<UI_SchoolMain>(TestGame.Top);
+        Assert.IsType<UI_SchoolMain>(Top);
         return Addition.schoolData;
     }
 
@@ -108,8 +108,7 @@ public class SchoolJobTests
         int mat = skills.GetCurMat(0);
         Tap(School + "task_btn");
 
-        Tap(Missions + "UI_MissionItem(Clone)/ReduceTime_btn");
-        EngineHost.Run(1.5f);
+        Tap(Missions + "UI_MissionItem(Clone)/ReduceTime_btn", 1.5f);
         Assert.Equal(1, school.eachMissionInfo[0].watchAdCount);
         Tap(Missions + "UI_MissionItem(Clone)/Get_btn");
         Tap(School + "awardInfoPanel/Bg_img/Confirm_btn");

@@ -31,7 +31,7 @@ public class SkillJobTests
             change?.Invoke(Player);
         });
         EngineHost.Run(1);
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         return save;
     }
 
@@ -116,9 +116,8 @@ public class SkillJobTests
         Assert.Equal("Null", SavedPlayer.playerSkills[0]);
 
         Drag(Storage + "1/SkillA11", Main + "TrashCan");
-        Assert.IsType<UI_TrashConfrim>(TestGame.Top);
-        Tap("UI/UI_TrashConfrim(Clone)/ConfrimBtn");
-        EngineHost.Run(2);
+        Assert.IsType<UI_TrashConfrim>(Top);
+        Tap("UI/UI_TrashConfrim(Clone)/ConfrimBtn", 2);
         Assert.Equal(1045, Player.GetMoney());
         Assert.Equal(Slots(10), SavedPlayer.playerSkills);
     }
@@ -192,17 +191,16 @@ public class SkillJobTests
         double coin = Player.GetCoin();
 
         Tap(Main + "DoubleAttackButton");
-        Tap("UI/UI_AdPop(Clone)/btnAd");
-        EngineHost.Run(4);
+        Tap("UI/UI_AdPop(Clone)/btnAd", 4);
 
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         Assert.True(Game.GetDoubleAttackRestTime() > 3590);
         Assert.Equal(coin + 50, Player.GetCoin());
         Assert.Equal(0, SavedPlayer.doubleAttackAdCount);
         Assert.True(BattleManager.Instance.playerCtl.Status.doubleMultiRate > 1f);
 
         Restart(save);
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         Assert.InRange(Game.GetDoubleAttackRestTime(), 3500, 3600);
     }
 
@@ -220,11 +218,10 @@ public class SkillJobTests
         Screen<UI_Main>("UI_Main").newSkillUpCounter = 40;
 
         Drag(Equip + "1/SkillA11", Equip + "0/SkillA11");
-        Assert.IsType<UI_NewSkillLvUp>(TestGame.Top);
-        Tap("UI/UI_NewSkillLvUp(Clone)/getButton");
-        EngineHost.Run(3);
+        Assert.IsType<UI_NewSkillLvUp>(Top);
+        Tap("UI/UI_NewSkillLvUp(Clone)/getButton", 3);
 
-        Assert.IsType<UI_Main>(TestGame.Top);
+        Assert.IsType<UI_Main>(Top);
         Assert.Equal(Slots(5, "A,7"), SavedPlayer.equipSkills);
     }
 }

@@ -34,7 +34,7 @@ public class StoryJobTests
         Start();
 
         Tap(Main + "MissionButton");
-        Assert.IsType<UI_Story>(TestGame.Top);
+        Assert.IsType<UI_Story>(Top);
         // The story map builds its nodes again on every opening.
         Tap(Story + "btnStruct");
         Tap("UI/UI_StoryStruct(Clone)/backButton");
@@ -49,13 +49,13 @@ public class StoryJobTests
         Assert.Equal(2, Player.stepId);
 
         Tap(Story + "btnEnd");
-        Assert.IsNotType<UI_Story>(TestGame.Top);
+        Assert.IsNotType<UI_Story>(Top);
         Assert.Equal(7, Player.storyShowCount);
         Assert.True(Game.GetStoryShowRestTime() > 0);
 
         // During the cooldown the button offers the ad instead of the story.
         Tap(Main + "MissionButton");
-        Assert.IsType<UI_AdPop>(TestGame.Top);
+        Assert.IsType<UI_AdPop>(Top);
     }
 
     [Fact]
@@ -78,15 +78,15 @@ public class StoryJobTests
         Start();
         Tap(Main + "MissionButton");
         Tap(Story + "btnMap");
-        Assert.IsType<UI_Map>(TestGame.Top);
+        Assert.IsType<UI_Map>(Top);
 
         Tap("UI/UI_Map(Clone)/Content/Pos_1");
         Assert.Equal("还未解锁剧情", Tip);
 
         Tap("UI/UI_Map(Clone)/Content/Pos_0");
-        Assert.IsType<UI_Caricature>(TestGame.Top);
+        Assert.IsType<UI_Caricature>(Top);
         Assert.NotNull(EngineHost.FindPath("UI/UI_Caricature(Clone)/Caricature_1(Clone)"));
         // The three parts show 1.5 s apart, and the comic closes 2 s after the last.
-        Assert.True(TestGame.RunUntil(() => TestGame.Top is UI_Map, 10));
+        Assert.True(RunUntil(() => Top is UI_Map, 10));
     }
 }
