@@ -122,6 +122,8 @@ public class ChallengeJobTests
     public void ALockedMapCannotBeChosen()
     {
         UI_ChallengeManager manager = Open(45, new[] { 0 });
+        // The AFK run is locked too, and with no run there is nothing to claim.
+        Assert.False(EngineHost.Click(manager.ui_ChallengeSwap.GetButton.gameObject));
         ChalllengeMapItem[] maps = manager.MapGroup.GetComponentsInChildren<ChalllengeMapItem>(true);
         // The second map's level is reached but the first map is not done; the third needs level 50.
         Tap(maps[1].MapButton);
