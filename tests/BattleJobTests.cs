@@ -81,7 +81,8 @@ public class BattleJobTests
         Start(11, Weak);
         Assert.True(RunUntil(() => Player.currentSceneLevel == 11 && BattleManager.Instance.isUnderSingleBattle, 10));
         // The level before 11 is the boss level 10, so the loss keeps the player on 11.
-        Assert.True(RunUntil(() => !BattleManager.Instance.isUnderGroupBattle, 60));
+        // The weak piece's loss takes about 56 to 61 seconds, as the random crits and double hits fall.
+        Assert.True(RunUntil(() => !BattleManager.Instance.isUnderGroupBattle, 90));
         Assert.True(RunUntil(() => BattleManager.Instance.isUnderSingleBattle, 10));
         Assert.Equal(11, Player.currentSceneLevel);
 

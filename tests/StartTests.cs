@@ -114,6 +114,8 @@ static class TestGame
             timeServer = TimeServer.Server.Start(0);
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + (networkTime ? timeServer.Port : 9));
         EngineHost.Reset();
+        // The game's random draws (hits, spawns, drops) repeat from run to run.
+        UnityEngine.Random.InitState(1);
         EngineHost.SavePath = save;
         GDTAD.playing = false;
         GDTAD.ADFinishCallBack = null;
