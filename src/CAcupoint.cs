@@ -91,12 +91,7 @@ public class CAcupoint : MonoBehaviour
     /// </summary>
     public float GetAtkMulti()
     {
-        float multi = 2;
-        foreach (var item in playerAcupoints)
-        {
-            multi = Mathf.Max(multi, item.GetAtkMulti());
-        }
-        return multi;
+        return Largest(2, item => item.GetAtkMulti());
     }
 
     /// <summary>
@@ -104,12 +99,7 @@ public class CAcupoint : MonoBehaviour
     /// </summary>
     public float GetBonusMulti()
     {
-        float multi = 2;
-        foreach (var item in playerAcupoints)
-        {
-            multi = Mathf.Max(multi, item.GetBonusMulti());
-        }
-        return multi;
+        return Largest(2, item => item.GetBonusMulti());
     }
 
     /// <summary>
@@ -117,30 +107,28 @@ public class CAcupoint : MonoBehaviour
     /// </summary>
     public float GetAtkDurationMulti()
     {
-        float multi = 1;
-        foreach (var item in playerAcupoints)
-        {
-            multi = Mathf.Max(multi, item.GetAtkDurationMulti());
-        }
-        return multi;
+        return Largest(1, item => item.GetAtkDurationMulti());
     }
 
     public float GetBonusDurationMulti()
     {
-        float multi = 1;
-        foreach (var item in playerAcupoints)
-        {
-            multi = Mathf.Max(multi, item.GetBonusDurationMulti());
-        }
-        return multi;
+        return Largest(1, item => item.GetBonusDurationMulti());
     }
 
     public float GetAutoDurationMulti()
     {
-        float multi = 1;
+        return Largest(1, item => item.GetAutoDurationMulti());
+    }
+
+    /// <summary>
+    /// The largest value a set gives, or the start value when no set gives more.
+    /// </summary>
+    float Largest(float start, System.Func<PlayerAcupoint, float> value)
+    {
+        float multi = start;
         foreach (var item in playerAcupoints)
         {
-            multi = Mathf.Max(multi, item.GetAutoDurationMulti());
+            multi = Mathf.Max(multi, value(item));
         }
         return multi;
     }
