@@ -25,9 +25,4 @@ namespace DG.Tweening
 
 namespace DG
 {
-    /// <summary>Placeholder so that <c>using DG;</c> finds the namespace in this assembly.</summary>
-    public static class DOTweenInfo
-    {
-        public const string Name = "DOTween stand-in";
-    }
 }

@@ -7,15 +7,6 @@ namespace UnityEngine
     /// <summary>A data asset; loaded from JSON by Resources.</summary>
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Messages.SendAsset(so, "Awake");
-            Messages.SendAsset(so, "OnEnable");
-            return so;
-        }
     }
 
     /// <summary>A text file asset (.csv/.txt under Resources).</summary>
@@ -41,17 +32,6 @@ namespace UnityEngine
                 return textValue;
             }
         }
-
-        public byte[] bytes
-        {
-            get
-            {
-                if (bytesValue == null) bytesValue = Encoding.UTF8.GetBytes(textValue);
-                return bytesValue;
-            }
-        }
-
-        public long dataSize { get { return bytes.LongLength; } }
 
         public override string ToString() { return text; }
 

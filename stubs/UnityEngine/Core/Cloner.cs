@@ -10,13 +10,6 @@ namespace UnityEngine
     /// References to objects inside the copied tree point at the copies; [Serializable] values are deep-copied.</summary>
     internal static class Cloner
     {
-        internal static Transform TransformOf(Object o)
-        {
-            if (o is GameObject go) return go.transform;
-            if (o is Component c) return c.transform;
-            return null;
-        }
-
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");

@@ -33,43 +33,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-
-        public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }
-
-        public bool TryGetComponent<T>(out T component) { return gameObjectRef.TryGetComponent(out component); }
-
         public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
-
-        public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
 
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObjectRef.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObjectRef.GetComponentsInChildren(type, includeInactive);
-        }
-
-        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(false); }
-
-        public T GetComponentInParent<T>(bool includeInactive) { return gameObjectRef.GetComponentInParent<T>(includeInactive); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null) { gameObjectRef.SendMessage(methodName, value); }
-
-        public void BroadcastMessage(string methodName, object value = null) { gameObjectRef.BroadcastMessage(methodName, value); }
 
         /// <summary>Enabled as far as lifecycle goes: always for plain components, the flag for Behaviours.</summary>
         internal virtual bool IsEnabledFlag { get { return true; } }
@@ -90,8 +62,6 @@ namespace UnityEngine
                 SceneGraph.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObjectRef != null && gameObjectRef.activeInHierarchy; } }
 
         internal override bool IsEnabledFlag { get { return enabledFlag; } }
     }

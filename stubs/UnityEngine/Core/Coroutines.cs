@@ -36,10 +36,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     /// <summary>A yield instruction that waits while keepWaiting is true (checked once a frame).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -75,24 +71,6 @@ namespace UnityEngine
         public override void Reset() { waitUntil = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     /// <summary>An operation that completes in the background (the web request); coroutines wait on isDone.</summary>
     public class AsyncOperation : YieldInstruction
     {
@@ -100,22 +78,6 @@ namespace UnityEngine
         bool completedSent;
 
         public virtual bool isDone { get { return true; } }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
-
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else completedHandlers += value;
-            }
-            remove { completedHandlers -= value; }
-        }
 
         internal void SendCompleted()
         {

@@ -70,9 +70,6 @@ namespace UnityEngine
         /// <summary>OnApplicationQuit to every live component.</summary>
         public static void Quit() { SceneGraph.Broadcast("OnApplicationQuit", null); }
 
-        /// <summary>OnApplicationPause(paused) to every live component.</summary>
-        public static void Pause(bool paused) { SceneGraph.Broadcast("OnApplicationPause", paused); }
-
         /// <summary>Destroys every object (without messages) and clears the engine's static state: time, scene,
         /// coroutines, invokes, loaded resources, PlayerPrefs cache; ResourcesRoot and SavePath go back to their
         /// defaults (set them after Reset). Log stays.</summary>

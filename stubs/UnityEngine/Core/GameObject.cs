@@ -18,11 +18,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
-
         internal GameObject(string name, bool template)
         {
             this.name = name;
@@ -119,32 +114,10 @@ namespace UnityEngine
             return c == null ? default(T) : (T)(object)c;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!IsNull(c) && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
             CollectComponents(typeof(T), found);
-            return found.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            CollectComponents(type, found);
             return found.ToArray();
         }
 
@@ -164,8 +137,6 @@ namespace UnityEngine
             return c == null ? default(T) : (T)(object)c;
         }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !ActiveForSearch) return null;
@@ -184,14 +155,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            if (!includeInactive && !ActiveForSearch) return found.ToArray();
-            CollectInChildren(type, includeInactive, found, false);
-            return found.ToArray();
-        }
-
         /// <summary>Depth-first over this object and its descendants; inactive ones are skipped unless asked
         /// (prefab templates count as active for this search, as a prefab asset's own hierarchy does).</summary>
         internal void CollectInChildren<T>(Type type, bool includeInactive, List<T> into, bool firstOnly)
@@ -206,80 +169,11 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            Component c = GetComponentInParent(typeof(T), includeInactive);
-            return c == null ? default(T) : (T)(object)c;
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.gameObjectRef.ActiveForSearch) continue;
-                Component c = t.gameObjectRef.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.gameObjectRef.ActiveForSearch) continue;
-                t.gameObjectRef.CollectComponents(typeof(T), found);
-            }
-            return found.ToArray();
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                if (!IsNull(c)) Messages.CallByName(c, methodName, value);
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, value);
-            foreach (Transform child in transformComponent.children.ToArray()) child.gameObjectRef.BroadcastMessage(methodName, value);
-        }
-
         // ---- finding ----
         /// <summary>Finds an active object by name, or by path "a/b" ("/a/b" anchors at a root).</summary>
         public static GameObject Find(string name)
         {
             return SceneGraph.FindActive(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in SceneGraph.AllSceneObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in SceneGraph.AllSceneObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag) found.Add(go);
-            }
-            return found.ToArray();
         }
     }
 }

@@ -6,10 +6,6 @@ namespace UnityEngine
     /// <summary>Base of the game's scripts: coroutines and Invoke by name; messages are called by reflection.</summary>
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Scheduler.StartCoroutine(this, routine, null);
@@ -31,25 +27,12 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Scheduler.StopCoroutine(this, routine); }
 
-        public void StopCoroutine(Coroutine routine) { Scheduler.StopCoroutine(this, routine); }
-
         public void StopCoroutine(string methodName) { Scheduler.StopCoroutine(this, methodName); }
 
         public void StopAllCoroutines() { Scheduler.StopAllCoroutines(this); }
 
         public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, -1f); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Scheduler.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
-
         public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
     }
 }

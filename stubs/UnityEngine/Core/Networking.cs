@@ -20,8 +20,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest() { }
 
-        public UnityWebRequest(string url) { this.url = url; }
-
         public UnityWebRequest(string url, string method)
         {
             this.url = url;
@@ -45,12 +43,6 @@ namespace UnityEngine.Networking
 
         public bool isDone { get { return task != null && task.IsCompleted; } }
 
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
-
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
-
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET); }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -60,8 +52,6 @@ namespace UnityEngine.Networking
             task = Run();
             return operation;
         }
-
-        public void Abort() { }
 
         public void Dispose() { }
 
@@ -128,7 +118,7 @@ namespace UnityEngine.Networking
             return false;
         }
 
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3 }
     }
 
     /// <summary>Done when the request's task has finished.</summary>
@@ -147,14 +137,8 @@ namespace UnityEngine.Networking
 
         internal void SetData(byte[] data) { bytes = data; }
 
-        public byte[] data { get { return bytes; } }
-
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-
-        public bool isDone { get { return bytes != null; } }
 
         public void Dispose() { }
     }
-
-    public class DownloadHandlerBuffer : DownloadHandler { }
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
         /// <summary>Every asset file directly in the folder that loads as the type (sorted by file name).</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -61,9 +59,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 }

@@ -323,8 +323,6 @@ namespace UnityEngine
             RefreshActivation(go);
         }
 
-        internal static int RootIndex(GameObject go) { return roots.IndexOf(go); }
-
         internal static void SetSiblingIndex(Transform t, int index)
         {
             if (t.parentTransform == null)

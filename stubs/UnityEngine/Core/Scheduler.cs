@@ -136,11 +136,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null && routine.owner == (object)owner) routine.done = true;
-        }
-
         internal static void StopCoroutine(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine co in running)
@@ -176,15 +171,6 @@ namespace UnityEngine
                 if (e.owner == (object)owner && (methodName == null || e.methodName == methodName)) e.cancelled = true;
             }
             invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (!e.cancelled && e.owner == (object)owner && (methodName == null || e.methodName == methodName)) return true;
-            }
-            return false;
         }
 
         internal static void RunInvokes()

@@ -17,27 +17,9 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; } = (float)FrameSeconds;
 
-        public static float smoothDeltaTime { get { return deltaTime; } }
-
-        public static float time { get { return (float)timeValue; } }
-
-        public static double timeAsDouble { get { return timeValue; } }
-
-        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
-
         public static float realtimeSinceStartup { get { return (float)unscaledTimeValue; } }
 
-        public static double realtimeSinceStartupAsDouble { get { return unscaledTimeValue; } }
-
-        public static float timeSinceLevelLoad { get { return (float)timeValue; } }
-
-        public static float fixedTime { get { return (float)timeValue; } }
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         public static int frameCount { get; private set; }
 

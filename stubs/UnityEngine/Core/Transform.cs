@@ -26,16 +26,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.parentTransform != null) t = t.parentTransform;
-                return t;
-            }
-        }
-
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)
@@ -69,8 +59,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.parentTransform)
@@ -78,16 +66,6 @@ namespace UnityEngine
                 if (t == p) return true;
             }
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray()) child.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? SceneGraph.RootIndex(gameObjectRef) : parentTransform.children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index) { SceneGraph.SetSiblingIndex(this, index); }
@@ -115,19 +93,6 @@ namespace UnityEngine
         {
             get { return localScaleValue; }
             set { localScaleValue = value; }
-        }
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                Vector3 s = localScaleValue;
-                for (Transform t = parentTransform; t != null; t = t.parentTransform)
-                {
-                    s = new Vector3(s.x * t.localScaleValue.x, s.y * t.localScaleValue.y, s.z * t.localScaleValue.z);
-                }
-                return s;
-            }
         }
 
         // ---- rotation (Euler angles; directions use the z angle only) ----
@@ -169,12 +134,6 @@ namespace UnityEngine
             set { SetZAngle((float)Math.Atan2(value.y, value.x)); }
         }
 
-        public Vector3 forward
-        {
-            get { return new Vector3(0f, 0f, 1f); }
-            set { }
-        }
-
         void SetZAngle(float radians)
         {
             Vector3 e = eulerAngles;
@@ -189,20 +148,6 @@ namespace UnityEngine
             float a = ZRadians, c = (float)Math.Cos(a), s = (float)Math.Sin(a);
             position = position + new Vector3(translation.x * c - translation.y * s, translation.x * s + translation.y * c, translation.z);
         }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 eulers) { localEulerValue = localEulerValue + eulers; }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void LookAt(Transform target) { }
-
-        public void LookAt(Vector3 worldPosition) { }
-
-        public Vector3 TransformPoint(Vector3 p) { return position + p; }
-
-        public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
     }
 
     /// <summary>Plain UI layout state; anchoredPosition is tied to localPosition (anchors at the parent's centre).</summary>
@@ -228,10 +173,6 @@ namespace UnityEngine
             set { sizeDeltaValue = value; }
         }
 
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 offsetMin { get; set; }
@@ -246,13 +187,6 @@ namespace UnityEngine
                 return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
             }
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDeltaValue = axis == Axis.Horizontal ? new Vector2(size, sizeDeltaValue.y) : new Vector2(sizeDeltaValue.x, size);
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 
     public class UnityException : Exception

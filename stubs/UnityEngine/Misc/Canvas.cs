@@ -4,39 +4,6 @@ namespace UnityEngine
     /// <summary>Plain state; nothing is drawn.</summary>
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
-        public float planeDistance = 100f;
-        public float scaleFactor = 1f;
-        public float referencePixelsPerUnit = 100f;
-        public bool overrideSorting;
-        public bool pixelPerfect;
-        public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform p = transform.parent;
-                while (p != null) { if (p.GetComponent<Canvas>() != null) return false; p = p.parent; }
-                return true;
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                Transform p = transform.parent;
-                while (p != null) { Canvas c = p.GetComponent<Canvas>(); if (c != null) root = c; p = p.parent; }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases() { }
     }
 
     /// <summary>Plain state (alpha, interactable, blocksRaycasts).</summary>
@@ -44,7 +11,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
     }
 
@@ -63,28 +29,6 @@ namespace UnityEngine
             float h = size.y > 0f ? size.y : sh;
             localPoint = new Vector2((screenPoint.x / sw - 0.5f) * w, (screenPoint.y / sh - 0.5f) * h);
             return true;
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
-            worldPoint = rect != null ? rect.position + new Vector3(local.x, local.y, 0f) : new Vector3(local.x, local.y, 0f);
-            return true;
-        }
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            if (cam != null) return cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(worldPoint.x, worldPoint.y);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
-            Vector2 size = rect != null ? rect.rect.size : Vector2.zero;
-            return System.Math.Abs(local.x) <= size.x / 2f && System.Math.Abs(local.y) <= size.y / 2f;
         }
     }
 }

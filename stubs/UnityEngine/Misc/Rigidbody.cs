@@ -18,15 +18,8 @@ namespace UnityEngine
 
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public RigidbodyConstraints constraints;
-        public Vector3 angularVelocity;
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-        }
 
         public Vector3 velocity
         {
@@ -48,23 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        /// <summary>Stand-in helper: whether the body is in the air after a launch.</summary>
-        public bool IsAirborne => airborne;
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (m_IsKinematic) return;
@@ -78,16 +54,6 @@ namespace UnityEngine
                 default: pendingVelocityChange += force * (step / safeMass); break;
             }
         }
-
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddTorque(Vector3 torque) { }
-        public void AddTorque(Vector3 torque, ForceMode mode) { }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void Sleep() { m_Velocity = Vector3.zero; pendingVelocityChange = Vector3.zero; airborne = false; }
-        public void WakeUp() { }
-        public bool IsSleeping() => !airborne && m_Velocity == Vector3.zero;
 
         private void Launch()
         {

@@ -12,16 +12,12 @@ namespace UnityEngine.UI
     /// </summary>
     public class InputField : Selectable
     {
-        public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
-        public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
-        public enum InputType { Standard = 0, AutoCorrect = 1, Password = 2 }
-        public enum CharacterValidation { None = 0, Integer = 1, Decimal = 2, Alphanumeric = 3, Name = 4, EmailAddress = 5 }
+        public enum ContentType { Standard = 0, Password = 7 }
+        public enum LineType { SingleLine = 0 }
+        public enum InputType { Standard = 0, Password = 2 }
 
         [Serializable]
         public class SubmitEvent : Events.UnityEvent<string> { }
-
-        [Serializable]
-        public class EndEditEvent : Events.UnityEvent<string> { }
 
         [Serializable]
         public class OnChangeEvent : Events.UnityEvent<string> { }
@@ -31,44 +27,29 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private int m_CharacterLimit;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public ContentType contentType = ContentType.Standard;
         public LineType lineType = LineType.SingleLine;
         public InputType inputType = InputType.Standard;
-        public CharacterValidation characterValidation = CharacterValidation.None;
         public bool readOnly;
         public char asteriskChar = '*';
-        public Color selectionColor = new Color(0.65882355f, 0.80784315f, 1f, 0.7529412f);
-        public Color caretColor = new Color(0.19607843f, 0.19607843f, 0.19607843f, 1f);
-        public float caretBlinkRate = 0.85f;
-        public int caretWidth = 1;
-        public bool shouldHideMobileInput;
 
         private bool m_Focused;
 
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; Refresh(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; Refresh(); } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
-        public bool isFocused => m_Focused;
         public bool multiLine => lineType != LineType.SingleLine;
         public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); } set { m_OnEndEdit = value; } }
-        public SubmitEvent onSubmit { get { return m_OnSubmit ?? (m_OnSubmit = new SubmitEvent()); } set { m_OnSubmit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } set { m_OnValueChanged = value; } }
-        public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
 
         public string text
         {
             get { return m_Text ?? string.Empty; }
             set { SetText(value, true); }
         }
-
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         protected void SetText(string value, bool sendCallback)
         {
@@ -103,21 +84,5 @@ namespace UnityEngine.UI
             onEndEdit.Invoke(text);
             return true;
         }
-
-        /// <summary>Stand-in (host): the player submits (Enter): onSubmit then onEndEdit with the current text.</summary>
-        public void Submit()
-        {
-            onSubmit.Invoke(text);
-            onEndEdit.Invoke(text);
-        }
-
-        public void ActivateInputField() { m_Focused = true; }
-        public void DeactivateInputField() { if (m_Focused) { m_Focused = false; onEndEdit.Invoke(text); } }
-        public void ForceLabelUpdate() { Refresh(); }
-        public void MoveTextEnd(bool shift) { caretPosition = text.Length; }
-        public void MoveTextStart(bool shift) { caretPosition = 0; }
-
-        public override void OnSelect(BaseEventData eventData) { ActivateInputField(); }
-        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
     }
 }

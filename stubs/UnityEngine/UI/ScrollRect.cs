@@ -9,11 +9,8 @@ namespace UnityEngine.UI
     /// that sticks out of the viewport (top-left anchored content: vertical 1 = top, horizontal 0 =
     /// left) and fires onValueChanged when the position changes; the position read back is the one set.
     /// </summary>
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler, IInitializePotentialDragHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
-        public enum ScrollbarVisibility { Permanent = 0, AutoHide = 1, AutoHideAndExpandViewport = 2 }
-
         [Serializable]
         public class ScrollRectEvent : Events.UnityEvent<Vector2> { }
 
@@ -21,19 +18,9 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
         public Scrollbar horizontalScrollbar;
         public Scrollbar verticalScrollbar;
-        public ScrollbarVisibility horizontalScrollbarVisibility;
-        public ScrollbarVisibility verticalScrollbarVisibility;
-        public float horizontalScrollbarSpacing;
-        public float verticalScrollbarSpacing;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public Vector2 velocity;
 
         [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
@@ -41,12 +28,6 @@ namespace UnityEngine.UI
         {
             get { return m_NormalizedPosition; }
             set { SetNormalized(value); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { SetNormalized(new Vector2(value, m_NormalizedPosition.y)); }
         }
 
         public float verticalNormalizedPosition
@@ -79,14 +60,6 @@ namespace UnityEngine.UI
             if (old != value) (onValueChanged ?? (onValueChanged = new ScrollRectEvent())).Invoke(value);
         }
 
-        public void StopMovement() { velocity = Vector2.zero; }
-        public virtual void Rebuild(CanvasUpdate executing) { }
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }
 
@@ -98,15 +71,6 @@ namespace UnityEngine.UI
             Vector2 pos = content.anchoredPosition;
             if (horizontal) pos.x += d.x;
             if (vertical) pos.y += d.y;
-            content.anchoredPosition = pos;
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (content == null || data == null) return;
-            Vector2 pos = content.anchoredPosition;
-            if (vertical) pos.y -= data.scrollDelta.y * scrollSensitivity;
-            if (horizontal) pos.x += data.scrollDelta.x * scrollSensitivity;
             content.anchoredPosition = pos;
         }
     }

@@ -4,52 +4,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [Serializable]
-    public struct ColorBlock
-    {
-        public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
-
-        public static ColorBlock defaultColorBlock => new ColorBlock
-        {
-            normalColor = new Color(1f, 1f, 1f, 1f),
-            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
-            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f,
-        };
-    }
-
-    [Serializable]
-    public class SpriteState
-    {
-        public Sprite highlightedSprite;
-        public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
-    }
-
     /// <summary>
     /// Base of interactive controls: interactable flag, target graphic (the Graphic on the same object
     /// when none is set, as Unity's Awake does). IsInteractable also honours parent CanvasGroups.
     /// </summary>
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
-
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-
-        public Transition transition = Transition.ColorTint;
-        public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState = new SpriteState();
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
@@ -69,8 +31,6 @@ namespace UnityEngine.UI
             set { m_TargetGraphic = value; }
         }
 
-        public Animator animator => GetComponent<Animator>();
-
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;
@@ -86,18 +46,10 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es != null && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void OnSelect(BaseEventData eventData) { }
-        public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
     /// <summary>
@@ -132,7 +84,5 @@ namespace UnityEngine.UI
             if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
             Press();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 }

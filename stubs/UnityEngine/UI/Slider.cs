@@ -9,8 +9,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
-
         [Serializable]
         public class SliderEvent : Events.UnityEvent<float> { }
 
@@ -21,26 +19,15 @@ namespace UnityEngine.UI
 
         public RectTransform fillRect;
         public RectTransform handleRect;
-        public Direction direction = Direction.LeftToRight;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
         }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -62,21 +49,14 @@ namespace UnityEngine.UI
     /// <summary>Scrollbar: value in [0,1] (stepped if numberOfSteps &gt; 1), onValueChanged fires on change.</summary>
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
-
         [Serializable]
         public class ScrollEvent : Events.UnityEvent<float> { }
 
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
         [SerializeField] private int m_NumberOfSteps;
 
         public RectTransform handleRect;
-        public Direction direction = Direction.LeftToRight;
         public ScrollEvent onValueChanged = new ScrollEvent();
-
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-        public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value, true); } }
 
         public float value
         {

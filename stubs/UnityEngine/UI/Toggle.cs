@@ -8,32 +8,14 @@ namespace UnityEngine.UI
     /// <summary>Toggle: isOn fires onValueChanged when it changes; the checkmark graphic follows isOn; a group keeps one on.</summary>
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
-
         [Serializable]
         public class ToggleEvent : Events.UnityEvent<bool> { }
 
         [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleGroup m_Group;
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null)
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
 
         public bool isOn
         {
@@ -79,12 +61,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             isOn = !isOn;
         }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
-        }
     }
 
     public class ToggleGroup : UIBehaviour
@@ -99,8 +75,6 @@ namespace UnityEngine.UI
         public void RegisterToggle(Toggle toggle) { if (!Toggles.Contains(toggle)) Toggles.Add(toggle); }
         public void UnregisterToggle(Toggle toggle) { Toggles.Remove(toggle); }
 
-        public void NotifyToggleOn(Toggle toggle) { NotifyToggleOn(toggle, true); }
-
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
             foreach (Toggle t in Toggles.ToArray())
@@ -111,18 +85,5 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => Toggles.Exists(t => t != null && t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => Toggles.FindAll(t => t != null && t.isOn);
-        public Toggle GetFirstActiveToggle() => Toggles.Find(t => t != null && t.isOn);
-
-        public void SetAllTogglesOff() { SetAllTogglesOff(true); }
-
-        public void SetAllTogglesOff(bool sendCallback)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in Toggles.ToArray())
-                if (t != null) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-            m_AllowSwitchOff = old;
-        }
     }
 }

@@ -8,14 +8,10 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum UnityEventCallState
     {
         Off = 0,
-        EditorAndRuntime = 1,
         RuntimeOnly = 2,
     }
 
@@ -145,18 +141,11 @@ namespace UnityEngine.Events
         private List<PersistentCall> Persistent => m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>());
         private List<Delegate> Runtime => m_RuntimeCalls ?? (m_RuntimeCalls = new List<Delegate>());
 
-        public int GetPersistentEventCount() => Persistent.Count;
-        public UnityEngine.Object GetPersistentTarget(int index) => index >= 0 && index < Persistent.Count ? Persistent[index].target : null;
-        public string GetPersistentMethodName(int index) => index >= 0 && index < Persistent.Count ? Persistent[index].methodName : string.Empty;
-
         public void SetPersistentListenerState(int index, UnityEventCallState state)
         {
             if (index < 0 || index >= Persistent.Count) return; // Unity ignores out-of-range indices too
             Persistent[index].state = state;
         }
-
-        public UnityEventCallState GetPersistentListenerState(int index)
-            => index >= 0 && index < Persistent.Count ? Persistent[index].state : UnityEventCallState.Off;
 
         /// <summary>Stand-in: wires a persistent call (used by the view-file loader).</summary>
         public void AddPersistentListener(UnityEngine.Object target, string methodName)
@@ -164,32 +153,8 @@ namespace UnityEngine.Events
             Persistent.Add(new PersistentCall { target = target, methodName = methodName });
         }
 
-        /// <summary>Stand-in: wires a persistent call with a fixed argument (bool, int, float, string or Object).</summary>
-        public void AddPersistentListener(UnityEngine.Object target, string methodName, object argument)
-        {
-            var call = new PersistentCall { target = target, methodName = methodName };
-            switch (argument)
-            {
-                case null: call.mode = PersistentListenerMode.Void; break;
-                case bool b: call.mode = PersistentListenerMode.Bool; call.boolArgument = b; break;
-                case int i: call.mode = PersistentListenerMode.Int; call.intArgument = i; break;
-                case float f: call.mode = PersistentListenerMode.Float; call.floatArgument = f; break;
-                case double d: call.mode = PersistentListenerMode.Float; call.floatArgument = (float)d; break;
-                case string s: call.mode = PersistentListenerMode.String; call.stringArgument = s; break;
-                case UnityEngine.Object o: call.mode = PersistentListenerMode.Object; call.objectArgument = o; break;
-                default: throw new ArgumentException("Unsupported persistent argument type " + argument.GetType().Name);
-            }
-            Persistent.Add(call);
-        }
-
-        /// <summary>Stand-in: removes every persistent call (RemoveAllListeners leaves them, as in Unity).</summary>
-        public void RemoveAllPersistentListeners() { Persistent.Clear(); }
-
         /// <summary>Removes the runtime listeners (persistent calls stay, as in Unity).</summary>
         public void RemoveAllListeners() { Runtime.Clear(); }
-
-        /// <summary>Stand-in helper: number of runtime listeners.</summary>
-        public int RuntimeListenerCount => Runtime.Count;
 
         protected void AddCall(Delegate call) { if (call != null) Runtime.Add(call); }
 
@@ -237,40 +202,9 @@ namespace UnityEngine.Events
     {
         public UnityEvent() { }
 
-        public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in PrepareInvoke(new object[] { arg0 })) ((UnityAction<T0>)d)(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public UnityEvent() { }
-
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in PrepareInvoke(new object[] { arg0, arg1 })) ((UnityAction<T0, T1>)d)(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public UnityEvent() { }
-
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in PrepareInvoke(new object[] { arg0, arg1, arg2 })) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
         }
     }
 }
