@@ -1,5 +1,4 @@
 // Part of the stand-in engine for running the game's scripts headless (not Unity).
-using System;
 
 namespace UnityEngine
 {

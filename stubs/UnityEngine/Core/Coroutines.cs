@@ -1,5 +1,4 @@
 // Part of the stand-in engine for running the game's scripts headless (not Unity).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -37,15 +36,9 @@ namespace UnityEngine
     }
 
     /// <summary>A yield instruction that waits while keepWaiting is true (checked once a frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext() { return keepWaiting; }
-
-        public virtual void Reset() { }
     }
 
     /// <summary>Waits the given seconds of unscaled time.</summary>
@@ -67,23 +60,11 @@ namespace UnityEngine
                 return wait;
             }
         }
-
-        public override void Reset() { waitUntil = -1; }
     }
 
     /// <summary>An operation that completes in the background (the web request); coroutines wait on isDone.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> completedHandlers;
-        bool completedSent;
-
         public virtual bool isDone { get { return true; } }
-
-        internal void SendCompleted()
-        {
-            if (completedSent) return;
-            completedSent = true;
-            completedHandlers?.Invoke(this);
-        }
     }
 }

@@ -9,7 +9,7 @@ namespace UnityEngine.Networking
 {
     /// <summary>A real HTTP GET with System.Net.Http.HttpClient. The proxy comes from the http_proxy
     /// (or HTTP_PROXY) environment variable read at send time; hosts listed in no_proxy go direct.</summary>
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public const string kHttpVerbGET = "GET";
 
@@ -52,8 +52,6 @@ namespace UnityEngine.Networking
             task = Run();
             return operation;
         }
-
-        public void Dispose() { }
 
         async Task Run()
         {
@@ -131,14 +129,12 @@ namespace UnityEngine.Networking
         public override bool isDone { get { return webRequest.isDone; } }
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         byte[] bytes;
 
         internal void SetData(byte[] data) { bytes = data; }
 
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-
-        public void Dispose() { }
     }
 }

@@ -108,12 +108,7 @@ namespace UnityEngine
             }
             if (w is Coroutine other) return other.done;
             if (w is WaitForSeconds) return Time.timeValue >= co.resumeAt;
-            if (w is AsyncOperation op)
-            {
-                if (!op.isDone) return false;
-                op.SendCompleted();
-                return true;
-            }
+            if (w is AsyncOperation op) return op.isDone;
             return true;
         }
 

@@ -1,6 +1,5 @@
 // Part of the stand-in engine for running the game's scripts headless (not Unity).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,7 @@ namespace UnityEngine
 
     /// <summary>Position in the hierarchy. Kept simply: world position = parent's world position + localPosition;
     /// rotation is kept as Euler angles and only used around z for directions; scale is local only.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -73,8 +72,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() { SceneGraph.SetSiblingIndex(this, 0); }
 
         public void SetAsLastSibling() { SceneGraph.SetSiblingIndex(this, int.MaxValue); }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         // ---- position ----
         public Vector3 localPosition

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         private bool playing;
-        private bool paused;
 
         public bool isPlaying => playing;
         public float time { get; set; }
@@ -18,15 +17,15 @@ namespace UnityEngine
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
-            playing = true; paused = false; time = 0f; PlayCount++;
-            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = true; child.paused = false; child.time = 0f; child.PlayCount++; }
+            playing = true; time = 0f; PlayCount++;
+            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = true; child.time = 0f; child.PlayCount++; }
         }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
-            playing = false; paused = false;
-            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = false; child.paused = false; }
+            playing = false;
+            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = false; }
         }
 
         private ParticleSystem[] ChildSystems()

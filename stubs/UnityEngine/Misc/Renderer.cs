@@ -2,15 +2,7 @@
 namespace UnityEngine
 {
     /// <summary>Plain state; nothing is drawn.</summary>
-    public class Renderer : Component
-    {
-    }
-
-    public class MeshRenderer : Renderer
-    {
-    }
-
-    public class SkinnedMeshRenderer : Renderer
+    public class SkinnedMeshRenderer : Component
     {
     }
 }

@@ -1,6 +1,5 @@
 // Part of the stand-in engine for running the game's scripts headless (not Unity).
 using System;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -8,8 +7,8 @@ namespace UnityEngine.UI
     /// Builds the parts Unity's default control of a kind has (GameObject > UI menu), for the blank
     /// placeholder fill: Build(go, type) adds a component of type to go plus the default children and
     /// wiring, and returns the component. Abstract engine types get a usual concrete kind (Graphic ->
-    /// Image, Selectable -> Button, LayoutGroup -> VerticalLayoutGroup, BaseMeshEffect -> Shadow,
-    /// Renderer -> MeshRenderer); Transform types return go.transform; other abstract types give null.
+    /// Image, Selectable -> Button, LayoutGroup -> VerticalLayoutGroup); Transform types return
+    /// go.transform; other abstract types give null.
     /// </summary>
     internal static class DefaultParts
     {
@@ -24,7 +23,6 @@ namespace UnityEngine.UI
             if (type == null) return null;
 
             if (typeof(Button).IsAssignableFrom(type)) return BuildButton(go, type);
-            if (typeof(Toggle).IsAssignableFrom(type)) return BuildToggle(go, type);
             if (typeof(Slider).IsAssignableFrom(type)) return BuildSlider(go, type);
             if (typeof(Scrollbar).IsAssignableFrom(type)) return BuildScrollbar(go, type);
             if (typeof(InputField).IsAssignableFrom(type)) return BuildInputField(go, type);
@@ -45,10 +43,6 @@ namespace UnityEngine.UI
             if (typeof(Graphic).IsAssignableFrom(type)) return typeof(Image);
             if (typeof(Selectable).IsAssignableFrom(type)) return typeof(Button);
             if (typeof(LayoutGroup).IsAssignableFrom(type)) return typeof(VerticalLayoutGroup);
-            if (typeof(BaseMeshEffect).IsAssignableFrom(type)) return typeof(Shadow);
-            if (typeof(BaseRaycaster).IsAssignableFrom(type)) return typeof(GraphicRaycaster);
-            if (typeof(BaseInputModule).IsAssignableFrom(type)) return typeof(StandaloneInputModule);
-            if (type == typeof(Renderer)) return typeof(MeshRenderer);
             return null;
         }
 
@@ -84,19 +78,6 @@ namespace UnityEngine.UI
             button.targetGraphic = image;
             ChildText(go, "Text", TextAnchor.MiddleCenter);
             return button;
-        }
-
-        private static Component BuildToggle(GameObject go, Type type)
-        {
-            var toggle = (Toggle)Ensure(go, type);
-            GameObject background = Child(go, "Background");
-            Image backgroundImage = background.AddComponent<Image>();
-            Image checkmark = Child(background, "Checkmark").AddComponent<Image>();
-            ChildText(go, "Label", TextAnchor.UpperLeft);
-            toggle.targetGraphic = backgroundImage;
-            toggle.graphic = checkmark;
-            toggle.SetIsOnWithoutNotify(true);
-            return toggle;
         }
 
         private static Component BuildSlider(GameObject go, Type type)
@@ -156,7 +137,6 @@ namespace UnityEngine.UI
         {
             Canvas canvas = Ensure<Canvas>(go);
             Ensure<CanvasScaler>(go);
-            Ensure<GraphicRaycaster>(go);
             return canvas;
         }
     }

@@ -71,18 +71,6 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => this != null && enabled && gameObject.activeInHierarchy;
     }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-    }
-
-    public abstract class BaseInputModule : UIBehaviour
-    {
-    }
-
-    public class StandaloneInputModule : BaseInputModule
-    {
-    }
-
     /// <summary>Plain event system: holds the selected object; no input is polled (the host sends events).</summary>
     public class EventSystem : UIBehaviour
     {

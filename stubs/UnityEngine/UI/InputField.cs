@@ -1,6 +1,5 @@
 // Part of the stand-in engine for running the game's scripts headless (not Unity).
 using System;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -25,7 +24,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] private int m_CharacterLimit;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
@@ -34,8 +32,6 @@ namespace UnityEngine.UI
         public InputType inputType = InputType.Standard;
         public bool readOnly;
         public char asteriskChar = '*';
-
-        private bool m_Focused;
 
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; Refresh(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; Refresh(); } }
@@ -55,7 +51,6 @@ namespace UnityEngine.UI
         {
             string v = value ?? string.Empty;
             if (!multiLine) v = v.Replace("\n", "").Replace("\r", "");
-            if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
             if (v == m_Text) { Refresh(); return; }
             m_Text = v;
             caretPosition = v.Length;
@@ -78,9 +73,7 @@ namespace UnityEngine.UI
         public bool TypeText(string input)
         {
             if (!IsActive() || !IsInteractable() || readOnly) return false;
-            m_Focused = true;
             SetText(input, true);
-            m_Focused = false;
             onEndEdit.Invoke(text);
             return true;
         }

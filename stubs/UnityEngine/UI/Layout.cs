@@ -50,10 +50,6 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight;
     }
 
-    public class GraphicRaycaster : BaseRaycaster
-    {
-    }
-
     public class Mask : UIBehaviour
     {
         public bool showMaskGraphic = true;

@@ -45,16 +45,11 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
     /// <summary>
     /// Button: onClick holds the inspector-wired (persistent) calls and runtime listeners. Press()
-    /// (and OnPointerClick) invoke it only when the button is active and interactable, as a real tap
+    /// invokes it only when the button is active and interactable, as a real tap
     /// would. Button does not implement IPointerClickHandler here, so a host that invokes onClick and
     /// the object's IPointerClickHandlers does not click twice.
     /// </summary>
@@ -77,12 +72,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return false;
             onClick.Invoke();
             return true;
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            Press();
         }
     }
 }

@@ -4,17 +4,15 @@ using System;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// Slider: value is kept within [minValue, maxValue] (whole numbers if wholeNumbers) and
-    /// onValueChanged fires when it changes, also when a new min/max moves it.
+    /// Slider: value is kept within [0, maxValue] and
+    /// onValueChanged fires when it changes, also when a new max moves it.
     /// </summary>
     public class Slider : Selectable
     {
         [Serializable]
         public class SliderEvent : Events.UnityEvent<float> { }
 
-        [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
 
         public RectTransform fillRect;
@@ -25,7 +23,7 @@ namespace UnityEngine.UI
 
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
@@ -39,33 +37,24 @@ namespace UnityEngine.UI
 
         private float ClampValue(float input)
         {
-            float lo = Math.Min(m_MinValue, m_MaxValue), hi = Math.Max(m_MinValue, m_MaxValue);
-            float v = Mathf.Clamp(input, lo, hi);
-            if (m_WholeNumbers) v = Mathf.Round(v);
-            return v;
+            return Mathf.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
         }
     }
 
-    /// <summary>Scrollbar: value in [0,1] (stepped if numberOfSteps &gt; 1), onValueChanged fires on change.</summary>
+    /// <summary>Scrollbar: value in [0,1], onValueChanged fires on change.</summary>
     public class Scrollbar : Selectable
     {
         [Serializable]
         public class ScrollEvent : Events.UnityEvent<float> { }
 
         [SerializeField] private float m_Value;
-        [SerializeField] private int m_NumberOfSteps;
 
         public RectTransform handleRect;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
         public float value
         {
-            get
-            {
-                float v = m_Value;
-                if (m_NumberOfSteps > 1) v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                return v;
-            }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
