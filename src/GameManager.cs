@@ -1601,7 +1601,7 @@ public partial class GameManager : MonoSinglton<GameManager>
     void PlayFlyEffect(string path, Vector2 startPos, Vector2 targetPos, Vector2 canvasSize,
         Transform target, Transform parent, Action coinAdd, int effectNum)
     {
-        var sequence = DOTween.Sequence();
+        Sequence sequence = DOTween.Sequence();
         for (int i = 0; i < effectNum; i++)
         {
             GameObject go = Instantiate(Resources.Load(path)) as GameObject;

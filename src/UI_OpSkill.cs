@@ -180,7 +180,7 @@ public class UI_OpSkill : MonoBehaviour
 						{
 
 							 newSkillHint.DOKill();
-								var seq = DOTween.Sequence();
+								Sequence seq = DOTween.Sequence();
 						seq.Append(newSkillHint.DOScale(new Vector3(1.5f, 1, 1), 0.1f));
 						seq.Append(newSkillHint.DOScale(new Vector3(1f, 1.5f, 1), 0.1f));
 						seq.Append(newSkillHint.DOScale(Vector3.one, 0.1f));

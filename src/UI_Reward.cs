@@ -390,7 +390,7 @@ public class UI_Reward : UIBase
 		BoxPart.transform.localScale = new Vector3(0.4f, 0.6f, 0.6f);
 		BoxPart.transform.GetComponent<RectTransform>().localPosition = base.transform.Find("BoxPos").transform.GetComponent<RectTransform>().localPosition;
 		Vector3 localPosition2 = BoxPart.GetComponent<RectTransform>().localPosition;
-		var s = DOTween.Sequence();
+		Sequence s = DOTween.Sequence();
 		s.Append(BoxPart.GetComponent<Image>().DOFade(1f, OneUp));
 		s.Join(BoxPart.transform.DOScaleX(0.6f, OneUp));
 		s.Join(BoxPart.transform.DOLocalMoveY(localPosition2.y + 100f, OneUp)).SetEase(Ease.OutBack);
