@@ -30,7 +30,6 @@ public class SkillB21 : CAttackState
 
             AddEvent(Utils.Frame2Second(0), PlayAttack);
             AddEvent(Utils.Frame2Second(4), Effect1);
-            // The only hit is the last one, so it is the one that checks for death.
             AddEvent(Utils.Frame2Second(6), OtherHit2);
         }
         void PlayAttack(object data)
@@ -42,8 +41,8 @@ public class SkillB21 : CAttackState
         void OtherHit(object data)
         {
             CControler controler = (CControler)data;
-            // Light hit with a "1,1" lift and the false damage flag (no death check); not scheduled
-            // in this skill.
+            // Light hit with a "1,1" lift and the false damage flag. OtherHit2, which passes the
+            // true flag, is scheduled in its place.
             controler.OtherEffect("SwordHitBlueCriticalLegacy,0,1,0", true, 1f);
             controler.OtherFloat("1,1", true);
             controler.DoDamageToOther(false);

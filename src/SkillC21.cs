@@ -68,8 +68,8 @@ public class SkillC21 : CAttackState
         }
 
         /// <summary>
-        /// The move's only damage; it lifts by 2 with no hit effect or sound. Being the last hit,
-        /// it checks for death.
+        /// The move's only damage; it lifts by 2 with no hit effect or sound, and passes true to
+        /// DoDamageToOther.
         /// </summary>
         void OtherHit1(System.Object data)
         {

@@ -46,8 +46,7 @@ public class UI_DailyMissionInfo : MonoBehaviour
     public void SetDailyMission(DailyMissionData dmd)
     {
         // Rows are reused on every refresh, so old listeners must be removed first or clicks would
-        // stack. A claimed row hid its button below; it is shown again first, since the label is
-        // found on it and the row may be unclaimed after the daily reset.
+        // stack.
         GetButton.onClick.RemoveAllListeners();
         GetButton.interactable = true;
         GetButton.gameObject.SetActive(true);

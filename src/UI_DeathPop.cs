@@ -57,8 +57,7 @@ public class UI_DeathPop : UIBase
         
         
         // These child buttons are not cleared in OnDisview, so their old listeners are removed
-        // here before adding new ones. The children may have just been hidden above, so the
-        // search includes inactive objects.
+        // here before adding new ones.
         GridLayoutGroup.transform.GetChild(3).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
         GridLayoutGroup.transform.GetChild(4).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
         GridLayoutGroup.transform.GetChild(5).GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();

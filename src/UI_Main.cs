@@ -1200,8 +1200,7 @@ public class UI_Main : UIBase
 
     public void ShowReferencePower()
     {
-        // A press while the tip is showing is ignored, so the running fade is not cut off. The
-        // tip is still hidden while it is set up, so its text is looked up including inactive.
+        // A press while the tip is showing is ignored, so the running fade is not cut off.
         if (RefrencePower.activeSelf) return;
         RefrencePower.transform.DOKill();
         RefrencePower.GetComponent<Image>().color = new Color(1, 1, 1, 0);

@@ -244,8 +244,6 @@ public class UI_Pack : UIBase
             MonoSinglton<GameManager>.Instance.Save();
         }
         btnDestroy.gameObject.SetActive(addition.hasUnLockDestroy);
-        // includeInactive: UI_Main.CheckEquipMeetLvUp and GainEquipMat refresh the pack while it is
-        // closed (hidden), where a plain GetComponentInChildren finds no Text.
         btnSort.GetComponentInChildren<Text>(true).text = addition.SortType == SortType.SortByEquip ? "按装备排序" : "按品质排序";
         foreach (var ei in PackGroup.GetComponentsInChildren<EquipItem>())
         {

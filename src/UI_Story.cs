@@ -228,8 +228,7 @@ public class UI_Story : UIBase
         else
         {
             // When both choices end the story, one button pays any unclaimed reward, resets the
-            // player to step 1 and closes. btnEnd may still be hidden from the last visit, so its
-            // label is looked up among inactive children too.
+            // player to step 1 and closes.
             btnEnd.GetComponentInChildren<Text>(true).text = "剧情回溯";
             btnPlayA.gameObject.SetActive(false);
             btnPlayB.gameObject.SetActive(false);
@@ -287,7 +286,6 @@ public class UI_Story : UIBase
             MonoSinglton<GameManager>.Instance.GetPlayerData().stepId = body.unLockId;
         }
 
-        // btnEnd is still hidden here, so its label is looked up among inactive children too.
         btnEnd.GetComponentInChildren<Text>(true).text = body.storyEnd ? "回溯" : "了解";
         btnPlayA.gameObject.SetActive(false);
         btnPlayB.gameObject.SetActive(false);

@@ -138,8 +138,6 @@ public class UI_StoryStruct : UIBase
                 Title = storyDictionary.StoryDatas[i].Title;
             }
 
-            // From the second opening on, storyTemp has been hidden by Start, so the new node is
-            // still hidden here.
             node.rect.GetComponentInChildren<Text>(true).text = Title;
 
             node.rewardStr = rewardStr;
