@@ -372,10 +372,8 @@ public class UI_EquipDetail : UIBase
 
                     for (int lv = 1; lv <= _equipment.equipmentLevel; lv++)
                     {
-                        // The inner loop indexes levelSetUps by q, not by lv. It adds that one
-                        // entry equipmentLevel times, so levelSetUps must have more than q
-                        // entries.
-                        matCount += quality.levelSetUps[q].needIronMat;
+                        // The rows of levelSetUps start at level 1, so level lv is row lv - 1.
+                        matCount += quality.levelSetUps[lv - 1].needIronMat;
                     }
                 }
                 Debug.Log("回收铁块数量 = " + matCount);

@@ -43,7 +43,7 @@ public class EquipJobTests
     [Fact]
     public void BagUpgradesLocksTakesOffSortsScrapsAndRestores()
     {
-        Start(new[] { "Equip_Sword,White,1" }, new[] { "Equip_Jade,Blue,1", "Equip_Boots,Purple,1" }, 100, new string[0]);
+        Start(new[] { "Equip_Sword,White,1" }, new[] { "Equip_Jade,Blue,1", "Equip_Boots,Purple,2" }, 100, new string[0]);
 
         Tap(Pack + "HeroGroup/Weapon/EquipItem(Clone)/BgQuality");
         Tap(Detail + "btnUpgrade");
@@ -59,10 +59,11 @@ public class EquipJobTests
         Assert.Equal(SortType.SortByCoin, SavedAddition.SortType);
         Tap(Pack + "PackGroup/EquipItem(Clone)/BgQuality");
         Tap(Detail + "btnDestroy");
-        Assert.Contains("Equip_Boots,Purple,1", SavedAddition.newShortageEquipments);
+        Assert.Contains("Equip_Boots,Purple,2", SavedAddition.newShortageEquipments);
         Tap(Detail + "DestroyPop/Confirm", 3);
-        Assert.DoesNotContain("Equip_Boots,Purple,1", SavedAddition.newShortageEquipments);
-        Assert.True(SavedAddition.equipMat > 95);
+        Assert.DoesNotContain("Equip_Boots,Purple,2", SavedAddition.newShortageEquipments);
+        // Each quality up to purple: its advance (20+40+60+80) and its levels 1 and 2 (0+5, 0+10, 0+15, 0+20).
+        Assert.Equal(95 + 250, SavedAddition.equipMat);
 
         int iron = SavedAddition.equipMat;
         Tap(Pack + "PackGroup/EquipItem(Clone)/BgQuality");
