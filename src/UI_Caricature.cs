@@ -20,7 +20,7 @@ public class UI_Caricature : UIBase
 
 	public void Resize ()
 	{
-		if (resized) {
+		if (!resized) {
 			for (int i = 0; i < steps.Length; i++) {
 				var part = steps [i];
 				// Scale is relative to a 750-unit reference width; a 1500-wide canvas gives a

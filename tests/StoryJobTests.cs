@@ -83,9 +83,11 @@ public class StoryJobTests
         Tap("UI/UI_Map(Clone)/Content/Pos_1");
         Assert.Equal("还未解锁剧情", Tip);
 
-        Tap("UI/UI_Map(Clone)/Content/Pos_0");
+        // A 2160 x 1920 screen: the canvas is about 1500 wide, twice the comic's 750.
+        UnityEngine.Screen.width = 2160;
+        Tap("UI/UI_Map(Clone)/Content/Pos_0", 1);
         Assert.IsType<UI_Caricature>(Top);
-        Assert.NotNull(EngineHost.FindPath("UI/UI_Caricature(Clone)/Caricature_1(Clone)"));
+        Assert.Equal(2, EngineHost.FindPath("UI/UI_Caricature(Clone)/Caricature_1(Clone)/Part_0").transform.localScale.x, 2);
         // The three parts show 1.5 s apart, and the comic closes 2 s after the last.
         Assert.True(RunUntil(() => Top is UI_Map, 10));
     }
