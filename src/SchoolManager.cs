@@ -144,7 +144,7 @@ public class SchoolManager : MonoSinglton<SchoolManager>
                 item.GetComponent<Image>().color = new Color(1, 1, 1, 1);
                 icon_img.sprite = headIcon;
                 // Compares stored exp with the level-based threshold, while OnUpgradeButtonDown
-                // adds that same amount to exp, so stored exp only rises across upgrades.
+                // spends that same amount from exp.
                 if (saveData.discipleSavaData[discipleIndex].exp >= exp)
                 {
                     upgrade_btn.enabled = true;
@@ -477,10 +477,10 @@ public class SchoolManager : MonoSinglton<SchoolManager>
 
     private void OnUpgradeButtonDown(DiscipleStaticData data, DiscipleSavaData saveData, GameObject upgrade_btn)
     {
-        // Adds the same amount that the upgrade threshold required, then raises the level: at
-        // level 4 with addExp 50, exp grows by 200 and the level becomes 5.
+        // Spends the same amount that the upgrade threshold required, then raises the level: at
+        // level 4 with addExp 50, exp drops by 200 and the level becomes 5.
         int exp = saveData.level * data.addExp;
-        saveData.exp += exp;
+        saveData.exp -= exp;
         saveData.level++;
         // Saves before the refresh, so the redrawn cards read the new level and the change
         // persists even if the UI lookup below throws.

@@ -66,10 +66,11 @@ public class SchoolJobTests
         Assert.False(school.isFirstEnterSchool);
         Assert.Null(EngineHost.FindPath(Name));
 
-        // The upgrade adds the level's exp instead of spending it.
+        // The upgrade spends the level's 50 exp, so level 3 (100 exp) is out of reach.
         Tap(Card(0, "Upgrade_btn"));
         Assert.Equal(2, Saved.discipleSavaData[0].level);
-        Assert.Equal(100, Saved.discipleSavaData[0].exp);
+        Assert.Equal(0, Saved.discipleSavaData[0].exp);
+        Assert.False(EngineHost.Click(Card(0, "Upgrade_btn").gameObject));
     }
 
     [Fact]
