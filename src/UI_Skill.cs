@@ -255,9 +255,7 @@ public class UI_Skill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBegin
                     {
                         //5折 在当前槽位上
                         double awardmoney = 0.5 * buyConfigdata.BuyCost * System.Math.Pow(2, this.Level - playerLv);
-                        // The money gained here is half the buy cost at the buy level; the
-                        // level-scaled amount computed above is only logged.
-                        MonoSinglton<GameManager>.Instance.GainMoney(0.5 * buyConfigdata.BuyCost);
+                        MonoSinglton<GameManager>.Instance.GainMoney(awardmoney);
                         Debug.Log("回收金钱 = " + awardmoney);
                     }
 

@@ -107,18 +107,19 @@ public class SkillJobTests
     }
 
     [Fact]
-    public void SellingOnTheTrashCanPaysHalfTheBuyCostAndAsksFirstForHighLevels()
+    public void SellingOnTheTrashCanPaysByThePieceLevelAndAsksFirstForHighLevels()
     {
         Start(1000, Slots(10, "A,3", "A,4"), Slots(5));
 
+        // Half the buy cost of buy level 1 (10), doubled for each level above it: 20 for A3.
         Drag(Storage + "0/SkillA11", Main + "TrashCan");
-        Assert.Equal(1005, Player.GetMoney());
+        Assert.Equal(1020, Player.GetMoney());
         Assert.Equal("Null", SavedPlayer.playerSkills[0]);
 
         Drag(Storage + "1/SkillA11", Main + "TrashCan");
         Assert.IsType<UI_TrashConfrim>(Top);
         Tap("UI/UI_TrashConfrim(Clone)/ConfrimBtn", 2);
-        Assert.Equal(1045, Player.GetMoney());
+        Assert.Equal(1060, Player.GetMoney());
         Assert.Equal(Slots(10), SavedPlayer.playerSkills);
     }
 
