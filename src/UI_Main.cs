@@ -1292,7 +1292,7 @@ public class UI_Main : UIBase
             return false;
         }
         GameManager.AdditionSaveData mData = MonoSinglton<GameManager>.Instance.GetAdditionData();
-        if (!mData.inGainAcuPower && mData.gainAcuPowerCount < MonoSinglton<GameConfigMgr>.Instance.gameConfig.DaylyGainAcuCount)
+        if (!mData.inGainAcuPower && mData.gainAcuPowerCount < MonoSinglton<GameConfigMgr>.Instance.gameConfig.GetDayGainAcuCount())
         {
             return true;
         }

@@ -94,7 +94,8 @@ public class AcupointJobTests
     [Fact]
     public void MeditationIsRefusedOnceTheDailyCountIsUsed()
     {
-        Start(0, () => Addition.gainAcuPowerCount = 8);
+        // The last set (阴跷脉) is open, which halves the daily count to 4.
+        Start(0, () => { Addition.gainAcuPowerCount = 4; Addition.playerAcupoints.Add(new PlayerAcupoint(7, 3)); });
         UI_Acupoints screen = (UI_Acupoints)Top;
 
         Assert.False(screen.DoGainPowerButton.interactable);
@@ -102,6 +103,7 @@ public class AcupointJobTests
         EngineHost.Frame();
 
         Assert.False(Addition.inGainAcuPower);
-        Assert.Equal(8, SavedAddition.gainAcuPowerCount);
+        Assert.Equal(4, SavedAddition.gainAcuPowerCount);
+        Assert.False(Screen<UI_Main>("UI_Main").AcupointRedPoint.activeSelf);
     }
 }
