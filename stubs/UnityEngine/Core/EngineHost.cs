@@ -100,7 +100,7 @@ namespace UnityEngine
         {
             if (Object.IsNull(go)) throw new ArgumentNullException(nameof(go));
             bool handled = false;
-            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            PointerEventData data = new PointerEventData(EventSystem.current);
             data.pointerCurrentRaycast = new RaycastResult { gameObject = go, worldPosition = go.transform.position };
             data.pointerPress = go;
             data.pointerClick = go;
@@ -125,7 +125,7 @@ namespace UnityEngine
         public static void Drag(GameObject from, GameObject to)
         {
             if (Object.IsNull(from)) throw new ArgumentNullException(nameof(from));
-            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            PointerEventData data = new PointerEventData(EventSystem.current);
             Vector3 target = Object.IsNull(to) ? from.transform.position : to.transform.position;
             data.pointerCurrentRaycast = new RaycastResult { gameObject = to, worldPosition = target };
             data.pointerPressRaycast = new RaycastResult { gameObject = from, worldPosition = from.transform.position };

@@ -11,9 +11,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float time;
 
-        /// <summary>Stand-in helper: how many times Play/PlayOneShot was called.</summary>
-        public int PlayCount { get; private set; }
-
-        public void Play() { time = 0f; PlayCount++; }
+        public void Play() { time = 0f; }
     }
 }

@@ -11,14 +11,11 @@ namespace UnityEngine
         public bool isPlaying => playing;
         public float time { get; set; }
 
-        /// <summary>Stand-in helper: how many times Play was called.</summary>
-        public int PlayCount { get; private set; }
-
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
-            playing = true; time = 0f; PlayCount++;
-            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = true; child.time = 0f; child.PlayCount++; }
+            playing = true; time = 0f;
+            if (withChildren) foreach (ParticleSystem child in ChildSystems()) { child.playing = true; child.time = 0f; }
         }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }

@@ -26,8 +26,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public GameObject lastPress { get; private set; }
@@ -39,7 +37,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
 
         private GameObject m_PointerPress;
         public GameObject pointerPress

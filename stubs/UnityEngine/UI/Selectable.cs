@@ -49,9 +49,9 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// Button: onClick holds the inspector-wired (persistent) calls and runtime listeners. Press()
-    /// invokes it only when the button is active and interactable, as a real tap
-    /// would. Button does not implement IPointerClickHandler here, so a host that invokes onClick and
-    /// the object's IPointerClickHandlers does not click twice.
+    /// invokes it only when the button is active and interactable, as a real tap would. Button does
+    /// not implement IPointerClickHandler here, so a host that invokes onClick and the object's
+    /// IPointerClickHandlers does not click twice.
     /// </summary>
     public class Button : Selectable
     {
