@@ -116,8 +116,6 @@ static class TestGame
         EngineHost.Reset();
         // The game's random draws (hits, spawns, drops) repeat from run to run.
         UnityEngine.Random.InitState(1);
-        // A test may widen the screen; a new process starts at the stand-in's 1080 x 1920.
-        UnityEngine.Screen.width = 1080;
         EngineHost.SavePath = save;
         GDTAD.playing = false;
         GDTAD.ADFinishCallBack = null;
