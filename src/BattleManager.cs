@@ -843,7 +843,10 @@ public class BattleManager : MonoSinglton<BattleManager>
                 isCheckSpawnSnotlings = false;
                 foreach (var item in playerEnemyCtls)
                 {
-                    item.RunForward(3f);
+                    if (item != null)
+                    {
+                        item.RunForward(3f);
+                    }
                 }
                 ShowResult(true, true, true);
 
@@ -1104,6 +1107,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         ShowResult(false);
         foreach (var item in playerEnemyCtls)
         {
+            if (item == null)
+            {
+                continue;
+            }
             CControler restEnemy = item;
             // Each callback captures its own local, so every remaining enemy runs off rather than
             // only the last one.
@@ -1217,7 +1224,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         playerCtl.Pause();
         foreach (var item in playerEnemyCtls)
         {
-            item.Pause();
+            if (item != null)
+            {
+                item.Pause();
+            }
         }
     }
 
@@ -1227,7 +1237,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         playerCtl.Resume();
         foreach (var item in playerEnemyCtls)
         {
-            item.Resume();
+            if (item != null)
+            {
+                item.Resume();
+            }
         }
     }
 
@@ -1333,7 +1346,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         {
             // DestroyImmediate runs before Clear, so the list still holds the objects being
             // destroyed. Dead enemies are skipped when null.
-            GameObject.DestroyImmediate(item.gameObject);
+            if (item != null)
+            {
+                GameObject.DestroyImmediate(item.gameObject);
+            }
         }
         playerEnemyCtls.Clear();
 
