@@ -83,9 +83,9 @@ public class BattlePowerHelper
                 buffRate = buffData.buffParams[0] + buffValueEnhance;
                 break;
             case CBuffType.lianji:
-                // Math.Log(a, b) is the log of a in base b, so this is 1 / ln(1 + p/100); for p =
-                // 0 the divisor is zero and the rate is infinite.
-                buffRate = 1 + Math.Log(Math.E, 1 + (buffData.buffParams[0] + buffValueEnhance)/100);
+                // Math.Log(a, b) is the log of a in base b, so this is ln(1 + p/100); for p =
+                // 0 it adds nothing and the rate is 1.
+                buffRate = 1 + Math.Log(1 + (buffData.buffParams[0] + buffValueEnhance)/100, Math.E);
                 break;
             case CBuffType.du:
                 // buffParams[1] counts half-rounds, so dividing by 2 gives turns; example 0.1 and
