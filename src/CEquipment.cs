@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using static SkillGroupData;
 using static EquipmentData;
 
@@ -174,8 +175,8 @@ public class CEquipment : MonoBehaviour
                 if (unitEffect.unitEffect.effectType == EffectType.AtkAddition)
                 {
                     // The effect parameters are stored as text. float.Parse throws on malformed
-                    // text and reads it in the current culture.
-                    multi += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                    // text and reads it in the invariant culture.
+                    multi += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -196,7 +197,7 @@ public class CEquipment : MonoBehaviour
             {
                 if (unitEffect.unitEffect.effectType == EffectType.HpAddition)
                 {
-                    multi += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                    multi += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -225,7 +226,7 @@ public class CEquipment : MonoBehaviour
                 {
                     if (identity == unitEffect.unitEffect.effectParams[0])
                     {
-                        enhance += float.Parse(unitEffect.unitEffect.effectParams[1]);
+                        enhance += float.Parse(unitEffect.unitEffect.effectParams[1], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -253,7 +254,7 @@ public class CEquipment : MonoBehaviour
                 {
                     if (identity == unitEffect.unitEffect.effectParams[0])
                     {
-                        enhance += float.Parse(unitEffect.unitEffect.effectParams[1]);
+                        enhance += float.Parse(unitEffect.unitEffect.effectParams[1], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -275,7 +276,7 @@ public class CEquipment : MonoBehaviour
             {
                 if (unitEffect.unitEffect.effectType == EffectType.HealAddition)
                 {
-                    multi += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                    multi += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -300,7 +301,7 @@ public class CEquipment : MonoBehaviour
             {
                 if (unitEffect.unitEffect.effectType == EffectType.DoubleAddition)
                 {
-                    addtion += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                    addtion += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -324,7 +325,7 @@ public class CEquipment : MonoBehaviour
             {
                 if (unitEffect.unitEffect.effectType == EffectType.MoneyAddition)
                 {
-                    addtion += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                    addtion += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -378,7 +379,7 @@ public class CEquipment : MonoBehaviour
                 {
                     if (cBuffType.ToString() == unitEffect.unitEffect.effectParams[0])
                     {
-                        multi += float.Parse(unitEffect.unitEffect.effectParams[1]);
+                        multi += float.Parse(unitEffect.unitEffect.effectParams[1], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -401,7 +402,7 @@ public class CEquipment : MonoBehaviour
                 if (unitEffect.unitEffect.effectType == EffectType.EnhanceCriticalDmg)
                 {
                     {
-                        multi += float.Parse(unitEffect.unitEffect.effectParams[0]);
+                        multi += float.Parse(unitEffect.unitEffect.effectParams[0], CultureInfo.InvariantCulture);
                     }
                 }
             }
