@@ -26,9 +26,13 @@ public class EquipItem : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Added on every enable and never removed, so a slot that is enabled several times opens
-		// the detail view several times per click.
+		// Added on every enable and removed on disable, so a click opens the detail view once.
 		BgQuality.onClick.AddListener(showDetail);
+	}
+
+	void OnDisable()
+	{
+		BgQuality.onClick.RemoveListener(showDetail);
 	}
 
 	public void SetupEquip(PlayerEquipment equipment, bool isSuit = false,bool resetPos = true)
