@@ -254,8 +254,7 @@ public class EquipmentData : ScriptableObject
             EquipmentData.EquipmentEffect effect = new EquipmentData.EquipmentEffect();
 
             // The cell must match an EffectType name exactly, or Enum.Parse throws. Invalid, and
-            // any type without a case below, consumes no columns, so index stays unchanged and the
-            // loop in LoadTable repeats forever.
+            // any type without a case below, consumes only its own column.
             EffectType effectType = (EffectType)System.Enum.Parse(typeof(EffectType), effectTypeStr);
             effect.effectType = effectType;
             switch (effectType)
@@ -295,6 +294,9 @@ public class EquipmentData : ScriptableObject
                     effect.effectParams[0] = cols[index + 1] + "," + cols[index + 2];
                     effect.effectParams[1] = cols[index + 3];
                     index = index + 4;
+                    break;
+                default:
+                    index = index + 1;
                     break;
             }
             return effect;
