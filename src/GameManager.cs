@@ -733,9 +733,9 @@ public partial class GameManager : MonoSinglton<GameManager>
 
                 MonoSinglton<DailyMissionManager>.Instance.UpdateMissionCounter(DailyMissionType.PassLevel);
 
-                // Every new best level past the unlock level restamps the blocking open day, which
-                // also moves the daily rotation start.
-                if (playerSaveData.maxPassedSceneLevel > MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel)
+                // The first new best level past the unlock level stamps the blocking open day, which
+                // sets the daily rotation start.
+                if (playerSaveData.maxPassedSceneLevel == MonoSinglton<GameConfigMgr>.Instance.gameConfig.BlockingModeUnlockLevel + 1)
                 {
                     fixSaveDataPart1.blockOpenDayOfYear = playerSaveData.dayOfYear;
                     Singlton<SaveDataMgr>.Instance.SavePlayerData<FixSaveDataPart1>(fixSaveDataPart1);
