@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -81,9 +82,9 @@ public class PlayerAcupoint {
         }
         if (acupointsData.effectData.effectType == AcupointsData.EffectType.D_AtkMulti)
         {
-            // float.Parse uses the current culture, so a value like "2.5" can fail in locales that
-            // use a comma decimal separator.
-            fitter = float.Parse(acupointsData.effectData.effectParams[0]);
+            // Parsed with the invariant culture, so a value like "2.5" reads the same in locales
+            // that use a comma decimal separator.
+            fitter = float.Parse(acupointsData.effectData.effectParams[0], CultureInfo.InvariantCulture);
         }
        return fitter;
     }
@@ -97,7 +98,7 @@ public class PlayerAcupoint {
         }
         if (acupointsData.effectData.effectType == AcupointsData.EffectType.D_BonusMulti)
         {
-            fitter = float.Parse(acupointsData.effectData.effectParams[0]);
+            fitter = float.Parse(acupointsData.effectData.effectParams[0], CultureInfo.InvariantCulture);
         }
         return fitter;
     }
@@ -111,7 +112,7 @@ public class PlayerAcupoint {
         }
         if (acupointsData.effectData.effectType == AcupointsData.EffectType.AutoDuration)
         {
-            fitter = float.Parse(acupointsData.effectData.effectParams[0]);
+            fitter = float.Parse(acupointsData.effectData.effectParams[0], CultureInfo.InvariantCulture);
         }
         return fitter;
     }
@@ -125,7 +126,7 @@ public class PlayerAcupoint {
         }
         if (acupointsData.effectData.effectType == AcupointsData.EffectType.D_AtkDuration)
         {
-            fitter = float.Parse(acupointsData.effectData.effectParams[0]);
+            fitter = float.Parse(acupointsData.effectData.effectParams[0], CultureInfo.InvariantCulture);
         }
         return fitter;
     }
@@ -139,7 +140,7 @@ public class PlayerAcupoint {
         }
         if (acupointsData.effectData.effectType == AcupointsData.EffectType.D_BonusDuration)
         {
-            fitter = float.Parse(acupointsData.effectData.effectParams[0]);
+            fitter = float.Parse(acupointsData.effectData.effectParams[0], CultureInfo.InvariantCulture);
         }
         return fitter;
     }
