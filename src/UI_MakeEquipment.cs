@@ -57,7 +57,7 @@ public class UI_MakeEquipment : UIBase
         BlueDesText.text = blueData.Description;
 
         // Old entries are cleared before new ones are built, and selection resets to the first
-        // entry, so curSelIndex never points past the new list.
+        // entry; the old curSelIndex may point past the new list and is not unselected then.
         ClearMakeItem();
         SetMakeItem(equipmentTpye,qualityLevel);
         SelectMakeItem(0);
@@ -96,7 +96,10 @@ public class UI_MakeEquipment : UIBase
         {
             // curSelIndex is unselected first; if it is the same as index, the entry is selected
             // again right after.
-            makeEquips[curSelIndex].SetSelect(false);
+            if (curSelIndex < makeEquips.Count)
+            {
+                makeEquips[curSelIndex].SetSelect(false);
+            }
             var qualitySetup=makeEquips[index].qualitySetup;
             makeEquips[index].SetSelect(true);
             curSelIndex = index;
