@@ -18,6 +18,7 @@ public class UI_OP : UIBase
 	public float resizeRatio=1;
 	int index;
 	Image[] steps;
+	bool finished;
 
 	public override void OnView()
 	{
@@ -26,6 +27,7 @@ public class UI_OP : UIBase
 		// Includes inactive children so every step image is found; the first image stays visible
 		// and the rest are hidden.
 		steps = StepGroup.GetComponentsInChildren<Image>(true);
+		finished = false;
 
 		for (int i = 1; i < steps.Length; i++)
 		{
@@ -61,6 +63,8 @@ public class UI_OP : UIBase
 		{
 			MonoSinglton<TimerManager>.Instance.ApplyTimer(1f, () =>
 			{
+				if (finished) return;
+				finished = true;
 				MonoSinglton<GameManager>.Instance.GetPlayerData().opLoaded = 1;
 				MonoSinglton<GameManager>.Instance.Save();
 				onFinish();
@@ -88,6 +92,8 @@ public class UI_OP : UIBase
 				MaskButton.interactable = true;
 				MonoSinglton<TimerManager>.Instance.ApplyTimer(2f, () =>
 				{
+					if (finished) return;
+					finished = true;
 					MonoSinglton<GameManager>.Instance.GetPlayerData().opLoaded = 1;
 					MonoSinglton<GameManager>.Instance.Save();
 					onFinish();
