@@ -38,13 +38,15 @@ public class UI_OffLine : UIBase
             UI_Tips.ShowTips("无广告，无法观看", 0, 1.5f, false);
             return;
         }
-        // The buttons are disabled before the ad; an ad not finished returns early and leaves them
-        // disabled until OnView runs again.
+        // The buttons are disabled before the ad; an ad not finished returns early and enables them
+        // again.
         getButton.interactable = false;
         doubleGetButton.interactable = false;
         GDTAD.ADFinishCallBack = (bool adComplete) =>
         {
             if (!adComplete) {
+                getButton.interactable = true;
+                doubleGetButton.interactable = true;
                 return;
             }
             var mainui = MonoSinglton<UIMgr>.Instance.FindUI<UI_Main>("UI_Main");
