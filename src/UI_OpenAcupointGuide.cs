@@ -123,7 +123,7 @@ public class UI_OpenAcupointGuide : UIBase
         MonoSinglton<GameManager>.Instance.FasterGainAcuPower();
         // Reopens this overlay by its own identity, which keeps it showing over the acupoints
         // panel after the speed-up.
-        MonoSinglton<UIMgr>.Instance.OpenUI<UI_Acupoints>(this.Identity);
+        MonoSinglton<UIMgr>.Instance.OpenUI<UI_OpenAcupointGuide>(this.Identity);
         Thumb.gameObject.SetActive(false);
         skipButton.gameObject.SetActive(false);
         HideHint();
