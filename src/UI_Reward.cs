@@ -494,20 +494,24 @@ public class UI_Reward : UIBase
 	private void DropOtherData()
 	{
 		// The ad grants two draws plus the player's treasure addition. Draws are merged only when
-		// Type and groupIndex both match.
+		// they are the same kind of reward with matching fields.
 		int num = 2 + MonoSinglton<GameManager>.Instance.GetAcuTreasureAddition();
 		List<RewardData> list = new List<RewardData>();
 		for (int i = 0; i < num; i++)
 		{
-			if (list.Count == 0)
+			RewardData randomReward = _config.getRandomReward();
+			if (randomReward == null)
 			{
-				list.Add(_config.getRandomReward());
 				continue;
 			}
-			RewardData randomReward = _config.getRandomReward();
+			if (list.Count == 0)
+			{
+				list.Add(randomReward);
+				continue;
+			}
 			bool flag = false;
 			foreach (RewardData item in from t in list
-				where t.Type == randomReward.Type && t.groupIndex == randomReward.groupIndex
+				where t.RewardType == randomReward.RewardType && t.Type == randomReward.Type && t.groupIndex == randomReward.groupIndex && t.equipIdentity == randomReward.equipIdentity && t.equipLevel == randomReward.equipLevel && t.EquipmentType == randomReward.EquipmentType
 				select t)
 			{
 				item.rewardNum += randomReward.rewardNum;

@@ -109,6 +109,30 @@ public class RewardJobTests
     }
 
     [Fact]
+    public void TheAdsExtraDrawsOfDifferentKindsKeepTheirOwnCards()
+    {
+        Start(() =>
+        {
+            Player.currentSceneLevel = Player.maxPassedSceneLevel = 35;
+            Player.equipSkills = Five("A,20");
+        });
+        // The boss chest's pool cut to its sword and its shoe blueprint, which both carry group A
+        // and star 0.
+        AwardConfig chest = MonoSinglton<GameConfigMgr>.Instance.FindAwardConfig("BossBox_3");
+        chest.Lottery = chest.Lottery.Where(entry => entry.RewardType == RewardType.Equip || entry.EquipmentType == EquipmentData.EquipmentTpye.Shoe).ToList();
+
+        Assert.True(RunUntil(() => Top is UI_Reward, 30));
+        UI_Reward reward = (UI_Reward)Top;
+        Assert.True(OpenChest(reward, 30));
+        int cards = reward.RewardGroup.childCount;
+        Tap(reward.btnGetOther, 2);
+        string[] extra = Enumerable.Range(cards, reward.RewardGroup.childCount - cards)
+            .Select(i => reward.RewardGroup.GetChild(i).GetComponent<UI_Reward_Item>())
+            .Select(card => card.rewardName.text + " " + card.rewardNum.text).ToArray();
+        Assert.Equal(new[] { "良品鞋履图纸 x 1", "良品青锋剑 x 1" }, extra);
+    }
+
+    [Fact]
     public void NewDaySignInPaysTheDayOnce()
     {
         DateTime serverNow = DateTime.UtcNow.AddHours(8);
