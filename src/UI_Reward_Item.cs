@@ -168,6 +168,8 @@ public class UI_Reward_Item : MonoBehaviour
                     EquipItem.BgQuality.interactable = false;
                     rewardNum.text = "x " + data.rewardNum;
                     rewardName.text = playerEquipment.qualitySetup.equipmentName;
+                    lv3.gameObject.SetActive(false);
+                    lv4.gameObject.SetActive(false);
                     switch (data.equipLevel)
                     {
                         case QualityLevel.Purple:
