@@ -124,12 +124,17 @@ public class UI_Shortage
 			}
 			if (!(text == "Null"))
 			{
+				if (Enum.IsDefined(typeof(UI_Box.BoxType), text))
+				{
+					this.AddBoxToShortage(num, (UI_Box.BoxType)Enum.Parse(typeof(UI_Box.BoxType), text));
+					num++;
+					continue;
+				}
 				string[] array = text.Split(new char[]
 				{
 					','
 				});
-				// Enum.Parse and int.Parse throw on a malformed entry, and a box name saved by
-				// ToSaveData is not a "type,level" pair.
+				// Enum.Parse and int.Parse throw on a malformed entry; box names are handled above.
 				SkillGroupData.GroupType groupType = (SkillGroupData.GroupType)Enum.Parse(typeof(SkillGroupData.GroupType), array[0]);
 				int num2 = int.Parse(array[1]);
 				SkillGroup skillGroup = MonoSinglton<GameManager>.Instance.GetSkillGroup(groupType);
@@ -196,6 +201,10 @@ public class UI_Shortage
 	/// </summary>
 	public void SwitchShortage(int slot1, int slot2)
 	{
+		if (this.shortageBox.ContainsKey(slot1) || this.shortageBox.ContainsKey(slot2))
+		{
+			return;
+		}
 		UI_Skill ui_Skill = null;
 		if (!this.isSlotEmpty(slot1))
 		{
