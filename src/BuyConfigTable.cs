@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BuyConfigTable : CSVTable
@@ -36,7 +37,7 @@ public class BuyConfigTable : CSVTable
             // Duplicate levels make Add throw. Every non-header line is parsed, so a trailing
             // blank line fails to parse.
             data.BuyLevel = int.Parse(lineStrs[0]);      //buyLv
-            data.BuyCost = double.Parse(lineStrs[1]);     //Cost
+            data.BuyCost = double.Parse(lineStrs[1], CultureInfo.InvariantCulture);     //Cost
             // Fixed at 3 for every level; the table has no column for it.
             data.NeedMat = 3;      //NeedMat
             tableDic.Add(data.BuyLevel, data);

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 [RequireComponent(typeof(CStatus))]
 public class CControler : MonoBehaviour {
@@ -794,11 +795,11 @@ public class CControler : MonoBehaviour {
             return;
         }
         string[] h_d = height_distance.Split(',');
-        Vector3 floatSpeed = Utils.GetFloatSpeed(float.Parse(h_d[0]), float.Parse(h_d[1]), CForward);
+        Vector3 floatSpeed = Utils.GetFloatSpeed(float.Parse(h_d[0], CultureInfo.InvariantCulture), float.Parse(h_d[1], CultureInfo.InvariantCulture), CForward);
         var other = MonoSinglton<BattleManager>.Instance.GetOther(isPlayer);
         if (other.CurState == "BlockState")
         {
-            other.MoveTo(other.transform.position + CForward * float.Parse(h_d[1]), float.Parse(h_d[1]) / floatSpeed.y);
+            other.MoveTo(other.transform.position + CForward * float.Parse(h_d[1], CultureInfo.InvariantCulture), float.Parse(h_d[1], CultureInfo.InvariantCulture) / floatSpeed.y);
             OnBlockingSucceed();
         }
         else
@@ -930,7 +931,7 @@ public class CControler : MonoBehaviour {
         }
         string[] temp = effectID_effectOffset.Split(',');
         string effectID = temp[0];
-        Vector3 effectOffset = new Vector3(float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
+        Vector3 effectOffset = new Vector3(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture));
         if (follow)
         {
             PlayEffect(effectID, showTime, other.rootBone, effectOffset, canRevert);
@@ -949,7 +950,7 @@ public class CControler : MonoBehaviour {
     {
         string[] temp = effectID_effectOffset.Split(',');
         string effectID = temp[0];
-        Vector3 effectOffset = new Vector3(float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
+        Vector3 effectOffset = new Vector3(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture));
         if (follow)
         {
             PlayEffect(effectID, showTime, this.rootBone, effectOffset, canRevert);

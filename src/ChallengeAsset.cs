@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -130,7 +131,7 @@ public class ChallengeData{
                     {
                         challengeIndex = int.Parse(str[0]),
                         challengeSpawnId = str[1],
-                        dangerDegree = float.Parse(str[4]),
+                        dangerDegree = float.Parse(str[4], CultureInfo.InvariantCulture),
                         blueprintConfig = str[6],
                         ironCount = str[7] == "" ? 0 : int.Parse(str[7]),
                     };

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -169,7 +170,7 @@ public class PlayerEquipment
         {
             if (effect.effectType == effectType)
             {
-                sum += float.Parse(effect.effectParams[0]);
+                sum += float.Parse(effect.effectParams[0], CultureInfo.InvariantCulture);
             }
         }
         return sum;
@@ -230,7 +231,7 @@ public class PlayerEquipment
             if (effect.effectType == EquipmentData.EffectType.EnhanceBuffValue
                 && effect.effectParams[0] == cBuffType.ToString() && effect.effectParams[1] != null)
             {
-                addtion += float.Parse(effect.effectParams[1]);
+                addtion += float.Parse(effect.effectParams[1], CultureInfo.InvariantCulture);
             }
         }
         return addtion;
@@ -247,7 +248,7 @@ public class PlayerEquipment
         {
             if (effect.effectType == effectType && effect.effectParams[0] == identity)
             {
-                enhance += float.Parse(effect.effectParams[1]);
+                enhance += float.Parse(effect.effectParams[1], CultureInfo.InvariantCulture);
             }
         }
         return enhance;

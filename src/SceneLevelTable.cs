@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// The scene level table (Config/Table/SceneLevelTable). Row 0 is the header; the columns are
@@ -36,10 +37,10 @@ public class SceneLevelTable : CSVTable
             SceneLevelData data = new SceneLevelData();
             data.LevelID = int.Parse(lineStrs[0]);
             data.isBossLevel = lineStrs[1] == "1" || lineStrs[1].ToLower() == "true";
-            data.sceneLevelMulti = double.Parse(lineStrs[2]);
+            data.sceneLevelMulti = double.Parse(lineStrs[2], CultureInfo.InvariantCulture);
             data.SpawnDataUid = lineStrs[3];
             data.DropUid = lineStrs[4];
-            data.RewardMoney = double.Parse(lineStrs[5]);
+            data.RewardMoney = double.Parse(lineStrs[5], CultureInfo.InvariantCulture);
             tableDic[data.LevelID] = data;
             if (data.LevelID > maxSceneLevel)
             {

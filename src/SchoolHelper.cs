@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SchoolHelper 
 {
@@ -46,7 +47,7 @@ public class SchoolHelper
         {
             if (effect.effectType == EquipmentData.EffectType.AtkAddition)
             {
-                effectRate += float.Parse(effect.effectParams[0]);
+                effectRate += float.Parse(effect.effectParams[0], CultureInfo.InvariantCulture);
             }
         }
         return effectRate;
@@ -59,7 +60,7 @@ public class SchoolHelper
         {
             if (effect.effectType == EquipmentData.EffectType.HpAddition)
             {
-                effectRate += float.Parse(effect.effectParams[0]);
+                effectRate += float.Parse(effect.effectParams[0], CultureInfo.InvariantCulture);
             }
         }
         return effectRate;
@@ -75,7 +76,7 @@ public class SchoolHelper
         {
             if (effect.effectType == EquipmentData.EffectType.EnhanceSkillAtk && effect.effectParams[0] == skillKey)
             {
-                effectRate += float.Parse(effect.effectParams[1]);
+                effectRate += float.Parse(effect.effectParams[1], CultureInfo.InvariantCulture);
             }
         }
         return effectRate;
@@ -88,7 +89,7 @@ public class SchoolHelper
         {
             if (effect.effectType == EquipmentData.EffectType.EnhanceSkillHp && effect.effectParams[0] == skillKey)
             {
-                effectRate += float.Parse(effect.effectParams[1]);
+                effectRate += float.Parse(effect.effectParams[1], CultureInfo.InvariantCulture);
             }
         }
         return effectRate;

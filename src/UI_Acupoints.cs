@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -420,11 +421,11 @@ public class UI_Acupoints : UIBase
             case AcupointsData.EffectType.D_AtkDuration:
                 return "双倍攻击持续时间翻倍";
             case AcupointsData.EffectType.D_AtkMulti:
-                return string.Format("双倍攻击效果加强为{0}倍", float.Parse(data.effectData.effectParams[0]));
+                return string.Format("双倍攻击效果加强为{0}倍", float.Parse(data.effectData.effectParams[0], CultureInfo.InvariantCulture));
             case AcupointsData.EffectType.D_BonusDuration:
                 return "双倍收益持续时间翻倍";
             case AcupointsData.EffectType.D_BonusMulti:
-                return string.Format("双倍收益效果加强为{0}倍", float.Parse(data.effectData.effectParams[0]));
+                return string.Format("双倍收益效果加强为{0}倍", float.Parse(data.effectData.effectParams[0], CultureInfo.InvariantCulture));
             case AcupointsData.EffectType.GainAcuEnhance:
                 return "打坐效果加强";
             case AcupointsData.EffectType.TreasureAddition:
