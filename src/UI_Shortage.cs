@@ -55,9 +55,9 @@ public class UI_Shortage
 
 	private UI_Skill CreateSkill(SkillGroup group, int groupLv)
 	{
-		UI_Skill component = UnityEngine.Object.Instantiate<GameObject>(this.HostUI.uiSkillTemp.gameObject, this.HostUI.transform).GetComponent<UI_Skill>();
-		component.SetInfo(group, groupLv, false);
-		return component;
+		UI_Skill skill = UnityEngine.Object.Instantiate<GameObject>(this.HostUI.uiSkillTemp.gameObject, this.HostUI.transform).GetComponent<UI_Skill>();
+		skill.SetInfo(group, groupLv, false);
+		return skill;
 	}
 
 	public void SyncShortageCount()
@@ -65,27 +65,27 @@ public class UI_Shortage
 		int shortageLevel = MonoSinglton<GameManager>.Instance.GetPlayerData().shortageLevel;
 		// Unlocked slots are five plus the storage level, e.g. level 3 unlocks 8; any extra layout
 		// children stay locked and are left out of shortageSlots.
-		int num = 5 + shortageLevel;
-		Debug.Log("shortageCount = " + num);
+		int unlockedCount = 5 + shortageLevel;
+		Debug.Log("shortageCount = " + unlockedCount);
 		this.shortageSlots = new List<RectTransform>();
 		for (int i = 0; i < this.content.transform.childCount; i++)
 		{
-			if (i < num)
+			if (i < unlockedCount)
 			{
-				RectTransform component = this.content.transform.GetChild(i).GetComponent<RectTransform>();
-				component.name = i.ToString();
-				component.GetComponent<Image>().sprite = this.HostUI.UnlockShortageSprite;
-				this.shortageSlots.Add(component);
+				RectTransform slot = this.content.transform.GetChild(i).GetComponent<RectTransform>();
+				slot.name = i.ToString();
+				slot.GetComponent<Image>().sprite = this.HostUI.UnlockShortageSprite;
+				this.shortageSlots.Add(slot);
 			}
 			else
 			{
-				RectTransform component2 = this.content.transform.GetChild(i).GetComponent<RectTransform>();
-				component2.name = i.ToString();
-				component2.GetComponent<Image>().sprite = this.HostUI.lockShortageSprite;
+				RectTransform slot = this.content.transform.GetChild(i).GetComponent<RectTransform>();
+				slot.name = i.ToString();
+				slot.GetComponent<Image>().sprite = this.HostUI.lockShortageSprite;
 			}
 		}
-		// SlotCount may be less than num when the layout has fewer children than the unlocked
-		// count.
+		// SlotCount may be less than unlockedCount when the layout has fewer children than the
+		// unlocked count.
 		this.SlotCount = this.shortageSlots.Count;
 	}
 
@@ -114,36 +114,36 @@ public class UI_Shortage
 			keyValuePair.Value.DestoryUISkill();
 		}
 		this.shortageSkills.Clear();
-		int num = 0;
-		foreach (string text in skillList)
+		int slot = 0;
+		foreach (string entry in skillList)
 		{
 			// Stops loading once every unlocked slot is taken; remaining entries are dropped.
 			if (this.isFull)
 			{
 				return;
 			}
-			if (!(text == "Null"))
+			if (!(entry == "Null"))
 			{
-				if (Enum.IsDefined(typeof(UI_Box.BoxType), text))
+				if (Enum.IsDefined(typeof(UI_Box.BoxType), entry))
 				{
-					this.AddBoxToShortage(num, (UI_Box.BoxType)Enum.Parse(typeof(UI_Box.BoxType), text));
-					num++;
+					this.AddBoxToShortage(slot, (UI_Box.BoxType)Enum.Parse(typeof(UI_Box.BoxType), entry));
+					slot++;
 					continue;
 				}
-				string[] array = text.Split(new char[]
+				string[] parts = entry.Split(new char[]
 				{
 					','
 				});
 				// Enum.Parse and int.Parse throw on a malformed entry; box names are handled above.
-				SkillGroupData.GroupType groupType = (SkillGroupData.GroupType)Enum.Parse(typeof(SkillGroupData.GroupType), array[0]);
-				int num2 = int.Parse(array[1]);
+				SkillGroupData.GroupType groupType = (SkillGroupData.GroupType)Enum.Parse(typeof(SkillGroupData.GroupType), parts[0]);
+				int level = int.Parse(parts[1]);
 				SkillGroup skillGroup = MonoSinglton<GameManager>.Instance.GetSkillGroup(groupType);
 				// An entry whose group cannot be found is skipped without using up a slot.
 				if (skillGroup != null)
 				{
-					UI_Skill group = this.CreateSkill(skillGroup, num2);
-					this.AddToShortage(num, group);
-					num++;
+					UI_Skill skill = this.CreateSkill(skillGroup, level);
+					this.AddToShortage(slot, skill);
+					slot++;
 				}
 			}
 		}
@@ -151,8 +151,8 @@ public class UI_Shortage
 
 	public void AddToShortage(int index, SkillGroup group, int groupLv)
 	{
-		UI_Skill group2 = this.CreateSkill(group, groupLv);
-		this.AddToShortage(index, group2);
+		UI_Skill skill = this.CreateSkill(group, groupLv);
+		this.AddToShortage(index, skill);
 	}
 
 	public void AddToShortage(int index, UI_Skill skill)
@@ -339,9 +339,9 @@ public class UI_Shortage
 			}
 			return;
 		}
-		UI_Box component = UnityEngine.Object.Instantiate<GameObject>(this.HostUI.uiBoxTemp.gameObject, this.HostUI.transform).GetComponent<UI_Box>();
-		component.SetBox(boxType);
-		this.AddBoxToShortage(slot, component);
+		UI_Box box = UnityEngine.Object.Instantiate<GameObject>(this.HostUI.uiBoxTemp.gameObject, this.HostUI.transform).GetComponent<UI_Box>();
+		box.SetBox(boxType);
+		this.AddBoxToShortage(slot, box);
 	}
 
 	/// <summary>
