@@ -157,7 +157,7 @@ public class UI_Reward : UIBase
 		{
 			foreach (RewardData rewardData in _rewardDatas)
 			{
-				int num;
+				int i;
 				switch (rewardData.RewardType)
 				{
 				case RewardType.SkillMat:
@@ -169,7 +169,7 @@ public class UI_Reward : UIBase
 					MonoSinglton<GameManager>.Instance.GainBuyLevelMat(rewardData.rewardNum);
 					break;
 				case RewardType.Equip:
-					for (num = 0; num < rewardData.rewardNum; num++)
+					for (i = 0; i < rewardData.rewardNum; i++)
 					{
 						MonoSinglton<GameManager>.Instance.GainEquipment(new PlayerEquipment(rewardData.equipIdentity, rewardData.equipLevel));
 					}
@@ -219,12 +219,12 @@ public class UI_Reward : UIBase
 		{
 			_rewardDatas.Add(new RewardData(RewardType.Slab, config.slab));
 		}
-		int num = config.dropCount;
+		int drawCount = config.dropCount;
 		// The guaranteed drop uses up one of the dropCount slots, so one fewer random draw is
 		// made.
 		if (config.hasMustDrop)
 		{
-			num--;
+			drawCount--;
 			SkillGroupData.GroupType type = config.dropGroup;
 			if (!config.dropInGroup)
 			{
@@ -236,9 +236,9 @@ public class UI_Reward : UIBase
 			_rewardDatas.Add(_dropData);
 		}
 		// DropAll replaces the random draws with the config's full drop list.
-		if (num > 0 && !config.DropAll)
+		if (drawCount > 0 && !config.DropAll)
 		{
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < drawCount; i++)
 			{
 				RewardData data = config.getRandomReward();
 				// Draws that yield null add nothing, so fewer than dropCount rows can result.
@@ -246,7 +246,7 @@ public class UI_Reward : UIBase
 				{
 					// A draw that matches an existing entry of the same kind is folded into that
 					// entry's count, so the list holds one row per distinct reward.
-					bool flag = false;
+					bool merged = false;
 					if (_rewardDatas.Count > 0)
 					{
 						using IEnumerator<RewardData> enumerator = _rewardDatas.Where((RewardData rewardData) => rewardData.RewardType == data.RewardType).GetEnumerator();
@@ -258,21 +258,21 @@ public class UI_Reward : UIBase
 							case RewardType.SkillMat:
 								if (data.Type == current.Type && data.groupIndex == current.groupIndex)
 								{
-									flag = true;
+									merged = true;
 									current.rewardNum += data.rewardNum;
 								}
 								break;
 							case RewardType.Equip:
 								if (data.equipLevel == current.equipLevel && data.equipIdentity == current.equipIdentity)
 								{
-									flag = true;
+									merged = true;
 									current.rewardNum += data.rewardNum;
 								}
 								break;
 							case RewardType.EquipMat:
 								if (data.equipLevel == current.equipLevel && data.EquipmentType == current.EquipmentType)
 								{
-									flag = true;
+									merged = true;
 									current.rewardNum += data.rewardNum;
 								}
 								break;
@@ -280,13 +280,13 @@ public class UI_Reward : UIBase
 							case RewardType.Slab:
 								if (data.Type == current.Type)
 								{
-									flag = true;
+									merged = true;
 									current.rewardNum += data.rewardNum;
 								}
 								break;
 							}
 						}
-						if (flag)
+						if (merged)
 						{
 							continue;
 						}
@@ -321,10 +321,9 @@ public class UI_Reward : UIBase
 		RewardData data = _rewardDatas[showIndex];
 		showIndex++;
 		AwardPart.SetActive(value: true);
-		RectTransform component = AwardPart.GetComponent<RectTransform>();
 		// Drops the reward 300 units before tweening it up to a local Y of 200, so it appears to
 		// rise out of the chest.
-		component.localPosition -= new Vector3(0f, 300f, 0f);
+		AwardPart.GetComponent<RectTransform>().localPosition -= new Vector3(0f, 300f, 0f);
 		AwardPart.transform.DOLocalMoveY(200f, 0.3f).OnComplete(delegate
 		{
 			StartCoroutine("SingleShow");
@@ -479,25 +478,25 @@ public class UI_Reward : UIBase
 	private void caculateGroup()
 	{
 		// More than nine rewards switch the grid to four columns.
-		int num = ((_rewardDatas.Count > 9) ? 4 : 3);
+		int columns = ((_rewardDatas.Count > 9) ? 4 : 3);
 		// Splits the canvas width after 40 padding on each side and 20 spacing between columns.
 		// Example: canvasWidth 1080 with 3 columns gives (1080 - 80 - 40) / 3 = 320 wide, and 320
 		// * 1.315 ≈ 421 tall.
-		float num2 = (MonoSinglton<UIMgr>.Instance.canvasWidth - 80f - (float)(20 * (num - 1))) / (float)num;
-		GridLayoutGroup component = RewardGroup.GetComponent<GridLayoutGroup>();
-		component.padding = new RectOffset(40, 40, 0, 0);
-		component.cellSize = new Vector2(num2, num2 * templateScale);
-		component.spacing = new Vector2(20f, 15f);
-		component.constraintCount = num;
+		float cellWidth = (MonoSinglton<UIMgr>.Instance.canvasWidth - 80f - 20 * (columns - 1)) / columns;
+		GridLayoutGroup grid = RewardGroup.GetComponent<GridLayoutGroup>();
+		grid.padding = new RectOffset(40, 40, 0, 0);
+		grid.cellSize = new Vector2(cellWidth, cellWidth * templateScale);
+		grid.spacing = new Vector2(20f, 15f);
+		grid.constraintCount = columns;
 	}
 
 	private void DropOtherData()
 	{
 		// The ad grants two draws plus the player's treasure addition. Draws are merged only when
 		// they are the same kind of reward with matching fields.
-		int num = 2 + MonoSinglton<GameManager>.Instance.GetAcuTreasureAddition();
+		int drawCount = 2 + MonoSinglton<GameManager>.Instance.GetAcuTreasureAddition();
 		List<RewardData> list = new List<RewardData>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < drawCount; i++)
 		{
 			RewardData randomReward = _config.getRandomReward();
 			if (randomReward == null)
@@ -509,16 +508,16 @@ public class UI_Reward : UIBase
 				list.Add(randomReward);
 				continue;
 			}
-			bool flag = false;
+			bool merged = false;
 			foreach (RewardData item in from t in list
 				where t.RewardType == randomReward.RewardType && t.Type == randomReward.Type && t.groupIndex == randomReward.groupIndex && t.equipIdentity == randomReward.equipIdentity && t.equipLevel == randomReward.equipLevel && t.EquipmentType == randomReward.EquipmentType
 				select t)
 			{
 				item.rewardNum += randomReward.rewardNum;
-				flag = true;
+				merged = true;
 				break;
 			}
-			if (!flag)
+			if (!merged)
 			{
 				list.Add(randomReward);
 			}
@@ -526,9 +525,9 @@ public class UI_Reward : UIBase
 		// Extra rewards are appended to _rewardDatas so the claim button grants them too.
 		_rewardDatas.AddRange(list);
 		caculateGroup();
-		foreach (RewardData item2 in list)
+		foreach (RewardData otherReward in list)
 		{
-			UnityEngine.Object.Instantiate(rewardTemplate, RewardGroup).GetComponent<UI_Reward_Item>().Init(item2, isOther: true);
+			UnityEngine.Object.Instantiate(rewardTemplate, RewardGroup).GetComponent<UI_Reward_Item>().Init(otherReward, isOther: true);
 		}
 	}
 
