@@ -1,7 +1,6 @@
 // The scene the Unity editor would hold, built in code with the game's own classes. Each object is
 // built inactive, given its components and references, and then activated, so its Awakes run once
-// everything on it is in place; objects are activated in the order their Awakes need (see
-// ../shared/reference/jobs.md 1.1 and 1.2).
+// everything on it is in place; objects are activated in the order their Awakes need.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// The acupoints job (J17) through the start's scene and the buttons' own listeners: meditation
+/// The acupoints job through the start's scene and the buttons' own listeners: meditation
 /// skipped by ads, the reward paid when the orb arrives, and points opened for their bonuses.
 /// Each test starts from a save of a player at level 30 past the tutorials, written by the game's
 /// own save code.

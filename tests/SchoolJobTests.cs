@@ -6,11 +6,11 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// The school jobs (J22, J23) through the start's scene and the buttons' own listeners: naming the
+/// The school jobs through the start's scene and the buttons' own listeners: naming the
 /// school, upgrading a disciple, a mission sped up by an ad and collected, refreshing the mission
 /// list, and what naming, recruiting, upgrading, dispatching, refreshing and collecting refuse.
-/// Recruiting and dispatching are run in DataTests. Each test starts from a save of a player at
-/// level 40 past the tutorials, written by the game's own save code, with the school screen open.
+/// Each test starts from a save of a player at level 40 past the tutorials, written by the game's
+/// own save code, with the school screen open.
 /// </summary>
 public class SchoolJobTests
 {
