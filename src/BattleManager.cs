@@ -399,7 +399,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         CControler enemy = GenerateNewEnemy(enemyData);
 
         //记录当前玩家的敌人
-        playerEnemyCtls.Add(enemy);
+        if (enemy != null)
+        {
+            playerEnemyCtls.Add(enemy);
+        }
     }
     bool isCheckSpawnSnotlings = false;
     int NeedSpwanSnotlingsCount = 0;
@@ -439,7 +442,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         CControler enemy = GenerateNewEnemy(enemyData);
 
         //记录当前玩家的敌人
-        playerEnemyCtls.Add(enemy);
+        if (enemy != null)
+        {
+            playerEnemyCtls.Add(enemy);
+        }
     }
 
     private void SpawnBossNext()
@@ -454,7 +460,10 @@ public class BattleManager : MonoSinglton<BattleManager>
         CControler enemy = GenerateNewEnemy(enemyData);
 
         //记录当前玩家的敌人
-        playerEnemyCtls.Add(enemy);
+        if (enemy != null)
+        {
+            playerEnemyCtls.Add(enemy);
+        }
     }
 
     public void EndBattleAndClearAllEnemy()
@@ -843,10 +852,7 @@ public class BattleManager : MonoSinglton<BattleManager>
                 isCheckSpawnSnotlings = false;
                 foreach (var item in playerEnemyCtls)
                 {
-                    if (item != null)
-                    {
-                        item.RunForward(3f);
-                    }
+                    item.RunForward(3f);
                 }
                 ShowResult(true, true, true);
 
@@ -1107,10 +1113,6 @@ public class BattleManager : MonoSinglton<BattleManager>
         ShowResult(false);
         foreach (var item in playerEnemyCtls)
         {
-            if (item == null)
-            {
-                continue;
-            }
             CControler restEnemy = item;
             // Each callback captures its own local, so every remaining enemy runs off rather than
             // only the last one.
@@ -1224,10 +1226,7 @@ public class BattleManager : MonoSinglton<BattleManager>
         playerCtl.Pause();
         foreach (var item in playerEnemyCtls)
         {
-            if (item != null)
-            {
-                item.Pause();
-            }
+            item.Pause();
         }
     }
 
@@ -1237,10 +1236,7 @@ public class BattleManager : MonoSinglton<BattleManager>
         playerCtl.Resume();
         foreach (var item in playerEnemyCtls)
         {
-            if (item != null)
-            {
-                item.Resume();
-            }
+            item.Resume();
         }
     }
 
@@ -1346,10 +1342,7 @@ public class BattleManager : MonoSinglton<BattleManager>
         {
             // DestroyImmediate runs before Clear, so the list still holds the objects being
             // destroyed. Dead enemies are skipped when null.
-            if (item != null)
-            {
-                GameObject.DestroyImmediate(item.gameObject);
-            }
+            GameObject.DestroyImmediate(item.gameObject);
         }
         playerEnemyCtls.Clear();
 
