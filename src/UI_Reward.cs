@@ -503,11 +503,6 @@ public class UI_Reward : UIBase
 			{
 				continue;
 			}
-			if (list.Count == 0)
-			{
-				list.Add(randomReward);
-				continue;
-			}
 			bool merged = false;
 			foreach (RewardData item in from t in list
 				where t.RewardType == randomReward.RewardType && t.Type == randomReward.Type && t.groupIndex == randomReward.groupIndex && t.equipIdentity == randomReward.equipIdentity && t.equipLevel == randomReward.equipLevel && t.EquipmentType == randomReward.EquipmentType
