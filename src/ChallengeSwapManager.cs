@@ -184,9 +184,9 @@ public class ChallengeSwapManager : Singlton<ChallengeSwapManager>
             return;
         }
 
-        // A blueprint drops when the roll is at or above dropRate*100. For example, a dropRate of
-        // 0.3 drops on rolls 30 to 99.
-        if (UnityEngine.Random.Range(0, 100) >= curBlueprintDrop.dropRate * 100)
+        // A blueprint drops when the roll is below dropRate*100. For example, a dropRate of 0.3
+        // drops on rolls 0 to 29.
+        if (UnityEngine.Random.Range(0, 100) < curBlueprintDrop.dropRate * 100)
         {
             //进入该分支可以掉落图纸
             swapResult.printCount = 1;

@@ -185,13 +185,11 @@ public class UI_ChooseDisciple : MonoBehaviour
             }
             data.eachMissionInfo[missionListIndex].isTask = true;
             data.eachMissionInfo[missionListIndex].missionState = 1;
-            // Save runs before missionBeginTime is set below, so the start time is not in this
-            // save.
-            MonoSinglton<GameManager>.Instance.Save();
-            OnCloseButtonDown();
             // Stores the start as DateTime.ToBinary text from unbiased time, so clock changes on
             // the device do not shift it.
             data.eachMissionInfo[missionListIndex].missionBeginTime = UnbiasedTime.Instance.Now().ToBinary().ToString();
+            MonoSinglton<GameManager>.Instance.Save();
+            OnCloseButtonDown();
             MonoSinglton<SchoolManager>.Instance.RefreshMissionPanel();
 
             MonoSinglton<DailyMissionManager>.Instance.UpdateMissionCounter(DailyMissionType.SendSchoolStd);

@@ -345,6 +345,11 @@ public class UI_EquipDetail : UIBase
 
     public void DestroyEquip()
     {
+        if (_equipment.isLock)
+        {
+            Utils.ShowSignPopups2("装备已锁定");
+            return;
+        }
         int matCount = 0;
         //如果被回收的装备的品质是 绿品以上
         if (_equipment.qualityLevel > QualityLevel.Green)

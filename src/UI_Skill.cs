@@ -763,10 +763,8 @@ public class UI_Skill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBegin
     {
         if (delayShow)
         {
-            // Dividing by timeScale gives real elapsed time, so the delay is the same at any game
-            // speed. A timeScale of zero gives infinity or NaN, and the check below then behaves
-            // differently.
-            showDelayTimer += Time.deltaTime / Time.timeScale;
+            // Real elapsed time, so the delay is the same at any game speed, also at timeScale 0.
+            showDelayTimer += Time.unscaledDeltaTime;
             if (showDelayTimer >= showDelayTime)
             {
                 Show();

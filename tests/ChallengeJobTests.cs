@@ -146,7 +146,10 @@ public class ChallengeJobTests
         Assert.False(EngineHost.Click(swap.GetButton.gameObject));
         Assert.Null(Singlton<ChallengeSwapManager>.Instance.EndSwap());
 
-        // Two hours (the second time set) have passed: the first map gives 10 iron an hour.
+        // Two hours (the second time set) have passed: the first map gives 10 iron an hour, and a
+        // drop rate of 1 always adds a blueprint.
+        foreach (ChallengeAsset.BlueprintDrop drop in MonoSinglton<GameConfigMgr>.Instance.gameConfig.ChallengeAsset.blueprintDrops)
+            drop.dropRate = 1;
         Addition.challengeSwapTime = SecondsAgo(7201);
         EngineHost.Run(1);
         int iron = Addition.equipMat;
@@ -156,5 +159,6 @@ public class ChallengeJobTests
         Assert.Equal(iron + 40, Addition.equipMat);
         Assert.False(Addition.inChallengeSwap);
         Assert.Equal("40", Assert.IsType<UI_SwapResult>(Top).IronNum.text);
+        Assert.Single(Addition.blueprints);
     }
 }

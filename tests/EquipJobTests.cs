@@ -50,6 +50,9 @@ public class EquipJobTests
         Assert.Equal(95, SavedAddition.equipMat);
         Tap(Detail + "btnLock");
         Assert.Equal(new[] { "Equip_Sword,White,2,lock" }, SavedAddition.newUsedEquipments);
+        Tap(Detail + "btnDestroy");
+        Assert.Equal("装备已锁定", Tip);
+        Assert.Equal(new[] { "Equip_Sword,White,2,lock" }, SavedAddition.newUsedEquipments);
         Tap(Detail + "btnSuit");
         Assert.Empty(SavedAddition.newUsedEquipments);
         Assert.Contains("Equip_Sword,White,2,lock", SavedAddition.newShortageEquipments);

@@ -128,7 +128,7 @@ public class SchoolJobTests
     }
 
     [Fact]
-    public void DispatchRefusesNoDiscipleTooLittlePowerAndAFullTeam()
+    public void DispatchRefusesNoDiscipleTooLittlePowerAndAFullTeamThenSavesTheStart()
     {
         // Mission 1 wants one disciple of 160 power; disciple 0 has 120, disciple 1 is free too,
         // disciple 2 is on the second mission.
@@ -154,6 +154,13 @@ public class SchoolJobTests
         Assert.Equal("人数已满", Tip);
         Assert.Equal(0, school.eachMissionInfo[0].missionState);
         Assert.Equal((int)DiscipleState.CANCHOOSE, school.discipleSavaData[0].state);
+
+        // With the stronger disciple the mission starts, and its save holds the start time.
+        Tap(Chooser + "UI_MissionItem/MissionPerson/HeadIcon_img(Clone)");
+        Tap(Enumerable.Range(0, free.childCount).Select(free.GetChild).First(item => item.Find("Name_txt").GetComponent<Text>().text == "二师姐"));
+        Tap(Chooser + "UI_MissionItem/Begin_btn");
+        Assert.Equal(1, Saved.eachMissionInfo[0].missionState);
+        Assert.NotEqual("0", Saved.eachMissionInfo[0].missionBeginTime);
     }
 
     [Fact]
