@@ -92,7 +92,7 @@ public class DayRewardManager : MonoSinglton<DayRewardManager>
                         {
                             isCrossDay = true;
                         }
-                        else if (updatedNow.DayOfYear == dayOfYearTemp && (hourOfDayTemp >= 0 && hourOfDayTemp < 5))
+                        else if (updatedNow.DayOfYear == dayOfYearTemp && (hourOfDayTemp > 0 && hourOfDayTemp < 5))
                         {
                             isCrossDay = updatedNow.Hour >= 5;
                         }

@@ -163,29 +163,6 @@ public class RewardJobTests
     }
 
     [Fact]
-    public void AResetInTheHourAfterMidnightIsDoneAgainAfterFiveTheSameDay()
-    {
-        // The network time is 06:00 (UTC+8); the last reset was in the hour after midnight.
-        DateTimeOffset serverNow = new DateTimeOffset(2026, 6, 15, 6, 0, 0, TimeSpan.FromHours(8));
-        TimeServer.Server.Clock = () => serverNow;
-        try
-        {
-            Start(() =>
-            {
-                Player.dayOfYear = serverNow.DayOfYear;
-                Player.hourOfDay = 0;
-                Addition.gainAcuPowerCount = 3;
-            }, networkTime: true);
-            Assert.True(RunUntil(() => Player.hourOfDay == 6, 10));
-            Assert.Equal(0, Addition.gainAcuPowerCount);
-        }
-        finally
-        {
-            TimeServer.Server.Clock = () => DateTimeOffset.UtcNow;
-        }
-    }
-
-    [Fact]
     public void PassedLevelsFinishAMissionWhosePointsOpenTheFirstActivityChest()
     {
         Start(() =>

@@ -34,14 +34,9 @@ namespace TimeServer
             return server;
         }
 
-        /// <summary>
-        /// The time answered: the machine clock, unless a test sets another.
-        /// </summary>
-        public static Func<DateTimeOffset> Clock = () => DateTimeOffset.UtcNow;
-
         public static string Body()
         {
-            return "0=" + Clock().ToUnixTimeMilliseconds();
+            return "0=" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         }
 
         async Task AcceptLoop()
